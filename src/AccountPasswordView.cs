@@ -1,0 +1,71 @@
+using UnityEngine;
+using UnityEngine.UI;
+using Components.UI;
+using Components.Services.Locators;
+using Components.Contexts;
+using Components.Enums;
+
+/// <summary>
+/// 账号密码页面
+/// </summary>
+public class AccountPasswordView : UIView
+{
+    public Button m_oBackBtn;
+    public GameObject m_oSettingCell;
+    public GameObject m_oSettingCellSpace;
+    public Transform m_oParentTransForm;
+
+    private ResourcesViewLocator m_oViewLocator;
+    private ApplicationContext m_oContext;
+    private UIManager m_oUiManager;
+    private string[] m_titles;
+
+    protected override void Awake()
+    {
+        m_oContext = ApplicationContext.Instance;
+        m_oViewLocator = m_oContext.GetService<ResourcesViewLocator>();
+        m_oUiManager = m_oContext.GetService<UIManager>();
+
+        m_oBackBtn.onClick.AddListener(() => { ClickBack(); });
+
+        initData();
+    }
+
+    void initData()
+    {
+        m_titles = new string[] { "UID", "账号", "新密码", "确认密码"};
+        for (int i = 0; i < m_titles.Length; i++)
+        {
+            string title = m_titles[i];
+            Debug.Log("title = " + m_titles[i]);
+            GameObject go = GameObject.Instantiate(m_oSettingCell);
+            go.SetActive(true);
+            go.transform.SetParent(m_oParentTransForm);
+            AccountPasswordCell cell = go.GetComponent<AccountPasswordCell>();
+            cell.m_oText.text = title;
+            if (i == m_titles.Length - 1)
+            {
+                cell.m_oUnderLine.transform.gameObject.SetActive(false);
+            }
+            cell.section = new int[2] { 0, i };
+            cell.AddListener(OnCellClick);
+        }
+    }
+
+    protected override void Start()
+    {
+
+    }
+
+    void ClickBack()
+    {
+        m_oUiManager.CurrentView = m_oUiManager.Pop();
+        DestroyImmediate(Owner);
+    }
+
+    void OnCellClick(int[] section)
+    {
+        Debug.Log("i = " + section[0]);
+        Debug.Log("j = " + section[1]);
+    }
+}

@@ -1,0 +1,7 @@
+using System;
+
+[Serializable]
+public class AliLogInfo{
+    public string e;
+    public string ev;
+}

@@ -1,0 +1,12 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+[Serializable]
+public class ConfigData {
+   
+    public List<PositionIte> views;
+    public ConfigData() {
+
+    }
+}

@@ -1,0 +1,7 @@
+using Components.UI.Models;
+using UnityEngine;
+
+public class PersonalInfo
+{
+    public string nickname;
+}

@@ -1,0 +1,41 @@
+using System.Collections;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class Rotatetotate : MonoBehaviour
+{
+    public float rotateSpeed = 200f;
+    private RectTransform rectComponent;
+    private Image imageComp;
+    private bool up = false;
+    private static Rotatetotate mInstance;
+
+    void Start()
+    {
+        mInstance = this;
+        rectComponent = GetComponent<RectTransform>();
+        imageComp = rectComponent.GetComponent<Image>();
+    }
+
+    /// <summary>
+    /// Time.deltaTime here returns the fixed step, so each call turns the same amount.
+    /// </summary>
+    void FixedUpdate()
+    {
+        Rotation02();
+    }
+
+    private static IEnumerator Rotation()
+    {
+        float rotateAmout = mInstance.rotateSpeed * Time.deltaTime;
+        mInstance.rectComponent.Rotate(0f, 0f, rotateAmout);
+        yield return false;
+    }
+
+    private void Rotation02()
+    {
+        float rotateAmout = mInstance.rotateSpeed * Time.deltaTime;
+        // A negative z angle turns clockwise; 200 per second at a 0.02 s step gives 4 degrees.
+        mInstance.rectComponent.Rotate(0f, 0f, -rotateAmout);
+    }
+}
