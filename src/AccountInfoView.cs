@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using Components.UI;
 using Components.Services.Locators;
 using Components.Contexts;
-using Components.Enums;
 
 /// <summary>
 /// 账号信息页面

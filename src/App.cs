@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Components.Animal;
 using Components.Contexts;
-using Components.UI.ViewEx;
 using Components.Utilities;
 using Components.Messaging;
 using Components.Services;

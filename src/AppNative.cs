@@ -6,7 +6,6 @@ using Newtonsoft.Json;
 using Components.Contexts;
 using Components.Services.Locators;
 using System;
-using Components.UI.Models;
 
 
 public class AppNative
@@ -117,7 +116,7 @@ public class AppNative
      * 显示banner广告
      * @param result
      */
-    public void showBanner(bool isShow, Action<string> callback)
+    public void showBanner(bool isShow = true, Action<string> callback = null)
     {
         string showPara = isShow ? "1" : "0";
         NativeBridge.getInstance().bannerBack = callback;

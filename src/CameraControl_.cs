@@ -37,7 +37,7 @@ public class CameraControl : MonoBehaviour {
         get;
         set;
     }
-    public void SetCameraPosition(PositionIte position) {
+    public void SetCameraPosition(PositionIte position = null) {
         m_oCurrentPosition = position;
     }
 
@@ -54,7 +54,7 @@ public class CameraControl : MonoBehaviour {
         }
     }
 
-    WorkStatus m_eWorkStatus = WorkStatus.DEFAULT;
+    WorkStatus m_eWorkStatus = WorkStatus.PREPARE;
 
     /// <summary>
     /// 动作序列

@@ -777,6 +777,18 @@ public  class ProgressData: SerializableDictionary<string, bool>
 {
     // 创建时保证下当前的温馨小贴士的广告是哪个，之后就不会变了
     public string adName;
+
+    /// <summary>
+    /// The share of parts placed, as an invariant-culture number ("0" when empty).
+    /// </summary>
+    public string progress()
+    {
+        if (Count == 0)
+        {
+            return "0";
+        }
+        return (1f * Values.Count(placed => placed) / Count).ToString(System.Globalization.CultureInfo.InvariantCulture);
+    }
 }
 
 /// <summary>

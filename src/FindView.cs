@@ -1,5 +1,3 @@
-using Assets.Scripts.Common.Constants;
-using Assets.Scripts.Generic;
 using Components.Contexts;
 using Components.Services.Locators;
 using Components.UI;

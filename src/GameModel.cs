@@ -1,15 +1,10 @@
 using System;
 using System.Collections.Generic;
-using Components.Models.Services;
 using UnityEngine;
 using Components.Services.Locators;
-using Components.Models.Services.Impl;
 using Components.Contexts;
 using Newtonsoft.Json;
-using Components.UI.Native;
 using Components.UI;
-using Components.Models.Impl;
-using Components.Services.Impl;
 
 [Serializable]
 public class GameModel

@@ -1,5 +1,4 @@
 using System;
-using Assets.Scripts.Common.Constants;
 using Components.Contexts;
 using Components.Services.Locators;
 using Components.UI;

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Assets.Scripts.Generic;
-using Components.Net.Http;
 using Components.Utilities;
 using UnityEngine;
 using UnityEngine.UI;

@@ -287,12 +287,6 @@ public class HttpCore : MonoBehaviour
     private readonly Dictionary<string, string> mPublicParams = new Dictionary<string, string>();
 }
 
-public enum HttpMethod
-{
-    GET,
-    POST
-}
-
 /// <summary>
 /// Http 请求构造类
 /// </summary>

@@ -1,9 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
-using Components.Config;
-using Components.Sound;
 using Components.UI;
-using Components.UI.Sound;
 using UnityEngine;
 using UnityEngine.UI;
 

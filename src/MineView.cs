@@ -6,7 +6,6 @@ using UnityEngine.UI;
 using Components.UI;
 using Components.Services.Locators;
 using Components.Contexts;
-using Components.Enums;
 using Components.Utilities;
 using Newtonsoft.Json;
 

@@ -1,4 +1,3 @@
-using Components.UI.Models;
 using UnityEngine;
 
 public class PersonalInfo

@@ -82,7 +82,7 @@ public class PrefsTools
         PlayerPrefs.Save();
     }
 
-    public static string GetStringData(string key, string defValue)
+    public static string GetStringData(string key, string defValue = "")
     {
         return PlayerPrefs.GetString(key, defValue);
     }

@@ -1,7 +1,5 @@
 using System;
-using Assets.Scripts.Generic;
 using Components.Contexts;
-using Components.Graphics.UI;
 using Components.Services.Locators;
 using Components.UI;
 using Components.Utilities;

@@ -1,12 +1,10 @@
 using System;
 using Components.Asynchronous;
 using Components.Contexts;
-using Components.Preloaders;
 using Components.Services.Locators;
 using Components.UI;
 using UnityEngine.UI;
 using UnityEngine;
-using Components.UI.Models;
 
 
 public class StartUpView : UIView

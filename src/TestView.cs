@@ -1,18 +1,11 @@
 using Components.Contexts;
 using Components.UI;
-using Components.Preloaders;
 using UnityEngine;
 using Components.Services.Locators;
 using UnityEngine.UI;
 using UnityEngine.Events;
 using Components.Utilities;
-using Components.UI.Models;
 using Components.Asynchronous;
-using Components.SaveData;
-using Components.Models.Services;
-using Components.Models.Services.Impl;
-using Components.Services.Impl;
-using Components.Models.Impl;
 using UnityEngine.Serialization;
 
 public class TestView : UIView

@@ -6,6 +6,11 @@ using UnityEngine;
 namespace Components.Animal
 {
     /// <summary>
+    /// Parameterless callback that reports a bool result back to its caller.
+    /// </summary>
+    public delegate bool DriveUpdater();
+
+    /// <summary>
     /// Not a MonoBehaviour: the owner must call OnEnable and OnDisable itself. Once registered, the
     /// shared drive advances it once per frame through OnUpdate.
     /// </summary>

@@ -1,0 +1,39 @@
+using System.Collections.Generic;
+
+namespace Components.UI {
+    /// <summary>
+    /// Keeps the main view, the current view and a stack of views to return to.
+    /// </summary>
+    public class UIManager {
+        private readonly Stack<UIView> m_sViews = new Stack<UIView>();
+        private UIView m_oCurrentView;
+
+        public UIView MainView { get; set; }
+
+        /// <summary>
+        /// Setting it shows that view.
+        /// </summary>
+        public UIView CurrentView {
+            get {
+                return m_oCurrentView;
+            }
+            set {
+                m_oCurrentView = value;
+                if (value != null) {
+                    value.Show();
+                }
+            }
+        }
+
+        public void Push(UIView view) {
+            m_sViews.Push(view);
+        }
+
+        /// <summary>
+        /// The last pushed view, or the main view when none is left.
+        /// </summary>
+        public UIView Pop() {
+            return m_sViews.Count > 0 ? m_sViews.Pop() : MainView;
+        }
+    }
+}

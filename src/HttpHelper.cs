@@ -1,0 +1,9 @@
+/// <summary>
+/// HTTP request helpers' shared definitions.
+/// </summary>
+public class HttpHelper {
+    public enum MethodType {
+        GET,
+        POST
+    }
+}
