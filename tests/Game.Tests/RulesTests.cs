@@ -13,6 +13,7 @@ namespace Game.Tests
         readonly string m_sDir = Path.Combine(Path.GetTempPath(), "rules-" + Guid.NewGuid().ToString("N"));
 
         public RulesTests() {
+            GameTest.ResetGameStatics();
             EngineHost.Reset();
             Directory.CreateDirectory(m_sDir);
             EngineHost.SetPlatform(RuntimePlatform.Android);
