@@ -403,6 +403,7 @@ public class GameView : UIView
             m_oModeLoadResult = null;
         }
         m_oECSManager = null;
+        ApplicationContext.Instance.CurrentECS = null;
         Camera.main.GetComponent<AudioSource>().Stop();
         if (m_oCompleteView)
         {

@@ -125,6 +125,7 @@ public class MineView : UIView
     protected override void Start()
     {
         m_oDoingListContainer.transform.parent.GetComponent<ScrollRect>().onValueChanged.AddListener((Vector2 v) => { OnScroll(v); });
+        m_oFinishListContainer.transform.parent.GetComponent<ScrollRect>().onValueChanged.AddListener((Vector2 v) => { OnScroll(v); });
     }
 
     void ClickSetting()

@@ -73,8 +73,20 @@ namespace Player
             string[] names = path.Trim('/').Split('/');
             foreach (var root in EngineHost.AllRoots()) {
                 if (root.name != names[0] || !root.activeInHierarchy) continue;
-                Transform t = names.Length == 1 ? root.transform : root.transform.Find(string.Join("/", names, 1, names.Length - 1));
-                if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
+                GameObject found = Below(root.transform, names, 1);
+                if (found != null) return found;
+            }
+            return null;
+        }
+
+        /// <summary>The active object along the names below t, trying every same-named child (a view left hidden may
+        /// have an active copy beside it).</summary>
+        static GameObject Below(Transform t, string[] names, int i) {
+            if (i == names.Length) return t.gameObject;
+            foreach (Transform child in t) {
+                if (child.name != names[i] || !child.gameObject.activeSelf) continue;
+                GameObject found = Below(child, names, i + 1);
+                if (found != null) return found;
             }
             return null;
         }
@@ -87,12 +99,20 @@ namespace Player
             var text = o.GetComponent<UnityEngine.UI.Text>();
             if (text != null) s += $" text=\"{text.text}\"";
             var image = o.GetComponent<UnityEngine.UI.Image>();
-            if (image != null && image.sprite != null) s += $" sprite={image.sprite.name}";
+            if (image != null && image.sprite != null) s += " sprite=" + Describe(image.sprite);
             var toggle = o.GetComponent<UnityEngine.UI.Toggle>();
             if (toggle != null) s += $" toggle={(toggle.isOn ? "on" : "off")}";
             var slider = o.GetComponent<UnityEngine.UI.Slider>();
             if (slider != null) s += $" slider={slider.value:0.##}";
             return s;
+        }
+
+        /// <summary>A sprite by its name, or a loaded picture (no name) by its size and the colour at its centre.</summary>
+        static string Describe(Sprite sprite) {
+            Texture2D t = sprite.texture;
+            if (!string.IsNullOrEmpty(sprite.name) || t == null) return sprite.name;
+            Color32 c = t.GetPixel(t.width / 2, t.height / 2);
+            return $"({t.width}x{t.height} #{c.r:X2}{c.g:X2}{c.b:X2})";
         }
     }
 }

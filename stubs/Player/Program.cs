@@ -1,6 +1,7 @@
 // Part of the host example (stubs/Player): starts the game and runs its frame loop in real time, reading commands from
 // standard input, one a line: tree [path], click <path>, drag <path> <x> <y>, tap <x> <y>, swipe <x1> <y1> <x2> <y2>,
-// back, native <callbackMethod> [text], wait <seconds>, until <path> [seconds], quit.
+// back, native <callbackMethod> [text], wait <seconds>, until <path> [seconds], server stop|start (the network down or
+// back), quit.
 using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
@@ -69,13 +70,14 @@ namespace Player
         static void Run(string[] a, string line) {
             string[] n = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
             switch (a[0]) {
-                case "tree": Tree(a.Length > 1 ? GameHost.Find(a[1])?.transform : null, 0); break;
+                case "tree": if (a.Length > 1) Tree(Need(a[1]).transform, 0); else Tree(null, 0); break;
                 case "click": EngineHost.Click(Need(a[1])); break;
                 case "drag": EngineHost.Drag(Need(n[1]), new Vector2(F(n[2]), F(n[3]))); break;
                 case "tap": EngineHost.Tap(new Vector2(F(n[1]), F(n[2]))); break;
                 case "swipe": EngineHost.Swipe(new Vector2(F(n[1]), F(n[2])), new Vector2(F(n[3]), F(n[4]))); break;
                 case "back": EngineHost.PressBack(); break;
                 case "native": s_oHost.Phone.Answer(a[1], a.Length > 2 ? a[2] : ""); break;
+                case "server": if (a[1] == "stop") s_oHost.Server.Stop(); else s_oHost.Server.Start(); break;
                 default: Console.WriteLine($"[player] unknown command: {a[0]}"); break;
             }
         }

@@ -60,7 +60,8 @@ namespace Server
         /// <summary>
         /// A model prefab tree: the root with ModeControl (views "default" and one per group), Animation and Rigidbody;
         /// each group a row of three parts (MeshRenderer) with a BoxCollider around them; a camera "camera_&lt;group&gt;"
-        /// per group beside the groups.
+        /// per group beside the groups. A group's view is close enough that a part fills about 350 pixels of the screen's
+        /// height, so a picture dropped with the finger on its part (the picture held 160 pixels above it) covers it.
         /// </summary>
         static JsonObject Model(string pid, int groupCount)
         {
@@ -68,21 +69,21 @@ namespace Server
             var views = new JsonArray(View("default", 0, -10, 37.1f));
             var children = new JsonArray();
             for (int g = 0; g < groupCount; g++) {
-                float y = (g - (groupCount - 1) / 2f) * 1.6f;
-                views.Add(View(names[g], y, -8, 40f));
+                float y = (g - (groupCount - 1) / 2f) * 1.2f;
+                views.Add(View(names[g], y, -5, 40f));
                 var parts = new JsonArray();
                 for (int p = 0; p < 3; p++) {
                     parts.Add(new JsonObject {
                         ["name"] = names[g] + (p + 1),
                         ["components"] = new JsonArray(
-                            new JsonObject { ["type"] = "Transform", ["localPosition"] = Vec(p - 1, 0, 0), ["localScale"] = Vec(0.7f, 0.7f, 0.7f) },
+                            new JsonObject { ["type"] = "Transform", ["localPosition"] = Vec((p - 1) * 0.65f, 0, 0), ["localScale"] = Vec(0.5f, 0.9f, 0.5f) },
                             new JsonObject { ["type"] = "MeshRenderer", ["sharedMaterials"] = new JsonArray("Mat/Part") }) });
                 }
                 children.Add(new JsonObject {
                     ["name"] = names[g],
                     ["components"] = new JsonArray(
                         new JsonObject { ["type"] = "Transform", ["localPosition"] = Vec(0, y, 0) },
-                        new JsonObject { ["type"] = "BoxCollider", ["center"] = Vec(0, 0, 0), ["size"] = Vec(3.4f, 1f, 1f) }),
+                        new JsonObject { ["type"] = "BoxCollider", ["center"] = Vec(0, 0, 0), ["size"] = Vec(1.9f, 1f, 0.6f) }),
                     ["children"] = parts });
             }
             foreach (var name in names)
