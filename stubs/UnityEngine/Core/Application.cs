@@ -6,7 +6,7 @@ namespace UnityEngine
 {
     public enum RuntimePlatform
     {
-        OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16
+        OSXEditor = 0, OSXPlayer = 1, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxEditor = 16
     }
 
     public static class Application
@@ -67,7 +67,6 @@ namespace UnityEngine.SceneManagement
     public struct Scene
     {
         public int buildIndex => 0;
-        public string name => "Main";
     }
 
     /// <summary>One scene: the host's start scene.</summary>

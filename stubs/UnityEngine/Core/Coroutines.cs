@@ -63,31 +63,14 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         volatile bool m_IsDone;
-        Action<AsyncOperation> m_Completed;
 
         public bool isDone => m_IsDone;
         public float progress => m_IsDone ? 1f : 0f;
 
-        /// <summary>Called on the main loop once the operation is done (at once when it already is).</summary>
-        public event Action<AsyncOperation> completed
-        {
-            add { if (m_IsDone) value(this); else m_Completed += value; }
-            remove { m_Completed -= value; }
-        }
-
-        /// <summary>Marks the operation done; the completed event follows on the main loop.</summary>
+        /// <summary>Marks the operation done.</summary>
         internal void Complete()
         {
             m_IsDone = true;
-            if (EngineHost.IsMainThread) Fire();
-            else EngineHost.Post(Fire);
-        }
-
-        void Fire()
-        {
-            Action<AsyncOperation> c = m_Completed;
-            m_Completed = null;
-            c?.Invoke(this);
         }
     }
 

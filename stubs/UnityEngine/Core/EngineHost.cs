@@ -85,13 +85,6 @@ namespace UnityEngine
         }
 
         internal static void RequestSceneLoad() => s_SceneLoadPending = true;
-        internal static bool IsMainThread => Thread.CurrentThread == s_MainThread;
-
-        /// <summary>Sends OnApplicationFocus(hasFocus) to the scripts of the active objects.</summary>
-        public static void SetFocus(bool hasFocus) => OnMainLoop(() => {
-            foreach (MonoBehaviour mb in s_Behaviours.ToArray())
-                if (Object.IsAlive(mb) && mb.isActiveAndEnabled) Lifecycle.Call(mb, "OnApplicationFocus", hasFocus, true);
-        });
 
         /// <summary>
         /// One frame: time advances by dt; posted actions; input; Start; FixedUpdate; Update; coroutines; Invoke;
@@ -143,17 +136,6 @@ namespace UnityEngine
         {
             foreach (MonoBehaviour mb in s_Behaviours.ToArray())
                 if (mb.m_Started && !mb.m_Destroyed && mb.isActiveAndEnabled) Lifecycle.Call(mb, message);
-        }
-
-        /// <summary>Steps frames of dt until done() is true (true) or timeoutSeconds of game time have passed (false).</summary>
-        public static bool RunUntil(Func<bool> done, float timeoutSeconds, float dt = 1f / 30)
-        {
-            for (float t = 0; ; t += dt) {
-                if (done()) return true;
-                if (t >= timeoutSeconds) return false;
-                Step(dt);
-                Thread.Sleep(1);
-            }
         }
 
         public static void RunFor(float seconds, float dt = 1f / 30)

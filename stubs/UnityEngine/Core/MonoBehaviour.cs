@@ -121,7 +121,7 @@ namespace UnityEngine
             }
             if (typeof(Transform).IsAssignableFrom(type)) return type == typeof(RectTransform) ? go.MakeRect() : go.m_Transform;
             foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (Type t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
+                foreach (Type t in new[] { req.m_Type0 })
                     if (t != null && go.GetComponent(t) == null) AddComponent(go, t);
             var c = (Component)Serial.Create(type);
             c.m_GameObject = go;

@@ -10,7 +10,6 @@ namespace UnityEngine
     {
         static readonly Dictionary<string, Object> s_Cache = new Dictionary<string, Object>();
 
-        public static Object Load(string path) => Load(path, typeof(Object));
         public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
 
         /// <summary>The asset at the path below the Resources folder, the same object on each load; null when there is none.</summary>
@@ -53,7 +52,6 @@ namespace UnityEngine
             }
         }
 
-        public static ResourceRequest LoadAsync(string path) => LoadAsync(path, typeof(Object));
         public static ResourceRequest LoadAsync<T>(string path) where T : Object => LoadAsync(path, typeof(T));
 
         /// <summary>Loads now; the request reports done at the next frame.</summary>

@@ -20,7 +20,6 @@ namespace UnityEngine.EventSystems
     public class PointerEventData : BaseEventData
     {
         internal PointerEventData() { }
-        public int pointerId { get; set; }
         public Vector2 position { get; set; }
         /// <summary>Pointer motion since the last frame.</summary>
         public Vector2 delta { get; set; }

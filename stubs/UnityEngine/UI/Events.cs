@@ -39,7 +39,6 @@ namespace UnityEngine.Events
         [NonSerialized] List<UnityAction<T0>> m_Calls;
 
         public void AddListener(UnityAction<T0> call) => (m_Calls ??= new List<UnityAction<T0>>()).Add(call);
-        public void RemoveAllListeners() => m_Calls?.Clear();
         public void Invoke(T0 arg0)
         {
             if (m_Calls == null) return;

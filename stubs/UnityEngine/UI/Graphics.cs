@@ -53,7 +53,6 @@ namespace UnityEngine.UI
     public class Image : MaskableGraphic
     {
         public Sprite sprite;
-        public float fillAmount = 1f;
 
         /// <summary>The object takes the sprite's size in pixels.</summary>
         public void SetNativeSize()

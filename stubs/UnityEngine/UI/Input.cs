@@ -6,14 +6,12 @@ using UnityEngine.UI;
 
 namespace UnityEngine
 {
-    public enum KeyCode { None = 0, Escape = 27 }
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum KeyCode { Escape = 27 }
+    public enum TouchPhase { Began, Moved, Stationary, Ended }
 
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
     }
 
@@ -31,18 +29,14 @@ namespace UnityEngine
         const float DragThreshold = 10f;
         static readonly Queue<Event> s_Queue = new Queue<Event>();
         static Vector2 s_Pos;
-        static bool s_Held, s_Down, s_Up, s_Back, s_Touching, s_HostTarget;
+        static bool s_Held, s_Back, s_Touching, s_HostTarget;
         static Touch s_Touch;
         static PointerEventData s_Data;
         static GameObject s_MouseTarget;
 
         public static bool multiTouchEnabled { get; set; } = true;
         public static Vector3 mousePosition => s_Pos;
-        public static bool GetMouseButton(int button) => button == 0 && s_Held;
-        public static bool GetMouseButtonDown(int button) => button == 0 && s_Down;
-        public static bool GetMouseButtonUp(int button) => button == 0 && s_Up;
         public static int touchCount => s_Touching ? 1 : 0;
-        public static Touch[] touches => s_Touching ? new[] { s_Touch } : new Touch[0];
         public static Touch GetTouch(int index)
         {
             if (index != 0 || !s_Touching) throw new ArgumentException("Index out of bounds.");
@@ -61,7 +55,7 @@ namespace UnityEngine
         {
             lock (s_Queue) s_Queue.Clear();
             s_Pos = Vector2.zero;
-            s_Held = s_Down = s_Up = s_Back = s_Touching = s_HostTarget = false;
+            s_Held = s_Back = s_Touching = s_HostTarget = false;
             s_Data = null;
             s_MouseTarget = null;
             multiTouchEnabled = true;
@@ -69,7 +63,7 @@ namespace UnityEngine
 
         internal static void EndFrame()
         {
-            s_Down = s_Up = s_Back = false;
+            s_Back = false;
             if (!s_Held) s_Touching = false;
         }
 
@@ -96,7 +90,7 @@ namespace UnityEngine
                 case Kind.Down:
                     if (s_Held) break;
                     s_Pos = e.pos;
-                    s_Held = s_Down = true;
+                    s_Held = true;
                     s_HostTarget = e.target != null;
                     SetTouch(TouchPhase.Began, Vector2.zero);
                     Press(e.pos, e.target);
@@ -114,7 +108,6 @@ namespace UnityEngine
                     if (!s_Held) break;
                     s_Pos = e.pos;
                     s_Held = false;
-                    s_Up = true;
                     SetTouch(TouchPhase.Ended, d);
                     // A release away from the last point moves there first (the last drag step), then releases.
                     if (d != Vector2.zero) Move(e.pos); else s_Data.delta = Vector2.zero;
@@ -128,7 +121,7 @@ namespace UnityEngine
         static void SetTouch(TouchPhase phase, Vector2 delta)
         {
             s_Touching = true;
-            s_Touch = new Touch { fingerId = 0, position = s_Pos, deltaPosition = delta, phase = phase };
+            s_Touch = new Touch { position = s_Pos, phase = phase };
         }
 
         static void Mouse(string message)
@@ -149,7 +142,7 @@ namespace UnityEngine
 
         static void Press(Vector2 pos, GameObject target)
         {
-            var d = s_Data = new PointerEventData { pointerId = 0, position = pos, pressPosition = pos, eligibleForClick = true };
+            var d = s_Data = new PointerEventData { position = pos, pressPosition = pos, eligibleForClick = true };
             GameObject over = target != null ? target : HitTest(pos);
             EnterExit(over);
             GameObject pressed = ExecuteEvents.ExecuteHierarchy<IPointerDownHandler>(over, h => h.OnPointerDown(d));

@@ -103,6 +103,5 @@ namespace UnityEngine.UI
 
     public class InputField : Selectable
     {
-        public string text = "";
     }
 }

@@ -10,14 +10,6 @@ namespace UnityEngine
         public AndroidJavaObject(string className, params object[] args) { m_ClassName = className; }
 
         public void CallStatic(string methodName, params object[] args) => EngineHost.CallJava(m_ClassName, methodName, args);
-        public T CallStatic<T>(string methodName, params object[] args) => Convert<T>(EngineHost.CallJava(m_ClassName, methodName, args));
-
-        static T Convert<T>(object r)
-        {
-            if (r == null) return default;
-            if (r is T t) return t;
-            return (T)System.Convert.ChangeType(r, typeof(T), System.Globalization.CultureInfo.InvariantCulture);
-        }
     }
 
     public class AndroidJavaClass : AndroidJavaObject

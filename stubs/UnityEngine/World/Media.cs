@@ -1,7 +1,7 @@
 // Part of the engine stand-in: Animation, AudioSource and ParticleSystem (they play, showing and sounding nothing).
 namespace UnityEngine
 {
-    public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+    public enum WrapMode { Loop = 2 }
 
     public class Animation : Behaviour
     {
@@ -30,7 +30,6 @@ namespace UnityEngine
         [System.NonSerialized] bool m_Playing;
 
         public void Play(bool withChildren = true) => m_Playing = true;
-        public void Stop(bool withChildren = true) => m_Playing = false;
         public bool isPlaying => m_Playing;
     }
 

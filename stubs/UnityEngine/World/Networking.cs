@@ -14,7 +14,7 @@ namespace UnityEngine.Networking
     /// <summary>Runs on a worker thread and completes by itself; isDone can be polled from any thread.</summary>
     public class UnityWebRequest : IDisposable
     {
-        public enum Result { InProgress, Success, ConnectionError, ProtocolError, DataProcessingError }
+        public enum Result { InProgress, Success, ConnectionError, ProtocolError }
 
         public const string kHttpVerbGET = "GET";
         public const string kHttpVerbPOST = "POST";
@@ -158,8 +158,7 @@ namespace UnityEngine.Networking
 
     public class UnityWebRequestAsyncOperation : AsyncOperation
     {
-        public UnityWebRequest webRequest { get; }
-        internal UnityWebRequestAsyncOperation(UnityWebRequest request) { webRequest = request; }
+        internal UnityWebRequestAsyncOperation(UnityWebRequest request) { }
     }
 
     public abstract class DownloadHandler : IDisposable

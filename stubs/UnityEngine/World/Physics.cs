@@ -7,10 +7,8 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Collider collider;
-        public Vector3 point;
         public float distance;
 
-        public Transform transform => collider != null ? collider.transform : null;
         public Rigidbody rigidbody => collider != null ? collider.attachedRigidbody : null;
     }
 
@@ -28,7 +26,7 @@ namespace UnityEngine
         {
             hitInfo = default;
             if (!bounds.IntersectRay(ray, out float d) || d < 0 || d > maxDistance) return false;
-            hitInfo = new RaycastHit { collider = this, point = ray.GetPoint(d), distance = d };
+            hitInfo = new RaycastHit { collider = this, distance = d };
             return true;
         }
     }

@@ -41,10 +41,7 @@ namespace UnityEngine
     public class Renderer : Component
     {
         Material[] m_Materials = new Material[0];
-        bool m_Enabled = true;
         [NonSerialized] List<Material> m_Instances;
-
-        public bool enabled { get => m_Enabled; set => m_Enabled = value; }
 
         public Material sharedMaterial
         {

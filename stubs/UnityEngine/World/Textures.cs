@@ -6,8 +6,8 @@ using StbImageWriteSharp;
 
 namespace UnityEngine
 {
-    public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, BGRA32 = 14 }
-    public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, ARGBHalf = 2, Default = 7 }
+    public enum TextureFormat { RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+    public enum RenderTextureFormat { ARGB32 = 0, Default = 7 }
 
     public class Texture : Object
     {
@@ -22,22 +22,18 @@ namespace UnityEngine
     public class Texture2D : Texture
     {
         internal Color32[] m_Pixels;
-        TextureFormat m_Format;
 
         public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
         {
             m_Width = Math.Max(width, 1);
             m_Height = Math.Max(height, 1);
-            m_Format = textureFormat;
             m_Pixels = new Color32[m_Width * m_Height];
         }
 
-        public TextureFormat format => m_Format;
-
         internal void SetData(int w, int h, Color32[] pixels, TextureFormat fmt)
         {
-            m_Width = w; m_Height = h; m_Pixels = pixels; m_Format = fmt;
+            m_Width = w; m_Height = h; m_Pixels = pixels;
         }
 
         public Color GetPixel(int x, int y) =>
@@ -63,7 +59,6 @@ namespace UnityEngine
         }
 
         public void Apply() { }
-        public void Apply(bool updateMipmaps, bool makeNoLongerReadable = false) { }
 
         /// <summary>Copies the given region of the active render texture (or the screen) into this texture at (destX, destY).</summary>
         public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps = true)
@@ -116,13 +111,6 @@ namespace UnityEngine
             return bytes;
         }
 
-        public static byte[] EncodeToPNG(this Texture2D tex)
-        {
-            using var ms = new MemoryStream();
-            new ImageWriter().WritePng(Rows(tex), tex.width, tex.height, StbImageWriteSharp.ColorComponents.RedGreenBlueAlpha, ms);
-            return ms.ToArray();
-        }
-
         public static byte[] EncodeToJPG(this Texture2D tex, int quality)
         {
             using var ms = new MemoryStream();
@@ -135,8 +123,6 @@ namespace UnityEngine
     /// <summary>A render target; it holds no pixels, only the colour a camera last cleared it to.</summary>
     public class RenderTexture : Texture
     {
-        public int depth;
-        public RenderTextureFormat format;
         internal Color32 m_Fill;
 
         public static RenderTexture active { get; set; }
@@ -144,7 +130,7 @@ namespace UnityEngine
         public RenderTexture(int width, int height, int depth) : this(width, height, depth, RenderTextureFormat.Default) { }
         public RenderTexture(int width, int height, int depth, RenderTextureFormat format)
         {
-            m_Width = width; m_Height = height; this.depth = depth; this.format = format;
+            m_Width = width; m_Height = height;
         }
 
         public static RenderTexture GetTemporary(int width, int height, int depthBuffer = 0, RenderTextureFormat format = RenderTextureFormat.Default) =>
