@@ -82,6 +82,7 @@ namespace Game.Tests
             Assert.True(model.localScale.x < 0.5f);
             Assert.True(RunUntil(() => model.localScale.x > 0.99f, 5));
             Assert.Null(Find("Canvas/LoadingScene"));
+            Assert.Null(Find("Canvas/MainPage"));
             Until("Canvas/GuideClick");
             Assert.Equal(1, PlayerPrefs.GetInt(PrefsTools.PlayerPrefs_Guide01Count));
             Assert.Equal(2, Find(Game + "/GroupProgress/GroupBgImage").GetComponentsInChildren<Transform>().Count(t => t.name.StartsWith("Item")));
@@ -273,6 +274,7 @@ namespace Game.Tests
             Click(Game + "/BackButton");
             AnswerAsked("showNativeDialog", "right");
             Gone(Game);
+            Until("Canvas/MainPage/Content/HomePage");
             Assert.Null(Find("ModeContainer/p01"));
             Assert.Empty(Requests("/saveColorProgress"));
             Assert.Empty(Uploads());

@@ -124,10 +124,10 @@ namespace Game.Tests
         [Fact]
         public void StartUpCountsToFullThenShowsTheMainPage() {
             LaunchToMain();
+            UIView first = Views.CurrentView;
             StartUpView startUp = Open<StartUpView>("Prefabs/StartUpView");
             Assert.InRange(startUp.m_oProgressBarSlider.value, 0.01f, 0.5f);
-            Assert.True(RunUntil(() => UnityEngine.Object.FindObjectsOfType<MainView>().Length == 2, 10));
-            Assert.True(Views.CurrentView is MainView main && main.Visibility);
+            Assert.True(RunUntil(() => Views.CurrentView is MainView main && main != first && main.Visibility, 10));
             Assert.InRange(startUp.m_oProgressBarSlider.value, 0.99f, 1f);
             Assert.Contains("100", startUp.m_oProgressBarText.text);
         }

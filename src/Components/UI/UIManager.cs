@@ -11,13 +11,16 @@ namespace Components.UI {
         public UIView MainView { get; set; }
 
         /// <summary>
-        /// Setting it shows that view.
+        /// Setting it shows that view and hides the one it replaces (Pop brings that one back).
         /// </summary>
         public UIView CurrentView {
             get {
                 return m_oCurrentView;
             }
             set {
+                if (m_oCurrentView != null && m_oCurrentView != value && !m_oCurrentView.IsDestroyed()) {
+                    m_oCurrentView.Hide();
+                }
                 m_oCurrentView = value;
                 if (value != null) {
                     value.Show();
