@@ -327,9 +327,10 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheBackKeyInTheGameAsksLikeTheBackButton() {
+        public void TheBackKeyInTheGameAsksLikeTheBackButtonAlsoWhileAGuideShows() {
             LaunchToMain();
-            Open("小猫", "p01");
+            TapPicture("小猫");
+            Until("Canvas/GuideClick");
             EngineHost.PressBack();
             Step(2);
             Assert.Contains("确定要退出贴纸吗？", NativeCalls("showNativeDialog").Single());

@@ -113,8 +113,11 @@ namespace Game.Tests
             Host.Phone.Answer("showNativeDialogCallback", "right");
             Step(3);
             Assert.False(EngineHost.QuitRequested);
+            Click("Canvas/MainPage/Tabs/Mine");
+            Until("Canvas/ReloadPage");
             EngineHost.PressBack();
             Step(3);
+            Assert.Equal(2, NativeCalls("showNativeDialog").Length);
             Host.Phone.Answer("showNativeDialogCallback", "left");
             Step(3);
             Assert.True(EngineHost.QuitRequested);

@@ -1,11 +1,12 @@
+using System.Reflection;
 using Components.Contexts;
 using UnityEngine;
 
 namespace Components.UI {
     /// <summary>
     /// The base of every view. A view is its GameObject: Show activates it, Hide deactivates it.
-    /// Android's back key goes to OnNativeBack of the view on top, the last active view among the
-    /// canvas's children.
+    /// Android's back key goes to OnNativeBack of the view on top that handles it: the last active view
+    /// among the canvas's children whose OnNativeBack is its own.
     /// </summary>
     public class UIView : MonoBehaviour {
         private static int s_iBackFrame = -1;
@@ -84,7 +85,7 @@ namespace Components.UI {
         }
 
         /// <summary>
-        /// Android's back key, when this view is on top. A plain view ignores it.
+        /// Android's back key, when this view is on top. A plain view does not handle it: it reaches the view beneath.
         /// </summary>
         protected virtual void OnNativeBack(ViewType viewType) {
         }
@@ -97,7 +98,7 @@ namespace Components.UI {
             for (int i = canvas.childCount - 1; i >= 0; i--) {
                 Transform child = canvas.GetChild(i);
                 UIView view = child.gameObject.activeSelf ? child.GetComponent<UIView>() : null;
-                if (view != null) {
+                if (view != null && view.GetType().GetMethod(nameof(OnNativeBack), BindingFlags.Instance | BindingFlags.NonPublic).DeclaringType != typeof(UIView)) {
                     return view;
                 }
             }
