@@ -259,6 +259,7 @@ public class ECSManager : Components.ECS.IECSManager, IDisposable
     public void AddAllItems()
     {
         m_iGroupNum = 0;
+        m_oResidueCount = 0;
         if(null != m_oGameData && m_oGameData.m_bIsBanner)
         {
             m_oGameData.m_oProgress = m_dProgressData.progress();

@@ -288,7 +288,10 @@ using System;
             if (m_oScroll.verticalNormalizedPosition <= 0.0001 && m_bIsLoading==false)
             {
                 Debug.Log("到达底部了");
-                m_iPage ++;
+                if (!m_bIsRequestError)
+                {
+                    m_iPage ++;
+                }
                 if (m_bIsNoData==false)
                 {
                     ShowBottomLoading();

@@ -403,7 +403,7 @@ public class MineView : UIView
         containerHeight = Mathf.Max(containerHeight, 852);   //全屏最低852 
         container.GetComponent<RectTransform>().sizeDelta = new Vector2(720, containerHeight);
         var page = m_index == 0 ? m_doingPage : m_FinishPage;
-        if (page == 1)
+        if (page == 2)
         {
             container.GetComponent<RectTransform>().anchoredPosition = new Vector3(0, 0, 0);
         }

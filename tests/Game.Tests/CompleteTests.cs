@@ -33,6 +33,13 @@ namespace Game.Tests
             }
             OpenP02();
             if (Find("Canvas/GuideClick") != null) Click("Canvas/GuideClick");
+            PlaceP02();
+        }
+
+        /// <summary>Taps p02's group and places its three parts, the ad part after a reward video, until the complete page shows and the progress is saved.</summary>
+        void PlaceP02()
+        {
+            int videos = NativeCalls("showRewardVideo").Length, saves = Requests("/saveColorProgress").Length;
             EngineHost.Tap(ScreenPoint("ModeContainer/p02/body"));
             Until(Game + "/BottomLeft/InventoryPanel/SlotPanel/body1");
             Step(60);
@@ -41,10 +48,10 @@ namespace Game.Tests
                 EngineHost.Drag(Until(Game + "/BottomLeft/InventoryPanel/SlotPanel/" + part), ScreenPoint("ModeContainer/p02/body/" + part));
                 Step(30);
             }
-            Assert.True(RunUntil(() => NativeCalls("showRewardVideo").Length == 1, 5));
+            Assert.True(RunUntil(() => NativeCalls("showRewardVideo").Length > videos, 5));
             Host.Phone.Answer("showRewardVideoCallback", "success");
             Until(Complete);
-            Assert.True(RunUntil(() => Requests("/saveColorProgress").Length == 1));
+            Assert.True(RunUntil(() => Requests("/saveColorProgress").Length > saves));
             Step(75);
         }
 
@@ -117,6 +124,22 @@ namespace Game.Tests
             EngineHost.Tap(ScreenPoint("ModeContainer/p02/body"));
             Until(Game + "/BottomLeft/InventoryPanel/SlotPanel/body3");
             Assert.Equal(3, Find(Game + "/BottomLeft/InventoryPanel/SlotPanel").GetComponentsInChildren<ItemSlotView>().Length);
+        }
+
+        [Fact]
+        public void AResetTriedAgainAfterAFailedUploadLetsThePictureBeFinishedAgain()
+        {
+            FinishP02();
+            Host.Server.Stop();
+            ClickAndAnswer(Complete + "/Reset", "showNativeDialog", "right");
+            RunUntil(() => false, 1);
+            Until(Complete);
+            Host.Server.Start();
+            ClickAndAnswer(Complete + "/Reset", "showNativeDialog", "right");
+            Gone(Complete);
+            Assert.True(RunUntil(() => Requests("/saveColorProgress").Length == 2));
+            Step(60);
+            PlaceP02();
         }
 
         [Fact]

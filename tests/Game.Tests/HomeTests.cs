@@ -107,7 +107,8 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void FailingLaterPageShowsTheFootersNetworkErrorState() {
+        public void FailingLaterPageShowsTheFootersNetworkErrorStateWhoseRetryAsksThatPageAgain()
+        {
             LaunchToMain();
             ItemsOnceLoaded();
             Host.Server.Stop();
@@ -117,6 +118,16 @@ namespace Game.Tests
             Assert.True(title.GetComponent<Button>().enabled);
             Assert.Null(Find(Home + "/LoadingMore/GameObject/IconImage"));
             Assert.Equal(10, Items().Length);
+            EngineHost.Drag(Until(Home + "/Scroll"), new Vector2(360, -1000));
+            Step(5);
+            DragListToTheBottom();
+            Step(5);
+            DragListToTheBottom();
+            RunUntil(() => false, 1);
+            Host.Server.Start();
+            Click(Home + "/LoadingMore/GameObject/TitleImage");
+            ItemsOnceLoaded(12);
+            Assert.All(Requests("/getPicDataList").Skip(1), r => Assert.Equal("2", r.Fields["pageId"]));
         }
 
         [Fact]

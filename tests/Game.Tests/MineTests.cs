@@ -105,7 +105,8 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheFinishedListPagesToo() {
+        public void TheFinishedListPagesTooAndAFreshFirstPageStandsAtTheTop()
+        {
             LaunchToMain();
             Save("1", Pids(1, 11));
             OpenMine();
@@ -114,6 +115,15 @@ namespace Game.Tests
             Assert.True(RunUntil(() => Items(Finish) == 10));
             EngineHost.Drag(Find(Finish), new Vector2(360, 2400));
             Assert.True(RunUntil(() => Items(Finish) == 11));
+            int asked = Requests("/getUserDataList").Length;
+            Click(Mine + "/Tabs/Doing");
+            Assert.True(RunUntil(() => Requests("/getUserDataList").Length == asked + 1));
+            Until("Canvas/ReloadPage");
+            Click(Mine + "/Tabs/Finish");
+            Assert.True(RunUntil(() => Requests("/getUserDataList").Length == asked + 2 && Items(Finish) == 10));
+            RunUntil(() => false, 1);
+            Assert.Equal(asked + 2, Requests("/getUserDataList").Length);
+            Assert.Equal(0, ((RectTransform)Find(Finish).transform).anchoredPosition.y);
         }
 
         [Fact]
