@@ -25,15 +25,27 @@ namespace Game.Tests
             return view;
         }
 
-        /// <summary>The titles of a list's cells in order, "-" for a section's space.</summary>
-        static string[] Cells(string content) {
+        /// <summary>The titles of a list's cells in order, "-" for a section's space; each cell stands on the screen
+        /// under the one before it.</summary>
+        static string[] Cells(string content)
+        {
             Transform t = Until(content).transform;
+            float fBottom = Screen.height;
+            foreach (RectTransform oCell in t)
+            {
+                float fTop = oCell.position.y + oCell.sizeDelta.y * (1 - oCell.pivot.y);
+                Assert.InRange(fTop, oCell.sizeDelta.y, fBottom);
+                Assert.InRange(oCell.position.x, 0f, Screen.width);
+                fBottom = fTop - oCell.sizeDelta.y;
+            }
             return Enumerable.Range(0, t.childCount).Select(i => t.GetChild(i).Find("Text")?.GetComponent<Text>().text ?? "-").ToArray();
         }
 
-        static void ClickCell(string content, string title) {
+        /// <summary>Taps the screen at the place of the cell with that title.</summary>
+        static void TapCell(string content, string title)
+        {
             Transform t = Until(content).transform;
-            EngineHost.Click(Enumerable.Range(0, t.childCount).Select(t.GetChild).First(c => c.Find("Text")?.GetComponent<Text>().text == title).gameObject);
+            EngineHost.Tap(Enumerable.Range(0, t.childCount).Select(t.GetChild).First(c => c.Find("Text")?.GetComponent<Text>().text == title).position);
             Step(3);
         }
 
@@ -47,15 +59,15 @@ namespace Game.Tests
             Assert.True(content.GetChild(0).Find("UnderLine").gameObject.activeSelf);
             Assert.False(content.GetChild(1).Find("UnderLine").gameObject.activeSelf);
 
-            ClickCell("Canvas/SettingView1/Content", "账号管理");
+            TapCell("Canvas/SettingView1/Content", "账号管理");
             Assert.Equal(new[] { "修改密码", "更多" }, Cells("Canvas/AccountManagerPage/Content"));
-            ClickCell("Canvas/AccountManagerPage/Content", "修改密码");
+            TapCell("Canvas/AccountManagerPage/Content", "修改密码");
             Assert.Equal(new[] { "UID", "账号", "新密码", "确认密码" }, Cells("Canvas/AccountPasswordPage/Content"));
             Assert.Equal(4, Find("Canvas/AccountPasswordPage/Content").GetComponentsInChildren<InputField>().Length);
             Click("Canvas/AccountPasswordPage/Back");
             Gone("Canvas/AccountPasswordPage");
 
-            ClickCell("Canvas/AccountManagerPage/Content", "更多");
+            TapCell("Canvas/AccountManagerPage/Content", "更多");
             Assert.Equal(new[] { "注销账号" }, Cells("Canvas/AccountMorePage/Content"));
             Click("Canvas/AccountMorePage/Back");
             Gone("Canvas/AccountMorePage");
@@ -102,10 +114,12 @@ namespace Game.Tests
             Assert.Equal(new[] { "显示banner", "关闭banner", "显示Video", "跳转Web", "分享", "保存图片", "弹窗广告", "-" },
                 Cells("Canvas/TestNativeView/Content"));
 
-            ClickCell("Canvas/TestNativeView/Content", "显示Video");
+            TapCell("Canvas/TestNativeView/Content", "显示Video");
             Assert.True(RunUntil(() => NativeCalls("showRewardVideo").Length == 1, 5));
+            Host.Phone.Answer("showRewardVideoCallback", "success");
+            Step(3);
 
-            ClickCell("Canvas/TestNativeView/Content", "保存图片");
+            TapCell("Canvas/TestNativeView/Content", "保存图片");
             string path = Path.Combine(Host.DataDir, "persistent", "screenshot", "TestNativeView.jpg");
             Assert.Equal(path, Newtonsoft.Json.Linq.JObject.Parse(NativeCalls("saveImage").Single())["path"].ToString().Replace('/', Path.DirectorySeparatorChar));
             Assert.True(File.Exists(path));
