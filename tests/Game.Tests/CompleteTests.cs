@@ -176,15 +176,11 @@ namespace Game.Tests
         public void SavingWithoutTheVideoSavesNothing() {
             FinishP02();
             Click(Complete + "/Picture");
-            var log = new StringWriter();
-            TextWriter console = Console.Out;
-            Console.SetOut(log);
-            try {
-                ClickAndAnswer(Shot + "/Save", "showRewardVideo", "fail");
-            } finally {
-                Console.SetOut(console);
-            }
-            Assert.Contains("视频显示失败", log.ToString());
+            ClickAndAnswer(Shot + "/Save", "showRewardVideo", "fail");
+            Transform canvas = Find("Canvas").transform;
+            Assert.Equal("视频显示失败", canvas.GetChild(canvas.childCount - 1).GetComponentInChildren<Text>().text);
+            Step(60);
+            Assert.DoesNotContain(canvas.GetComponentsInChildren<Text>(), t => t.text == "视频显示失败");
             Assert.Empty(NativeCalls("saveImage"));
         }
 
