@@ -14,15 +14,6 @@ namespace Game.Tests
         const string Game = "Canvas/GamePage", Complete = "Canvas/GamePage/CompletePage";
         const string Shot = "Canvas/ScreenshotPage", Review = "Canvas/GameReviewDialog";
 
-        /// <summary>Opens p02 (小狗) from the home list and waits for its model.</summary>
-        void OpenP02() {
-            Text title = null;
-            RunUntil(() => (title = Until("Canvas/MainPage/Content/HomePage").GetComponentsInChildren<Text>().FirstOrDefault(t => t.text == "小狗")) != null);
-            EngineHost.Click(title.transform.parent.gameObject);
-            Until("ModeContainer/p02");
-            Step(60);
-        }
-
         /// <summary>Launches, opens p02 and places its three parts, the ad part after a reward video; then the camera
         /// flies back to the model's view. With visitMine, the mine page is visited first (its lists load).</summary>
         void FinishP02(bool visitMine = false) {
@@ -31,8 +22,7 @@ namespace Game.Tests
                 Click("Canvas/MainPage/Tabs/Mine");
                 Click("Canvas/MainPage/Tabs/Home");
             }
-            OpenP02();
-            if (Find("Canvas/GuideClick") != null) Click("Canvas/GuideClick");
+            Open("小狗", "p02");
             PlaceP02();
         }
 
@@ -40,13 +30,10 @@ namespace Game.Tests
         void PlaceP02()
         {
             int videos = NativeCalls("showRewardVideo").Length, saves = Requests("/saveColorProgress").Length;
-            EngineHost.Tap(ScreenPoint("ModeContainer/p02/body"));
-            Until(Game + "/BottomLeft/InventoryPanel/SlotPanel/body1");
-            Step(60);
-            if (Find("Canvas/GuideMove") != null) Click("Canvas/GuideMove");
-            foreach (string part in new[] { "body2", "body3", "body1" }) {
-                EngineHost.Drag(Until(Game + "/BottomLeft/InventoryPanel/SlotPanel/" + part), ScreenPoint("ModeContainer/p02/body/" + part));
-                Step(30);
+            TapGroup("ModeContainer/p02/body");
+            foreach (string part in new[] { "body2", "body3", "body1" })
+            {
+                Place("p02", "body", part);
             }
             Assert.True(RunUntil(() => NativeCalls("showRewardVideo").Length > videos, 5));
             Host.Phone.Answer("showRewardVideoCallback", "success");
@@ -54,8 +41,6 @@ namespace Game.Tests
             Assert.True(RunUntil(() => Requests("/saveColorProgress").Length > saves));
             Step(75);
         }
-
-        static Vector2 ScreenPoint(string path) => Camera.main.WorldToScreenPoint(Until(path).transform.position);
 
         /// <summary>Clicks, waits for the call of the method that this makes to the phone, and answers it.</summary>
         void ClickAndAnswer(string path, string method, string result) {
@@ -85,7 +70,7 @@ namespace Game.Tests
             FinishP02();
             Click(Complete + "/Continue");
             Click(Review + "/Dialog/Close");
-            OpenP02();
+            TapPicture("小狗");
             Until(Complete);
             Assert.Null(Find(Complete + "/Success"));
             Click(Complete + "/Continue");
@@ -122,8 +107,8 @@ namespace Game.Tests
             Assert.True(RunUntil(() => Requests("/getUserDataList").Length > listLoads));
             Step(60);
             EngineHost.Tap(ScreenPoint("ModeContainer/p02/body"));
-            Until(Game + "/BottomLeft/InventoryPanel/SlotPanel/body3");
-            Assert.Equal(3, Find(Game + "/BottomLeft/InventoryPanel/SlotPanel").GetComponentsInChildren<ItemSlotView>().Length);
+            Until(Slots + "body3");
+            Assert.Equal(3, Find(Slots).GetComponentsInChildren<ItemSlotView>().Length);
         }
 
         [Fact]

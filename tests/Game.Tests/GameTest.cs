@@ -64,6 +64,54 @@ namespace Game.Tests
 
         protected static string Text(string path) => Until(path).GetComponent<Text>().text;
 
+        protected const string Slots = "Canvas/GamePage/BottomLeft/InventoryPanel/SlotPanel/";
+        protected const string HomeList = "Canvas/MainPage/Content/HomePage/Scroll/Scroller/Lists";
+
+        protected static CameraControl CameraControl => Camera.main.GetComponent<CameraControl>();
+
+        protected static Vector2 ScreenPoint(string path) => Camera.main.WorldToScreenPoint(Until(path).transform.position);
+
+        /// <summary>Taps the picture with that title in the home list (HomeView opens its game page).</summary>
+        protected static void TapPicture(string title)
+        {
+            Text text = null;
+            RunUntil(() => (text = Find(HomeList)?.GetComponentsInChildren<Text>()
+                .FirstOrDefault(t => t.text == title)) != null);
+            EngineHost.Click(text.transform.parent.gameObject);
+            Step();
+        }
+
+        /// <summary>Opens a picture and waits until its model has grown in; the click guide is closed.</summary>
+        protected static void Open(string title, string pid)
+        {
+            TapPicture(title);
+            Until("ModeContainer/" + pid);
+            Assert.True(RunUntil(() => (Find("ModeContainer/" + pid).transform.localScale - Vector3.one).magnitude < 0.01f, 5));
+            if (Find("Canvas/GuideClick") != null)
+            {
+                Click("Canvas/GuideClick");
+            }
+        }
+
+        /// <summary>Taps a group of the model and waits until the camera has flown to it; the move guide is closed.</summary>
+        protected static void TapGroup(string path)
+        {
+            EngineHost.Tap(ScreenPoint(path));
+            Assert.True(RunUntil(() => CameraControl.WorkStatus == WorkStatus.CHARTLET, 5));
+            Step(30);
+            if (Find("Canvas/GuideMove") != null)
+            {
+                Click("Canvas/GuideMove");
+            }
+        }
+
+        /// <summary>Drags a part's picture from its slot to the part's place on the model.</summary>
+        protected static void Place(string pid, string group, string part)
+        {
+            EngineHost.Drag(Until(Slots + part), ScreenPoint($"ModeContainer/{pid}/{group}/{part}"));
+            Step(10);
+        }
+
         /// <summary>The calls the phone received for a method, with their decoded params.</summary>
         protected string[] NativeCalls(string method) {
             lock (Host.Phone.Calls) return Host.Phone.Calls.Where(c => c.method == method).Select(c => c.param).ToArray();

@@ -10,43 +10,7 @@ namespace Game.Tests
     /// <summary>Issue E: the game page: open a picture, place the parts, save the progress.</summary>
     public class GameTests : GameTest
     {
-        const string Game = "Canvas/GamePage", Slots = Game + "/BottomLeft/InventoryPanel/SlotPanel/";
-        const string HomeList = "Canvas/MainPage/Content/HomePage/Scroll/Scroller/Lists";
-
-        static CameraControl CameraControl => Camera.main.GetComponent<CameraControl>();
-
-        /// <summary>Taps the picture with that title in the home list (HomeView opens its game page).</summary>
-        static void TapPicture(string title) {
-            Text text = null;
-            RunUntil(() => (text = Find(HomeList)?.GetComponentsInChildren<Text>()
-                .FirstOrDefault(t => t.text == title)) != null);
-            EngineHost.Click(text.transform.parent.gameObject);
-            Step();
-        }
-
-        /// <summary>Opens a picture and waits until its model has grown in; the click guide is closed.</summary>
-        static void Open(string title, string pid) {
-            TapPicture(title);
-            Until("ModeContainer/" + pid);
-            Assert.True(RunUntil(() => (Find("ModeContainer/" + pid).transform.localScale - Vector3.one).magnitude < 0.01f, 5));
-            if (Find("Canvas/GuideClick") != null) Click("Canvas/GuideClick");
-        }
-
-        static Vector2 ScreenPoint(string path) => Camera.main.WorldToScreenPoint(Until(path).transform.position);
-
-        /// <summary>Taps a group of the model and waits until the camera has flown to it; the move guide is closed.</summary>
-        static void TapGroup(string path) {
-            EngineHost.Tap(ScreenPoint(path));
-            Assert.True(RunUntil(() => CameraControl.WorkStatus == WorkStatus.CHARTLET, 5));
-            Step(30);
-            if (Find("Canvas/GuideMove") != null) Click("Canvas/GuideMove");
-        }
-
-        /// <summary>Drags a part's picture from its slot to the part's place on the model.</summary>
-        static void Place(string pid, string group, string part) {
-            EngineHost.Drag(Until(Slots + part), ScreenPoint($"ModeContainer/{pid}/{group}/{part}"));
-            Step(10);
-        }
+        const string Game = "Canvas/GamePage";
 
         /// <summary>The progress a picture of a list shows and the width of its icon (null while hidden).</summary>
         static (string progress, int? icon) OnTheList(string list, string title) {

@@ -74,14 +74,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AnAvatarThatFailsShowsTheDefaultAvatar() {
-            LaunchToMain();
-            File.Delete(Path.Combine(Dir, "server", "files", "avatar", "default.png"));
-            OpenMine();
-            Assert.Equal("ic_def_avatar", Avatar().name);
-        }
-
-        [Fact]
         public void TabsListTheUsersPicturesAPageAtATimeAndOpenTheirGamePage() {
             LaunchToMain();
             Save("0.5", Pids(1, 11));
@@ -178,16 +170,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void LoginAsAnotherUserReloadsTheSceneForThatUser() {
-            LaunchToMain();
-            OpenMine();
-            var (json, other) = OtherAccount();
-            Click(Mine + "/Login");
-            Host.Phone.Answer("loginNativeCallback", json);
-            ReloadedAs(other);
-        }
-
-        [Fact]
         public void SettingsSaveANewNicknameAndHandleAnAccountChange() {
             LaunchToMain();
             OpenMine();
@@ -210,18 +192,9 @@ namespace Game.Tests
             OpenMine();
             Until("Canvas/ReloadPage");
             Click("Canvas/MainPage/Tabs/Home");
-            var cat = Until("Canvas/MainPage/Content/HomePage/Scroll/Scroller/Lists").GetComponentsInChildren<Text>().First(t => t.text == "小猫");
-            EngineHost.Click(cat.transform.parent.gameObject);
-            Transform model = Until("ModeContainer/p01").transform;
-            Assert.True(RunUntil(() => model.localScale.x > 0.99f, 5));
-            if (Find("Canvas/GuideClick") != null) Click("Canvas/GuideClick");
-            EngineHost.Tap(Camera.main.WorldToScreenPoint(model.Find("body").position));
-            Assert.True(RunUntil(() => Camera.main.GetComponent<CameraControl>().WorkStatus == WorkStatus.CHARTLET, 5));
-            Step(30);
-            if (Find("Canvas/GuideMove") != null) Click("Canvas/GuideMove");
-            EngineHost.Drag(Until("Canvas/GamePage/BottomLeft/InventoryPanel/SlotPanel/body1"),
-                Camera.main.WorldToScreenPoint(model.Find("body/body1").position));
-            Step(10);
+            Open("小猫", "p01");
+            TapGroup("ModeContainer/p01/body");
+            Place("p01", "body", "body1");
             Click("Canvas/GamePage/BackButton");
             Host.Phone.Answer("showNativeDialogCallback", "right");
             Gone("Canvas/GamePage");

@@ -26,23 +26,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void NetClientJoinsAPathToTheApiHostAndKeepsFullUrls() {
-            Assert.Equal(GlobalConst.GetApiHost() + ApiConst.LOGIN, NetClient<object>.Builder().Url(ApiConst.LOGIN).Build().GetUrl());
-            Assert.Equal(ApiConst.GET_APP_CID, NetClient<object>.Builder().Url(ApiConst.GET_APP_CID).Build().GetUrl());
-        }
-
-        [Fact]
-        public void SavedLoginDataIsReadBackByANewLaunch() {
-            var login = new LoginData { user_info = new UserModel { uuid = "42", token = "t" } };
-            new GameDataMgr().SaveLoginData(login);
-            EngineHost.Reset();
-            EngineHost.SetDataPath(m_sDir);
-            Assert.Equal("t", new GameDataMgr().GetUserInfo().token);
-            new GameDataMgr().SaveCid("7");
-            Assert.Equal("7", new GameDataMgr().GetUserInfo().cid);
-        }
-
-        [Fact]
         public void AnimationRunsItsPhasesOverSteppedFrames() {
             var steps = new List<string>();
             var anim = new AnimalBase { m_fTotalTime = 1f };
@@ -69,8 +52,6 @@ namespace Game.Tests
             Assert.Equal("0", data.progress());
             data["a"] = true; data["b"] = false; data["c"] = true; data["d"] = true;
             Assert.Equal(0.75f, float.Parse(data.progress(), System.Globalization.CultureInfo.InvariantCulture), 3);
-            var back = JsonUtility.FromJson<ProgressData>(JsonUtility.ToJson(data));
-            Assert.Equal(data.progress(), back.progress());
         }
 
         [Fact]

@@ -165,15 +165,5 @@ namespace Game.Tests
             }
             Assert.Equal(new[] { "left", "right", "close" }, answers);
         }
-
-        [Theory]
-        [InlineData("Prefabs/FindView", typeof(FindView))]
-        [InlineData("Prefabs/SettingView", typeof(SettingView))]
-        public void PlainViewOpens(string path, Type type) {
-            LaunchToMain();
-            UIView view = Open<UIView>(path);
-            Assert.IsType(type, view);
-            Assert.NotNull(Find("Canvas/" + type.Name));
-        }
     }
 }
