@@ -9,7 +9,7 @@ namespace Components.Contexts {
     /// and the switches the whole game reads.
     /// </summary>
     public class ApplicationContext : IDisposable {
-        private static ApplicationContext s_oInstance;
+        private static ApplicationContext mInstance;
 
         /// <summary>
         /// Created when read while null: App clears it before it reloads the scene, and the reloaded
@@ -17,13 +17,13 @@ namespace Components.Contexts {
         /// </summary>
         public static ApplicationContext Instance {
             get {
-                if (s_oInstance == null) {
-                    s_oInstance = new ApplicationContext();
+                if (mInstance == null) {
+                    mInstance = new ApplicationContext();
                 }
-                return s_oInstance;
+                return mInstance;
             }
             set {
-                s_oInstance = value;
+                mInstance = value;
             }
         }
 
@@ -47,17 +47,17 @@ namespace Components.Contexts {
         /// </summary>
         public static string m_sRenderObj = "RenderObj";
 
-        private static Transform s_oTrailParticle;
-        private static Transform s_oChartletParticle;
-        private static Transform s_oCompleteParticle;
+        private static Transform m_oTrailParticleCache;
+        private static Transform m_oChartletParticleCache;
+        private static Transform m_oCompleteParticleCache;
 
         /// <summary>
         /// The start scene's particle objects, found by name when first used after each scene load
         /// (they must be active then) and kept while they are hidden.
         /// </summary>
-        public static Transform m_oTrailParticle => Find(ref s_oTrailParticle, "TrailParticle");
-        public static Transform m_oChartletParticle => Find(ref s_oChartletParticle, "ChartletParticle");
-        public static Transform m_oCompleteParticle => Find(ref s_oCompleteParticle, "CompleteParticle");
+        public static Transform m_oTrailParticle => Find(ref m_oTrailParticleCache, "TrailParticle");
+        public static Transform m_oChartletParticle => Find(ref m_oChartletParticleCache, "ChartletParticle");
+        public static Transform m_oCompleteParticle => Find(ref m_oCompleteParticleCache, "CompleteParticle");
 
         private readonly ServiceContainer m_oContainer = new ServiceContainer();
 

@@ -11,8 +11,8 @@ namespace Components.Execution {
     /// the main thread (RunAsync is called from constructors, where no object may be created).
     /// </summary>
     public static class Executors {
-        private static SynchronizationContext s_oMainContext;
-        private static ExecutorsRunner s_oRunner;
+        private static SynchronizationContext m_oMainContext;
+        private static ExecutorsRunner m_oRunner;
 
         /// <summary>
         /// Runs the action on a worker thread of its own, so that a wait for the main loop in it holds
@@ -29,7 +29,7 @@ namespace Components.Execution {
         /// </summary>
         public static void RunOnMainThread(Action action, bool wait = false) {
             TakeMainContext();
-            SynchronizationContext context = s_oMainContext;
+            SynchronizationContext context = m_oMainContext;
             if (context == null) {
                 throw new InvalidOperationException("No main loop is known yet.");
             }
@@ -58,18 +58,18 @@ namespace Components.Execution {
         /// </summary>
         public static void RunOnCoroutineNoReturn(IEnumerator routine) {
             TakeMainContext();
-            if (s_oRunner == null) {
+            if (m_oRunner == null) {
                 GameObject obj = new GameObject("~Executors");
                 obj.hideFlags = HideFlags.HideInHierarchy | HideFlags.NotEditable | HideFlags.DontSave;
                 UnityEngine.Object.DontDestroyOnLoad(obj);
-                s_oRunner = obj.AddComponent<ExecutorsRunner>();
+                m_oRunner = obj.AddComponent<ExecutorsRunner>();
             }
-            s_oRunner.StartCoroutine(routine);
+            m_oRunner.StartCoroutine(routine);
         }
 
         private static void TakeMainContext() {
             if (SynchronizationContext.Current != null) {
-                s_oMainContext = SynchronizationContext.Current;
+                m_oMainContext = SynchronizationContext.Current;
             }
         }
     }

@@ -5,7 +5,7 @@ namespace Components.UI {
     /// Keeps the main view, the current view and a stack of views to return to.
     /// </summary>
     public class UIManager {
-        private readonly Stack<UIView> m_sViews = new Stack<UIView>();
+        private readonly Stack<UIView> m_oViews = new Stack<UIView>();
         private UIView m_oCurrentView;
 
         public UIView MainView { get; set; }
@@ -29,14 +29,14 @@ namespace Components.UI {
         }
 
         public void Push(UIView view) {
-            m_sViews.Push(view);
+            m_oViews.Push(view);
         }
 
         /// <summary>
         /// The last pushed view, or the main view when none is left.
         /// </summary>
         public UIView Pop() {
-            return m_sViews.Count > 0 ? m_sViews.Pop() : MainView;
+            return m_oViews.Count > 0 ? m_oViews.Pop() : MainView;
         }
     }
 }

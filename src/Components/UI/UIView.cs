@@ -9,7 +9,7 @@ namespace Components.UI {
     /// among the canvas's children whose OnNativeBack is its own.
     /// </summary>
     public class UIView : MonoBehaviour {
-        private static int s_iBackFrame = -1;
+        private static int m_iBackFrame = -1;
         private bool m_bIsDestroyed;
 
         public GameObject Owner => gameObject;
@@ -48,10 +48,10 @@ namespace Components.UI {
         /// The first view updated in a frame of a back key press hands it to the view on top, once.
         /// </summary>
         protected void Update() {
-            if (!Input.GetKeyDown(KeyCode.Escape) || s_iBackFrame == Time.frameCount) {
+            if (!Input.GetKeyDown(KeyCode.Escape) || m_iBackFrame == Time.frameCount) {
                 return;
             }
-            s_iBackFrame = Time.frameCount;
+            m_iBackFrame = Time.frameCount;
             UIView top = TopView();
             if (top != null) {
                 top.OnNativeBack(ViewType.Normal);
