@@ -23,7 +23,8 @@ namespace Server
     /// <summary>
     /// Serves every host of the game on one loopback port, told apart by path: the game API (/color/color/...),
     /// the attribution API (/sa/adm/api/attribution/...), the log endpoint (/logstores/...), Qiniu-style uploads
-    /// (/putb64/...) and, for any other GET, the file store below CdnUrl. State lives in files under the data folder.
+    /// (/putb64/...) and, for any other GET, the file store below CdnUrl. State lives in files under the data folder:
+    /// users with their progress, and the upload tokens issued at login (an upload needs one of them).
     /// </summary>
     public sealed class GameServer
     {
@@ -36,6 +37,7 @@ namespace Server
         readonly object m_Lock = new object();
         readonly List<ReceivedRequest> m_Requests = new List<ReceivedRequest>();
         readonly Dictionary<string, User> m_Users; // by token
+        readonly HashSet<string> m_hsUploadTokens;
         HttpListener m_Listener;
 
         public int Port { get; private set; }
@@ -47,11 +49,18 @@ namespace Server
         {
             m_Dir = dataDir;
             m_Files = Path.Combine(dataDir, "files");
-            if (!File.Exists(Path.Combine(dataDir, "pictures.json"))) SampleData.Write(dataDir, m_Files);
+            if (!File.Exists(Path.Combine(dataDir, "pictures.json")) || !File.Exists(Path.Combine(dataDir, "cids.json")))
+            {
+                SampleData.Write(dataDir, m_Files);
+            }
             var users = Path.Combine(dataDir, "users.json");
             m_Users = File.Exists(users)
                 ? JsonSerializer.Deserialize<List<User>>(File.ReadAllText(users), Json).ToDictionary(u => u.token)
                 : new Dictionary<string, User>();
+            var tokens = Path.Combine(dataDir, "upload_tokens.json");
+            m_hsUploadTokens = File.Exists(tokens)
+                ? JsonSerializer.Deserialize<HashSet<string>>(File.ReadAllText(tokens), Json)
+                : new HashSet<string>();
         }
 
         /// <summary>Listens on a free port the first time, on the same port after a Stop.</summary>
@@ -93,7 +102,7 @@ namespace Server
             lock (m_Requests) m_Requests.Add(new ReceivedRequest { Method = req.HttpMethod, Path = path, Fields = fields, Body = body });
 
             (int status, byte[] bytes) answer;
-            try { answer = Route(req.HttpMethod, path, fields, body); } catch (Exception e) { answer = Fail(500, e.Message); }
+            try { answer = Route(req.HttpMethod, path, fields, body, req.Headers["Authorization"]); } catch (Exception e) { answer = Fail(500, e.Message); }
             ctx.Response.StatusCode = answer.status;
             ctx.Response.ContentType = answer.bytes.Length > 0 && answer.bytes[0] == '{' ? "application/json; charset=utf-8" : "application/octet-stream";
             ctx.Response.OutputStream.Write(answer.bytes);
@@ -108,7 +117,7 @@ namespace Server
             }
         }
 
-        (int, byte[]) Route(string method, string path, Dictionary<string, string> f, string body)
+        (int, byte[]) Route(string method, string path, Dictionary<string, string> f, string body, string auth)
         {
             switch (path) {
                 case "/color/color/login": return Login(f);
@@ -116,20 +125,24 @@ namespace Server
                 case "/color/color/getPicDataList": return PicList(f);
                 case "/color/color/getUserDataList": return UserList(f);
                 case "/color/color/saveColorProgress": return SaveProgress(f);
-                case "/sa/adm/api/attribution/getAppCid": return Ok(new JsonObject { ["cid"] = "100" });
+                case "/sa/adm/api/attribution/getAppCid": return Ok(new JsonObject { ["cid"] = Cid(f) });
                 case "/sa/adm/api/attribution/submitTask": return Ok(new JsonObject());
                 case "/logstores/nginx-ingress/track": return (200, new byte[0]);
             }
-            if (method == "POST" && path.StartsWith("/putb64/")) return Upload(path, body);
+            if (method == "POST" && path.StartsWith("/putb64/")) return Upload(path, body, auth);
             var file = Path.Combine(m_Files, path.TrimStart('/'));
             if (method == "GET" && File.Exists(file)) return (200, File.ReadAllBytes(file));
             return (404, new byte[0]);
         }
 
-        /// <summary>login_type 1: a new visitor; 999 with a known token: that user; anything else fails (401).</summary>
+        /// <summary>
+        /// login_type 1: a new visitor; 999 with a known token: that user; anything else fails (401). Each login issues
+        /// a new upload token, kept so that uploads with it (from this launch or a later one) are accepted.
+        /// </summary>
         (int, byte[]) Login(Dictionary<string, string> f)
         {
             User user;
+            string uploadToken;
             bool isNew = f.GetValueOrDefault("login_type") == "1";
             lock (m_Lock) {
                 if (isNew) {
@@ -141,10 +154,13 @@ namespace Server
                 } else if (f.GetValueOrDefault("login_type") != "999" || !m_Users.TryGetValue(f.GetValueOrDefault("token") ?? "", out user)) {
                     return Fail(401, "invalid token");
                 }
+                uploadToken = "standin-ak:" + Guid.NewGuid().ToString("N") + ":standin-policy";
+                m_hsUploadTokens.Add(uploadToken);
+                File.WriteAllText(Path.Combine(m_Dir, "upload_tokens.json"), JsonSerializer.Serialize(m_hsUploadTokens, Json));
             }
             return Ok(new JsonObject {
                 ["base_info"] = new JsonObject { ["qiniu_domain"] = CdnUrl, ["h5_domain"] = "http://h5.example/" },
-                ["qiniu_token"] = new JsonObject { ["token"] = "standin-ak:standin-sign:standin-policy", ["expired"] = "4102444800" },
+                ["qiniu_token"] = new JsonObject { ["token"] = uploadToken, ["expired"] = "4102444800" },
                 ["user_info"] = new JsonObject {
                     ["token"] = user.token, ["uuid"] = user.uuid, ["gold"] = "0", ["avatar"] = CdnUrl + "avatar/default.png",
                     ["nickname"] = user.nickname, ["visitor"] = 1, ["account"] = "", ["extra_data"] = "",
@@ -193,10 +209,18 @@ namespace Server
 
         /// <summary>
         /// Qiniu putb64: /putb64/&lt;size&gt;/key/&lt;url-safe base64 key&gt;; the body url-safe base64, url-encoded as
-        /// UnityWebRequest.Post(url, string) sends it.
+        /// UnityWebRequest.Post(url, string) sends it; "Authorization: UpToken &lt;token&gt;" with a token issued at login,
+        /// else 401.
         /// </summary>
-        (int, byte[]) Upload(string path, string body)
+        (int, byte[]) Upload(string path, string body, string auth)
         {
+            lock (m_Lock)
+            {
+                if (auth == null || !auth.StartsWith("UpToken ") || !m_hsUploadTokens.Contains(auth.Substring(8)))
+                {
+                    return Fail(401, "bad token");
+                }
+            }
             int at = path.IndexOf("/key/");
             if (at < 0) return Fail(400, "no key");
             var key = Encoding.UTF8.GetString(FromBase64(path.Substring(at + 5)));
@@ -210,6 +234,14 @@ namespace Server
         {
             s = s.Replace('-', '+').Replace('_', '/');
             return Convert.FromBase64String(s.PadRight(s.Length + (4 - s.Length % 4) % 4, '='));
+        }
+
+        /// <summary>The cid that the sample data's table gives the request's channel; "0" when it has none.</summary>
+        string Cid(Dictionary<string, string> f)
+        {
+            var cids = JsonNode.Parse(File.ReadAllText(Path.Combine(m_Dir, "cids.json"))).AsObject();
+            var channel = f.GetValueOrDefault("channel") ?? "";
+            return cids.TryGetPropertyValue(channel, out var cid) && cid != null ? (string)cid : "0";
         }
 
         User Caller(Dictionary<string, string> f) => m_Users.GetValueOrDefault(f.GetValueOrDefault("token") ?? "");

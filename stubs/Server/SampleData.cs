@@ -11,7 +11,8 @@ namespace Server
 {
     /// <summary>
     /// A dozen pictures (p01..p12: two pages), three banners (h5, pic, join_qq_group), blank PNG icons (none for
-    /// p10, which shows the placeholder), an avatar, and model bundles for p01 (2 groups), p02 (1) and p03 (3) only.
+    /// p10, which shows the placeholder), an avatar, model bundles for p01 (2 groups), p02 (1) and p03 (3) only, and the
+    /// attribution table: the cid of each channel (the Player's channel "player" is attributed to cid "100").
     /// </summary>
     static class SampleData
     {
@@ -45,6 +46,8 @@ namespace Server
             Put(files, "avatar/default.png", Png(200, 200, 240));
             File.WriteAllText(Path.Combine(dir, "banners.json"), banners.ToJsonString(GameServer.Json));
             File.WriteAllText(Path.Combine(dir, "pictures.json"), pictures.ToJsonString(GameServer.Json));
+            var cids = new JsonObject { ["player"] = "100" };
+            File.WriteAllText(Path.Combine(dir, "cids.json"), cids.ToJsonString(GameServer.Json));
         }
 
         static JsonObject Banner(string action, int n, JsonObject extra) =>
