@@ -49,10 +49,7 @@ namespace Server
         {
             m_Dir = dataDir;
             m_Files = Path.Combine(dataDir, "files");
-            if (!File.Exists(Path.Combine(dataDir, "pictures.json")) || !File.Exists(Path.Combine(dataDir, "cids.json")))
-            {
-                SampleData.Write(dataDir, m_Files);
-            }
+            if (!File.Exists(Path.Combine(dataDir, "pictures.json"))) SampleData.Write(dataDir, m_Files);
             var users = Path.Combine(dataDir, "users.json");
             m_Users = File.Exists(users)
                 ? JsonSerializer.Deserialize<List<User>>(File.ReadAllText(users), Json).ToDictionary(u => u.token)
