@@ -1,5 +1,5 @@
 // Stands in for the Turbocharged scroll list package: the item component and the lists over a ScrollRect, with the
-// constructors that the game's components call (nothing in the game gives a list data, so they hold only what they are built with).
+// constructors that the game's components call (nothing in the game gives a list data or reads one back, so they keep nothing).
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -8,32 +8,23 @@ public class ScrollListItem : MonoBehaviour
 {
 }
 
-/// <summary>A list of item prefabs in a ScrollRect's content; the layout is the game's settings object.</summary>
-public abstract class ScrollList
+public class VerticalScrollList
 {
-    protected readonly ScrollRect scrollRect;
-    protected readonly GameObject itemPrefab;
-    protected readonly object layout;
-
-    protected ScrollList(ScrollRect scrollRect, GameObject itemPrefab, object layout)
+    public VerticalScrollList(ScrollRect scrollRect, GameObject itemPrefab, object layout)
     {
-        this.scrollRect = scrollRect;
-        this.itemPrefab = itemPrefab;
-        this.layout = layout;
     }
 }
 
-public class VerticalScrollList : ScrollList
+public class HorizontalScrollList
 {
-    public VerticalScrollList(ScrollRect scrollRect, GameObject itemPrefab, object layout) : base(scrollRect, itemPrefab, layout) { }
+    public HorizontalScrollList(ScrollRect scrollRect, GameObject itemPrefab, object layout)
+    {
+    }
 }
 
-public class HorizontalScrollList : ScrollList
+public class GridScrollList
 {
-    public HorizontalScrollList(ScrollRect scrollRect, GameObject itemPrefab, object layout) : base(scrollRect, itemPrefab, layout) { }
-}
-
-public class GridScrollList : ScrollList
-{
-    public GridScrollList(ScrollRect scrollRect, GameObject itemPrefab, object layout) : base(scrollRect, itemPrefab, layout) { }
+    public GridScrollList(ScrollRect scrollRect, GameObject itemPrefab, object layout)
+    {
+    }
 }

@@ -5,9 +5,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class YieldInstruction { }
-
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal MonoBehaviour m_Owner;
         internal IEnumerator m_Routine;
@@ -20,14 +18,14 @@ namespace UnityEngine
     }
 
     /// <summary>Waits the given seconds of game time.</summary>
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal float m_Seconds;
         public WaitForSeconds(float seconds) { m_Seconds = seconds; }
     }
 
     /// <summary>Resumes at the end of the frame, after LateUpdate.</summary>
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
+    public sealed class WaitForEndOfFrame { }
 
     /// <summary>Keeps the coroutine waiting while keepWaiting is true.</summary>
     public abstract class CustomYieldInstruction : IEnumerator
@@ -55,12 +53,10 @@ namespace UnityEngine
                 return wait;
             }
         }
-
-        public override void Reset() => m_Until = -1;
     }
 
     /// <summary>An operation that completes by itself (from any thread); a coroutine yielding it resumes once isDone.</summary>
-    public class AsyncOperation : YieldInstruction
+    public class AsyncOperation
     {
         volatile bool m_IsDone;
 

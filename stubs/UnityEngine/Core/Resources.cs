@@ -37,7 +37,7 @@ namespace UnityEngine
                 if (tex != null) return Cached(b + ".png", name, () => Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f)), "#sprite");
             }
             if (any || t == typeof(Material))
-                return Cached(b + ".mat", name, () => new Material(Shader.Find("Standard")));
+                return Cached(b + ".mat", name, () => new Material());
             return null;
         }
 

@@ -9,7 +9,7 @@ namespace UnityEngine.UI
     /// </summary>
     public class GridLayoutGroup : UIBehaviour
     {
-        public enum Constraint { Flexible = 0, FixedColumnCount = 1, FixedRowCount = 2 }
+        public enum Constraint { Flexible = 0, FixedColumnCount = 1 }
 
         public RectOffset padding = new RectOffset();
         public Vector2 cellSize = new Vector2(100, 100);

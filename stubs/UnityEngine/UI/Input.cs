@@ -163,7 +163,6 @@ namespace UnityEngine
             }
             if (!d.dragging) return;
             if (d.pointerPress != d.pointerDrag) {
-                ExecuteEvents.Execute<IPointerUpHandler>(d.pointerPress, h => h.OnPointerUp(d));
                 d.eligibleForClick = false;
                 d.pointerPress = null;
             }
@@ -174,7 +173,6 @@ namespace UnityEngine
         {
             PointerEventData d = s_Data;
             GameObject over = target != null ? target : HitTest(pos);
-            ExecuteEvents.Execute<IPointerUpHandler>(d.pointerPress, h => h.OnPointerUp(d));
             GameObject click = ExecuteEvents.GetEventHandler<IPointerClickHandler>(over);
             if (click != null && d.pointerPress == click && d.eligibleForClick)
                 ExecuteEvents.Execute<IPointerClickHandler>(click, h => h.OnPointerClick(d));
@@ -215,8 +213,6 @@ namespace UnityEngine
         {
             GameObject go = t.gameObject;
             if (!go.activeSelf) return;
-            CanvasGroup group = go.GetComponent<CanvasGroup>();
-            if (group != null && group.enabled && !group.blocksRaycasts) return;
             var rt = t as RectTransform;
             RectMask2D mask = go.GetComponent<RectMask2D>();
             if (rt != null && mask != null && mask.enabled) {

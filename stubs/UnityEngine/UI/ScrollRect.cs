@@ -15,7 +15,7 @@ namespace UnityEngine
 namespace UnityEngine.UI
 {
     /// <summary>
-    /// Drags move the content on the enabled axes, clamped so that it covers the view (viewport, or this object's rect);
+    /// Drags move the content on the enabled axes, clamped so that it covers the view (this object's rect);
     /// no inertia. A change of the content's place or size fires onValueChanged in LateUpdate. Normalized positions:
     /// 0 is the left/bottom end, 1 the right/top end.
     /// </summary>
@@ -24,7 +24,6 @@ namespace UnityEngine.UI
         [Serializable] public class ScrollRectEvent : UnityEvent<Vector2> { }
 
         public RectTransform content;
-        public RectTransform viewport;
         public bool horizontal = true;
         public bool vertical = true;
         public bool inertia = true;
@@ -72,7 +71,7 @@ namespace UnityEngine.UI
         /// <summary>Screen bounds of the content (grown to the view's size about its pivot when smaller) and of the view.</summary>
         void Bounds(out Vector2 cMin, out Vector2 cMax, out Vector2 vMin, out Vector2 vMax)
         {
-            UIRect.Screen(viewport != null ? viewport : (RectTransform)transform, out vMin, out vMax);
+            UIRect.Screen((RectTransform)transform, out vMin, out vMax);
             UIRect.Screen(content, out cMin, out cMax);
             for (int i = 0; i < 2; i++) {
                 float excess = (vMax[i] - vMin[i]) - (cMax[i] - cMin[i]);

@@ -1,4 +1,4 @@
-// Part of the engine stand-in: UI controls (Selectable, Button, Toggle, ToggleGroup, Slider, InputField).
+// Part of the engine stand-in: UI controls (Button, Toggle, ToggleGroup, Slider, InputField).
 using System;
 using System.Collections.Generic;
 using UnityEngine.Events;
@@ -6,23 +6,7 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public class Selectable : UIBehaviour
-    {
-        public bool interactable = true;
-
-        /// <summary>Interactable, and no enabled CanvasGroup above says otherwise.</summary>
-        public virtual bool IsInteractable()
-        {
-            if (!interactable) return false;
-            for (Transform t = transform; t != null; t = t.parent) {
-                CanvasGroup g = t.GetComponent<CanvasGroup>();
-                if (g != null && g.enabled && !g.interactable) return false;
-            }
-            return true;
-        }
-    }
-
-    public class Button : Selectable, IPointerClickHandler
+    public class Button : UIBehaviour, IPointerClickHandler
     {
         [Serializable] public class ButtonClickedEvent : UnityEvent { }
 
@@ -31,11 +15,11 @@ namespace UnityEngine.UI
 
         public virtual void OnPointerClick(PointerEventData eventData)
         {
-            if (IsActive() && IsInteractable()) onClick.Invoke();
+            if (IsActive()) onClick.Invoke();
         }
     }
 
-    public class Toggle : Selectable, IPointerClickHandler
+    public class Toggle : UIBehaviour, IPointerClickHandler
     {
         [Serializable] public class ToggleEvent : UnityEvent<bool> { }
 
@@ -44,14 +28,14 @@ namespace UnityEngine.UI
         [SerializeField] ToggleEvent m_OnValueChanged = new ToggleEvent();
         public ToggleEvent onValueChanged { get => m_OnValueChanged ??= new ToggleEvent(); set => m_OnValueChanged = value; }
 
-        /// <summary>A change fires onValueChanged; in a group that allows no switch-off the last toggle on stays on.</summary>
+        /// <summary>A change fires onValueChanged; in a group the last toggle on stays on.</summary>
         public bool isOn
         {
             get => m_IsOn;
             set {
                 if (m_IsOn == value) return;
                 m_IsOn = value;
-                if (group != null && group.isActiveAndEnabled && IsActive() && (m_IsOn || (!group.AnyTogglesOn() && !group.allowSwitchOff))) {
+                if (group != null && group.isActiveAndEnabled && IsActive() && (m_IsOn || !group.AnyTogglesOn())) {
                     m_IsOn = true;
                     group.NotifyToggleOn(this);
                 }
@@ -61,14 +45,12 @@ namespace UnityEngine.UI
 
         public virtual void OnPointerClick(PointerEventData eventData)
         {
-            if (IsActive() && IsInteractable()) isOn = !isOn;
+            if (IsActive()) isOn = !isOn;
         }
     }
 
     public class ToggleGroup : UIBehaviour
     {
-        public bool allowSwitchOff;
-
         List<Toggle> Toggles()
         {
             var list = new List<Toggle>();
@@ -83,25 +65,23 @@ namespace UnityEngine.UI
             foreach (Toggle t in Toggles()) if (t != toggle) t.isOn = false;
         }
 
-        /// <summary>One toggle on when switch-off is not allowed, and never more than one.</summary>
+        /// <summary>One toggle on, and never more than one.</summary>
         protected override void Start()
         {
             List<Toggle> toggles = Toggles();
-            if (!allowSwitchOff && toggles.Count > 0 && !AnyTogglesOn()) toggles[0].isOn = true;
+            if (toggles.Count > 0 && !AnyTogglesOn()) toggles[0].isOn = true;
             Toggle first = toggles.Find(t => t.isOn);
             foreach (Toggle t in toggles) if (t != first) t.isOn = false;
         }
     }
 
-    public class Slider : Selectable
+    public class Slider : UIBehaviour
     {
-        public float minValue;
-        public float maxValue = 1f;
         [SerializeField] float m_Value;
-        public float value { get => m_Value; set => m_Value = Mathf.Clamp(value, minValue, maxValue); }
+        public float value { get => m_Value; set => m_Value = Mathf.Clamp01(value); }
     }
 
-    public class InputField : Selectable
+    public class InputField : UIBehaviour
     {
     }
 }

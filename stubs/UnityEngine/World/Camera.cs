@@ -3,7 +3,7 @@ using System;
 
 namespace UnityEngine
 {
-    public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
+    public enum CameraClearFlags { Skybox = 1, SolidColor = 2 }
     public enum CameraType { Game = 1, Preview = 4 }
     [Flags] public enum DepthTextureMode { None = 0, Depth = 1 }
 
@@ -42,8 +42,7 @@ namespace UnityEngine
         /// <summary>Renders nothing; a target texture is left cleared to the background colour.</summary>
         public void Render()
         {
-            if (targetTexture != null && clearFlags != CameraClearFlags.Depth && clearFlags != CameraClearFlags.Nothing)
-                targetTexture.m_Fill = backgroundColor;
+            if (targetTexture != null) targetTexture.m_Fill = backgroundColor;
         }
         public void RenderDontRestore() => Render();
 

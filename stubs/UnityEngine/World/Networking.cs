@@ -151,8 +151,6 @@ namespace UnityEngine.Networking
         public void Dispose()
         {
             Abort();
-            downloadHandler?.Dispose();
-            uploadHandler?.Dispose();
         }
     }
 
@@ -161,14 +159,13 @@ namespace UnityEngine.Networking
         internal UnityWebRequestAsyncOperation(UnityWebRequest request) { }
     }
 
-    public abstract class DownloadHandler : IDisposable
+    public abstract class DownloadHandler
     {
         internal volatile byte[] m_Data;
 
         public byte[] data => m_Data;
         /// <summary>The body as UTF-8 text ("" when there is none).</summary>
         public string text => m_Data == null || m_Data.Length == 0 ? "" : Encoding.UTF8.GetString(m_Data);
-        public virtual void Dispose() { }
     }
 
     public class DownloadHandlerBuffer : DownloadHandler { }
@@ -191,12 +188,11 @@ namespace UnityEngine.Networking
         public static AssetBundle GetContent(UnityWebRequest www) => (www.downloadHandler as DownloadHandlerAssetBundle)?.assetBundle;
     }
 
-    public abstract class UploadHandler : IDisposable
+    public abstract class UploadHandler
     {
         internal byte[] m_Data;
         public byte[] data => m_Data;
         public string contentType { get; set; }
-        public virtual void Dispose() { }
     }
 
     public class UploadHandlerRaw : UploadHandler

@@ -14,11 +14,8 @@ namespace UnityEngine
 
     public class Collider : Component
     {
-        bool m_Enabled = true;
-
-        public bool enabled { get => m_Enabled; set => m_Enabled = value; }
         /// <summary>The rigidbody on this object or the nearest parent that has one.</summary>
-        public Rigidbody attachedRigidbody => GetComponentInParent<Rigidbody>();
+        public Rigidbody attachedRigidbody => gameObject.GetComponentInParent<Rigidbody>();
         public virtual Bounds bounds => Physics.WorldBox(transform, Vector3.zero, Vector3.one);
 
         /// <summary>A ray that starts inside the box does not hit it, as in Unity.</summary>
@@ -57,12 +54,12 @@ namespace UnityEngine
             return b;
         }
 
-        /// <summary>Every enabled collider of an active object on the masked layers that the ray hits, nearest first.</summary>
+        /// <summary>Every collider of an active object on the masked layers that the ray hits, nearest first.</summary>
         public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
         {
             var hits = new List<RaycastHit>();
             foreach (Collider c in Object.FindObjectsOfType<Collider>()) {
-                if (!c.enabled || !c.gameObject.activeInHierarchy || ((1 << c.gameObject.layer) & layerMask) == 0) continue;
+                if (!c.gameObject.activeInHierarchy || ((1 << c.gameObject.layer) & layerMask) == 0) continue;
                 if (c.Raycast(ray, out RaycastHit hit, maxDistance)) hits.Add(hit);
             }
             hits.Sort((a, b) => a.distance.CompareTo(b.distance));

@@ -31,7 +31,7 @@ namespace UnityEngine
             m_Pixels = new Color32[m_Width * m_Height];
         }
 
-        internal void SetData(int w, int h, Color32[] pixels, TextureFormat fmt)
+        internal void SetData(int w, int h, Color32[] pixels)
         {
             m_Width = w; m_Height = h; m_Pixels = pixels;
         }
@@ -92,8 +92,7 @@ namespace UnityEngine
                 int src = (h - 1 - y) * w * 4;
                 for (int x = 0; x < w; x++, src += 4) px[y * w + x] = new Color32(img.Data[src], img.Data[src + 1], img.Data[src + 2], img.Data[src + 3]);
             }
-            bool png = data.Length > 3 && data[0] == 0x89 && data[1] == (byte)'P';
-            tex.SetData(w, h, px, png ? TextureFormat.RGBA32 : TextureFormat.RGB24);
+            tex.SetData(w, h, px);
             return true;
         }
 
