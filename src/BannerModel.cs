@@ -5,6 +5,7 @@ using System.Collections.Generic;
 /// The banner list from getBannerList.
 /// </summary>
 [Serializable]
-public class BannerModel {
+public class BannerModel
+{
     public List<BannerData> list;
 }

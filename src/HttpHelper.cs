@@ -1,8 +1,10 @@
 /// <summary>
 /// HTTP request helpers' shared definitions.
 /// </summary>
-public class HttpHelper {
-    public enum MethodType {
+public class HttpHelper
+{
+    public enum MethodType
+    {
         GET,
         POST
     }

@@ -4,25 +4,31 @@ using System.Collections.Generic;
 /// 通知中心: observers by notification type. Delegates of the same method on the same object are
 /// equal, so removing a new delegate of an observer's method removes the one it registered.
 /// </summary>
-public class NotifacitionCenter {
+public class NotifacitionCenter
+{
     private static NotifacitionCenter mInstance;
 
     private readonly Dictionary<NotifyType, EventListenerDelegate> m_dObservers = new Dictionary<NotifyType, EventListenerDelegate>();
 
-    public static NotifacitionCenter getInstance() {
-        if (mInstance == null) {
+    public static NotifacitionCenter getInstance()
+    {
+        if (mInstance == null)
+        {
             mInstance = new NotifacitionCenter();
         }
         return mInstance;
     }
 
-    public void registerObserver(NotifyType type, EventListenerDelegate listener) {
+    public void registerObserver(NotifyType type, EventListenerDelegate listener)
+    {
         m_dObservers.TryGetValue(type, out EventListenerDelegate observers);
         m_dObservers[type] = observers + listener;
     }
 
-    public void removeObserver(NotifyType type, EventListenerDelegate listener) {
-        if (m_dObservers.TryGetValue(type, out EventListenerDelegate observers)) {
+    public void removeObserver(NotifyType type, EventListenerDelegate listener)
+    {
+        if (m_dObservers.TryGetValue(type, out EventListenerDelegate observers))
+        {
             m_dObservers[type] = observers - listener;
         }
     }
@@ -30,8 +36,10 @@ public class NotifacitionCenter {
     /// <summary>
     /// Calls the observers of the event's type, in the order they registered.
     /// </summary>
-    public void postNotification(NotifyEvent evt) {
-        if (m_dObservers.TryGetValue(evt.Type, out EventListenerDelegate observers)) {
+    public void postNotification(NotifyEvent evt)
+    {
+        if (m_dObservers.TryGetValue(evt.Type, out EventListenerDelegate observers))
+        {
             observers?.Invoke(evt);
         }
     }

@@ -16,19 +16,22 @@ namespace Player
 
         /// <summary>Starts a fresh launch of the game with its data (server data, the phone's files, the game's
         /// persistent data) under dataDir; a running server may be handed on so that a relaunch keeps it.</summary>
-        public static GameHost Launch(string dataDir, GameServer server = null, Action<string> print = null) {
+        public static GameHost Launch(string dataDir, GameServer server = null, Action<string> print = null)
+        {
             print ??= Console.WriteLine;
             var host = new GameHost { DataDir = Path.GetFullPath(dataDir) };
             Directory.CreateDirectory(host.DataDir);
             EngineHost.Reset();
-            if (server == null) {
+            if (server == null)
+            {
                 server = new GameServer(Path.Combine(host.DataDir, "server"));
                 server.Start();
             }
             host.Server = server;
             foreach (string name in new[] {
                     new Uri(GlobalConst.API_HOST_DEBUG).Host, new Uri(ApiConst.GET_APP_CID).Host,
-                    "YOUR_LOG_PROJECT.cn-shenzhen.log.aliyuncs.com", "upload-z2.qiniup.com", new Uri(server.CdnUrl).Host }) {
+                    "YOUR_LOG_PROJECT.cn-shenzhen.log.aliyuncs.com", "upload-z2.qiniup.com", new Uri(server.CdnUrl).Host })
+            {
                 EngineHost.MapHost(name, "127.0.0.1", server.Port);
             }
             host.Phone = new Phone(host.DataDir, print);
@@ -44,7 +47,8 @@ namespace Player
         }
 
         /// <summary>The start scene, as the game's scene file holds it.</summary>
-        static void BuildStartScene() {
+        static void BuildStartScene()
+        {
             var camera = new GameObject("Main Camera");
             camera.tag = "MainCamera";
             camera.transform.position = new Vector3(0, 0, -10);
@@ -57,7 +61,8 @@ namespace Player
             var particleCamera = new GameObject("ParticleCamera");
             particleCamera.transform.position = new Vector3(0, 0, -10);
             particleCamera.AddComponent<Camera>();
-            foreach (string name in new[] { "TrailParticle", "ChartletParticle", "CompleteParticle" }) {
+            foreach (string name in new[] { "TrailParticle", "ChartletParticle", "CompleteParticle" })
+            {
                 new GameObject(name).AddComponent<ParticleSystem>();
             }
 
@@ -68,10 +73,12 @@ namespace Player
             canvas.AddComponent<Canvas>();
             canvas.AddComponent<App>();
         }
-            /// <summary>The active object at a path of names from a root object ("Canvas/MainPage/Home"), or null.</summary>
-        public static GameObject Find(string path) {
+        /// <summary>The active object at a path of names from a root object ("Canvas/MainPage/Home"), or null.</summary>
+        public static GameObject Find(string path)
+        {
             string[] names = path.Trim('/').Split('/');
-            foreach (var root in EngineHost.AllRoots()) {
+            foreach (var root in EngineHost.AllRoots())
+            {
                 if (root.name != names[0] || !root.activeInHierarchy) continue;
                 GameObject found = Below(root.transform, names, 1);
                 if (found != null) return found;
@@ -81,9 +88,11 @@ namespace Player
 
         /// <summary>The active object along the names below t, trying every same-named child (a view left hidden may
         /// have an active copy beside it).</summary>
-        static GameObject Below(Transform t, string[] names, int i) {
+        static GameObject Below(Transform t, string[] names, int i)
+        {
             if (i == names.Length) return t.gameObject;
-            foreach (Transform child in t) {
+            foreach (Transform child in t)
+            {
                 if (child.name != names[i] || !child.gameObject.activeSelf) continue;
                 GameObject found = Below(child, names, i + 1);
                 if (found != null) return found;
@@ -92,7 +101,8 @@ namespace Player
         }
 
         /// <summary>An object's screen position and what it shows: text, sprite, toggle, slider.</summary>
-        public static string Describe(GameObject o) {
+        public static string Describe(GameObject o)
+        {
             Vector3 p = o.transform is RectTransform ? o.transform.position
                 : Camera.main != null ? Camera.main.WorldToScreenPoint(o.transform.position) : o.transform.position;
             string s = $"({p.x:0},{p.y:0})";
@@ -108,7 +118,8 @@ namespace Player
         }
 
         /// <summary>A sprite by its name, or a loaded picture (no name) by its size and the colour at its centre.</summary>
-        static string Describe(Sprite sprite) {
+        static string Describe(Sprite sprite)
+        {
             Texture2D t = sprite.texture;
             if (!string.IsNullOrEmpty(sprite.name) || t == null) return sprite.name;
             Color32 c = t.GetPixel(t.width / 2, t.height / 2);

@@ -24,7 +24,8 @@ namespace Player
         /// <summary>The ad-close flag the phone answers to refreshUserInfo.</summary>
         public string AdClose = "0";
 
-        public Phone(string dataDir, Action<string> print) {
+        public Phone(string dataDir, Action<string> print)
+        {
             m_sDataDir = dataDir;
             m_oPrint = print;
             WriteIfMissing("device.json", new JObject {
@@ -41,23 +42,27 @@ namespace Player
             });
         }
 
-        void WriteIfMissing(string name, JObject content) {
+        void WriteIfMissing(string name, JObject content)
+        {
             string path = Path.Combine(m_sDataDir, name);
             if (!File.Exists(path)) File.WriteAllText(path, content.ToString());
         }
 
-        public void Register() {
+        public void Register()
+        {
             EngineHost.RegisterJavaHandler(JavaClass, OnCall);
         }
 
-        object OnCall(string javaMethod, object[] args) {
+        object OnCall(string javaMethod, object[] args)
+        {
             var call = JObject.Parse((string)args[0]);
             string method = (string)call["callMethod"];
             string param = HttpUtility.UrlDecode((string)call["callParams"] ?? "");
             string callback = (string)call["callbackMethod"] ?? "";
             lock (Calls) Calls.Add((method, param, callback));
             m_oPrint($"[native] {method}({param}){(callback == "" ? "" : " -> " + callback)}");
-            switch (method) {
+            switch (method)
+            {
                 case "hideSplashMask": Answer(callback, "1"); break;
                 case "deviceInfo": Answer(callback, File.ReadAllText(Path.Combine(m_sDataDir, "device.json"))); break;
                 case "checkPermission": Answer(callback, File.ReadAllText(Path.Combine(m_sDataDir, "privacy.json"))); break;
@@ -67,7 +72,8 @@ namespace Player
         }
 
         /// <summary>The phone answers the game: UnitySendMessage to the bridge object, the text URL-encoded as Java sends it.</summary>
-        public void Answer(string callbackMethod, string text) {
+        public void Answer(string callbackMethod, string text)
+        {
             if (string.IsNullOrEmpty(callbackMethod)) return;
             EngineHost.UnitySendMessage(BridgeObject, callbackMethod, HttpUtility.UrlEncode(text ?? ""));
         }

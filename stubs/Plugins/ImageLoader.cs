@@ -29,7 +29,9 @@ namespace UnityImageLoader
 
     public class ImageLoader
     {
-        class Runner : MonoBehaviour { }
+        class Runner : MonoBehaviour
+        {
+        }
 
         static ImageLoader instance;
         Runner runner;
@@ -51,7 +53,8 @@ namespace UnityImageLoader
         {
             if (image == null) return;
             option ??= DisplayOption.GetDefaultDisplayOption();
-            if (runner == null) {
+            if (runner == null)
+            {
                 // First use, or the objects of a previous launch are gone: its sprites went with them.
                 memoryCache = new MemoryCache();
                 wanted.Clear();
@@ -75,22 +78,30 @@ namespace UnityImageLoader
                 ? Path.Combine(discCachePath, Convert.ToHexString(MD5.HashData(Encoding.UTF8.GetBytes(url)))) : null;
             byte[] bytes = null;
             bool fromDisc = false;
-            if (!remote) {
+            if (!remote)
+            {
                 if (!string.IsNullOrEmpty(url) && File.Exists(url)) bytes = File.ReadAllBytes(url);
-            } else if (discFile != null && File.Exists(discFile)) {
+            }
+            else if (discFile != null && File.Exists(discFile))
+            {
                 bytes = File.ReadAllBytes(discFile);
                 fromDisc = true;
-            } else {
-                using (UnityWebRequest request = UnityWebRequest.Get(url)) {
+            }
+            else
+            {
+                using (UnityWebRequest request = UnityWebRequest.Get(url))
+                {
                     yield return request.SendWebRequest();
                     if (!request.isNetworkError && !request.isHttpError) bytes = request.downloadHandler.data;
                 }
             }
 
             Sprite sprite = Decode(bytes);
-            if (sprite != null && remote) {
+            if (sprite != null && remote)
+            {
                 memoryCache.GetCache()[url] = sprite;
-                if (discFile != null && !fromDisc) {
+                if (discFile != null && !fromDisc)
+                {
                     Directory.CreateDirectory(discCachePath);
                     File.WriteAllBytes(discFile, bytes);
                 }

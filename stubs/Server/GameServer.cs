@@ -30,7 +30,8 @@ namespace Server
     {
         const int PageSize = 10;
         internal static readonly JsonSerializerOptions Json = new JsonSerializerOptions {
-            IncludeFields = true, WriteIndented = true, Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
+            IncludeFields = true, WriteIndented = true, Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping
+        };
         static readonly JsonSerializerOptions Wire = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
 
         readonly string m_Dir, m_Files;
@@ -43,7 +44,13 @@ namespace Server
         public int Port { get; private set; }
         /// <summary>The qiniu_domain reported at login; the host maps cdn.example to this server.</summary>
         public string CdnUrl => "http://cdn.example/";
-        public ReceivedRequest[] Requests { get { lock (m_Requests) return m_Requests.ToArray(); } }
+        public ReceivedRequest[] Requests
+        {
+            get
+            {
+                lock (m_Requests) return m_Requests.ToArray();
+            }
+        }
 
         public GameServer(string dataDir)
         {
@@ -63,7 +70,8 @@ namespace Server
         /// <summary>Listens on a free port the first time, on the same port after a Stop.</summary>
         public void Start()
         {
-            if (Port == 0) {
+            if (Port == 0)
+            {
                 var probe = new TcpListener(IPAddress.Loopback, 0);
                 probe.Start();
                 Port = ((IPEndPoint)probe.LocalEndpoint).Port;
@@ -72,10 +80,19 @@ namespace Server
             var listener = m_Listener = new HttpListener();
             listener.Prefixes.Add($"http://127.0.0.1:{Port}/");
             listener.Start();
-            Task.Run(async () => {
-                while (true) {
+            Task.Run(async () =>
+            {
+                while (true)
+                {
                     HttpListenerContext ctx;
-                    try { ctx = await listener.GetContextAsync(); } catch { return; }
+                    try
+                    {
+                        ctx = await listener.GetContextAsync();
+                    }
+                    catch
+                    {
+                        return;
+                    }
                     _ = Task.Run(() => Handle(ctx));
                 }
             });
@@ -99,7 +116,14 @@ namespace Server
             lock (m_Requests) m_Requests.Add(new ReceivedRequest { Method = req.HttpMethod, Path = path, Fields = fields, Body = body });
 
             (int status, byte[] bytes) answer;
-            try { answer = Route(req.HttpMethod, path, fields, body, req.Headers["Authorization"]); } catch (Exception e) { answer = Fail(500, e.Message); }
+            try
+            {
+                answer = Route(req.HttpMethod, path, fields, body, req.Headers["Authorization"]);
+            }
+            catch (Exception e)
+            {
+                answer = Fail(500, e.Message);
+            }
             ctx.Response.StatusCode = answer.status;
             ctx.Response.ContentType = answer.bytes.Length > 0 && answer.bytes[0] == '{' ? "application/json; charset=utf-8" : "application/octet-stream";
             ctx.Response.OutputStream.Write(answer.bytes);
@@ -108,7 +132,8 @@ namespace Server
 
         static void Parse(string text, Dictionary<string, string> into, Func<string, string> decode)
         {
-            foreach (var pair in text.Split('&', StringSplitOptions.RemoveEmptyEntries)) {
+            foreach (var pair in text.Split('&', StringSplitOptions.RemoveEmptyEntries))
+            {
                 int eq = pair.IndexOf('=');
                 into[decode(eq < 0 ? pair : pair.Substring(0, eq))] = eq < 0 ? "" : decode(pair.Substring(eq + 1));
             }
@@ -116,7 +141,8 @@ namespace Server
 
         (int, byte[]) Route(string method, string path, Dictionary<string, string> f, string body, string auth)
         {
-            switch (path) {
+            switch (path)
+            {
                 case "/color/color/login": return Login(f);
                 case "/color/color/getBannerList": return Ok(new JsonObject { ["list"] = Read("banners.json") });
                 case "/color/color/getPicDataList": return PicList(f);
@@ -141,14 +167,19 @@ namespace Server
             User user;
             string uploadToken;
             bool isNew = f.GetValueOrDefault("login_type") == "1";
-            lock (m_Lock) {
-                if (isNew) {
+            lock (m_Lock)
+            {
+                if (isNew)
+                {
                     user = new User {
                         uuid = (10000001 + m_Users.Count).ToString(), token = Guid.NewGuid().ToString("N"), nickname = "",
-                        create_time = DateTimeOffset.UtcNow.ToUnixTimeSeconds().ToString() };
+                        create_time = DateTimeOffset.UtcNow.ToUnixTimeSeconds().ToString()
+                    };
                     m_Users[user.token] = user;
                     SaveUsers();
-                } else if (f.GetValueOrDefault("login_type") != "999" || !m_Users.TryGetValue(f.GetValueOrDefault("token") ?? "", out user)) {
+                }
+                else if (f.GetValueOrDefault("login_type") != "999" || !m_Users.TryGetValue(f.GetValueOrDefault("token") ?? "", out user))
+                {
                     return Fail(401, "invalid token");
                 }
                 uploadToken = "standin-ak:" + Guid.NewGuid().ToString("N") + ":standin-policy";
@@ -161,14 +192,16 @@ namespace Server
                 ["user_info"] = new JsonObject {
                     ["token"] = user.token, ["uuid"] = user.uuid, ["gold"] = "0", ["avatar"] = CdnUrl + "avatar/default.png",
                     ["nickname"] = user.nickname, ["visitor"] = 1, ["account"] = "", ["extra_data"] = "",
-                    ["new_user"] = isNew ? 1 : 0, ["create_time"] = user.create_time, ["cid"] = "0", ["fu"] = "0" }
+                    ["new_user"] = isNew ? 1 : 0, ["create_time"] = user.create_time, ["cid"] = "0", ["fu"] = "0"
+                }
             });
         }
 
         /// <summary>The pictures, 10 a page (pageId from 1), each with the caller's progress.</summary>
         (int, byte[]) PicList(Dictionary<string, string> f)
         {
-            lock (m_Lock) {
+            lock (m_Lock)
+            {
                 var user = Caller(f);
                 return Page(Read("pictures.json").Select(p => WithProgress(p.AsObject(), user)), f);
             }
@@ -177,7 +210,8 @@ namespace Server
         /// <summary>The caller's pictures of a type: 1 in progress, 2 finished; the last saved first.</summary>
         (int, byte[]) UserList(Dictionary<string, string> f)
         {
-            lock (m_Lock) {
+            lock (m_Lock)
+            {
                 var user = Caller(f);
                 if (user == null) return Fail(401, "invalid token");
                 bool finished = f.GetValueOrDefault("type") == "2";
@@ -191,14 +225,16 @@ namespace Server
 
         (int, byte[]) SaveProgress(Dictionary<string, string> f)
         {
-            lock (m_Lock) {
+            lock (m_Lock)
+            {
                 var user = Caller(f);
                 var pid = f.GetValueOrDefault("pid");
                 var pic = Read("pictures.json").Select(p => p.AsObject()).FirstOrDefault(p => (string)p["pid"] == pid);
                 if (user == null || pic == null) return Fail(user == null ? 401 : 404, "bad request");
                 user.progress[pid] = new Saved {
                     progress = f.GetValueOrDefault("progress") ?? "0", data_version = f.GetValueOrDefault("data_version") ?? "0",
-                    time = DateTime.UtcNow.Ticks };
+                    time = DateTime.UtcNow.Ticks
+                };
                 SaveUsers();
                 return Ok(new JsonObject { ["data"] = WithProgress(pic, user) });
             }

@@ -23,16 +23,20 @@ namespace Server
         {
             Directory.CreateDirectory(dir);
             var pictures = new JsonArray();
-            for (int i = 1; i <= Titles.Length; i++) {
+            for (int i = 1; i <= Titles.Length; i++)
+            {
                 string pid = $"p{i:00}";
                 pictures.Add(new JsonObject {
                     ["pid"] = pid, ["id"] = i.ToString(), ["title"] = Titles[i - 1], ["is_new"] = i <= 3, ["res_version"] = "1",
-                    ["lock_type"] = "0", ["lock_data"] = "", ["ad_color_no"] = "" });
-                if (i != 10) {
+                    ["lock_type"] = "0", ["lock_data"] = "", ["ad_color_no"] = ""
+                });
+                if (i != 10)
+                {
                     Put(files, $"pic/{pid}/icon.jpg", Png(240, 120, 60));
                     Put(files, $"pic/{pid}/grey_icon.jpg", Png(160, 160, 160));
                 }
-                if (i <= 3) {
+                if (i <= 3)
+                {
                     var bundle = new JsonObject { [pid] = Model(pid, i == 1 ? 2 : i == 2 ? 1 : 3) };
                     Put(files, $"pic/{pid}/Android/model.asset", Encoding.UTF8.GetBytes(bundle.ToJsonString(GameServer.Json)));
                 }
@@ -41,7 +45,8 @@ namespace Server
                 Banner("h5", 1, new JsonObject { ["action"] = "h5", ["url"] = "http://h5.example/event" }),
                 Banner("pic", 2, new JsonObject { ["action"] = "pic", ["data"] = new JsonObject { ["pid"] = "p02" } }),
                 Banner("join_qq_group", 3, new JsonObject {
-                    ["action"] = "join_qq_group", ["key"] = "qq-group-key", ["ioskey"] = "qq-group-ioskey", ["iosuin"] = "10000" }));
+                    ["action"] = "join_qq_group", ["key"] = "qq-group-key", ["ioskey"] = "qq-group-ioskey", ["iosuin"] = "10000"
+                }));
             for (int i = 1; i <= 3; i++) Put(files, $"banner/{i}.png", Png(90, 160, 240));
             Put(files, "avatar/default.png", Png(200, 200, 240));
             File.WriteAllText(Path.Combine(dir, "banners.json"), banners.ToJsonString(GameServer.Json));
@@ -71,45 +76,53 @@ namespace Server
             var names = Groups.Take(groupCount).ToArray();
             var views = new JsonArray(View("default", 0, -10, 37.1f));
             var children = new JsonArray();
-            for (int g = 0; g < groupCount; g++) {
+            for (int g = 0; g < groupCount; g++)
+            {
                 float y = (g - (groupCount - 1) / 2f) * 1.2f;
                 views.Add(View(names[g], y, -5, 40f));
                 var parts = new JsonArray();
-                for (int p = 0; p < 3; p++) {
+                for (int p = 0; p < 3; p++)
+                {
                     parts.Add(new JsonObject {
                         ["name"] = names[g] + (p + 1),
                         ["components"] = new JsonArray(
                             new JsonObject { ["type"] = "Transform", ["localPosition"] = Vec((p - 1) * 0.65f, 0, 0), ["localScale"] = Vec(0.5f, 0.9f, 0.5f) },
-                            new JsonObject { ["type"] = "MeshRenderer", ["sharedMaterials"] = new JsonArray("Mat/Part") }) });
+                            new JsonObject { ["type"] = "MeshRenderer", ["sharedMaterials"] = new JsonArray("Mat/Part") })
+                    });
                 }
                 children.Add(new JsonObject {
                     ["name"] = names[g],
                     ["components"] = new JsonArray(
                         new JsonObject { ["type"] = "Transform", ["localPosition"] = Vec(0, y, 0) },
                         new JsonObject { ["type"] = "BoxCollider", ["center"] = Vec(0, 0, 0), ["size"] = Vec(1.9f, 1f, 0.6f) }),
-                    ["children"] = parts });
+                    ["children"] = parts
+                });
             }
             foreach (var name in names)
                 children.Add(new JsonObject {
                     ["name"] = "camera_" + name,
-                    ["components"] = new JsonArray(new JsonObject { ["type"] = "Camera", ["enabled"] = false }) });
+                    ["components"] = new JsonArray(new JsonObject { ["type"] = "Camera", ["enabled"] = false })
+                });
             return new JsonObject {
                 ["name"] = pid,
                 ["components"] = new JsonArray(
                     new JsonObject { ["type"] = "ModeControl", ["m_oCameraViews"] = Dict(views) },
                     new JsonObject { ["type"] = "Animation" },
                     new JsonObject { ["type"] = "Rigidbody" }),
-                ["children"] = children };
+                ["children"] = children
+            };
         }
 
         /// <summary>A camera view (PositionIte) looking along +z from (0, y, z).</summary>
         static JsonObject View(string name, float y, float z, float fov) => new JsonObject {
-            ["name"] = name, ["position"] = Xyz(0, y, z), ["rotation"] = Xyz(0, 0, 0), ["view"] = fov };
+            ["name"] = name, ["position"] = Xyz(0, y, z), ["rotation"] = Xyz(0, 0, 0), ["view"] = fov
+        };
 
         /// <summary>A SerializableDictionary keyed by each view's name, in the lists of keys and values it keeps.</summary>
         static JsonObject Dict(JsonArray views) => new JsonObject {
             ["keys"] = new JsonArray(views.Select(v => (JsonNode)(string)v["name"]).ToArray()),
-            ["values"] = views };
+            ["values"] = views
+        };
 
         static JsonObject Xyz(float x, float y, float z) => new JsonObject { ["x"] = x, ["y"] = y, ["z"] = z };
 
@@ -139,7 +152,8 @@ namespace Server
             s.Write(word);
             s.Write(typed);
             uint crc = 0xFFFFFFFF;
-            foreach (var b in typed) {
+            foreach (var b in typed)
+            {
                 crc ^= b;
                 for (int k = 0; k < 8; k++) crc = (crc & 1) != 0 ? 0xEDB88320 ^ (crc >> 1) : crc >> 1;
             }

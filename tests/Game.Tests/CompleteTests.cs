@@ -16,9 +16,11 @@ namespace Game.Tests
 
         /// <summary>Launches, opens p02 and places its three parts, the ad part after a reward video; then the camera
         /// flies back to the model's view. With visitMine, the mine page is visited first (its lists load).</summary>
-        void FinishP02(bool visitMine = false) {
+        void FinishP02(bool visitMine = false)
+        {
             LaunchToMain();
-            if (visitMine) {
+            if (visitMine)
+            {
                 Click("Canvas/MainPage/Tabs/Mine");
                 Click("Canvas/MainPage/Tabs/Home");
             }
@@ -43,7 +45,8 @@ namespace Game.Tests
         }
 
         /// <summary>Clicks, waits for the call of the method that this makes to the phone, and answers it.</summary>
-        void ClickAndAnswer(string path, string method, string result) {
+        void ClickAndAnswer(string path, string method, string result)
+        {
             int asked = NativeCalls(method).Length;
             Click(path);
             Assert.True(RunUntil(() => NativeCalls(method).Length > asked, 5), "not asked: " + method);
@@ -56,7 +59,8 @@ namespace Game.Tests
         static Texture2D NativeFile(string path) => Components.Utilities.NativePersistent.GetNativeFile(path);
 
         [Fact]
-        public void AfterTheLastPartTheCompletePageShowsAndContinueLeadsToTheReview() {
+        public void AfterTheLastPartTheCompletePageShowsAndContinueLeadsToTheReview()
+        {
             FinishP02();
             Assert.Equal("恭喜完成！", Text(Complete + "/Success/Text"));
             Click(Complete + "/Continue");
@@ -66,7 +70,8 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AFinishedPictureOpensOnItsCompletePageWithoutTheSuccessMark() {
+        public void AFinishedPictureOpensOnItsCompletePageWithoutTheSuccessMark()
+        {
             FinishP02();
             Click(Complete + "/Continue");
             Click(Review + "/Dialog/Close");
@@ -83,7 +88,8 @@ namespace Game.Tests
         [InlineData("Left", "feedback")]
         [InlineData("Right", "goMarket")]
         [InlineData("Close", null)]
-        public void TheReviewDialogButtonsAskThePhoneAndClose(string button, string call) {
+        public void TheReviewDialogButtonsAskThePhoneAndClose(string button, string call)
+        {
             FinishP02();
             Click(Complete + "/Continue");
             Click(Review + "/Dialog/" + button);
@@ -92,7 +98,8 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ResetClearsTheProgressAndReturnsThePartsToTheirSlots() {
+        public void ResetClearsTheProgressAndReturnsThePartsToTheirSlots()
+        {
             FinishP02(visitMine: true);
             int listLoads = Requests("/getUserDataList").Length;
             ClickAndAnswer(Complete + "/Reset", "showNativeDialog", "left");
@@ -128,7 +135,8 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ThePictureButtonShowsTheScreenshotToSaveAndShare() {
+        public void ThePictureButtonShowsTheScreenshotToSaveAndShare()
+        {
             FinishP02();
             Transform camera = Camera.main.transform;
             Click(Complete + "/Picture");
@@ -158,7 +166,8 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void SavingWithoutTheVideoSavesNothing() {
+        public void SavingWithoutTheVideoSavesNothing()
+        {
             FinishP02();
             Click(Complete + "/Picture");
             ClickAndAnswer(Shot + "/Save", "showRewardVideo", "fail");
@@ -170,7 +179,8 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheBackKeyClosesTheScreenshotPageThenLeavesTheCompletePage() {
+        public void TheBackKeyClosesTheScreenshotPageThenLeavesTheCompletePage()
+        {
             FinishP02();
             Click(Complete + "/Picture");
             Until(Shot);

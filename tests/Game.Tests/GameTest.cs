@@ -17,13 +17,15 @@ namespace Game.Tests
         protected GameHost Host;
 
         /// <summary>A launch of the game as a new process would start it; the server keeps running across launches.</summary>
-        protected void Launch() {
+        protected void Launch()
+        {
             ResetGameStatics();
             Host = GameHost.Launch(Dir, Host?.Server, _ => { });
         }
 
         /// <summary>Launches, agrees to the privacy dialog on a first launch, and waits for the main page.</summary>
-        protected void LaunchToMain() {
+        protected void LaunchToMain()
+        {
             Launch();
             Step(3);
             if (Find("Canvas/PrivacyAgreementDialog") != null) Click("Canvas/PrivacyAgreementDialog/PrivacyDlg/Agree");
@@ -34,9 +36,11 @@ namespace Game.Tests
 
         /// <summary>Steps frames of 1/30 s until done, for at most that many seconds of real time (the server
         /// answers in real time).</summary>
-        protected static bool RunUntil(Func<bool> done, float seconds = 10) {
+        protected static bool RunUntil(Func<bool> done, float seconds = 10)
+        {
             var clock = System.Diagnostics.Stopwatch.StartNew();
-            while (!done()) {
+            while (!done())
+            {
                 if (clock.Elapsed.TotalSeconds > seconds) return false;
                 EngineHost.Step(1f / 30);
                 System.Threading.Thread.Sleep(2);
@@ -44,20 +48,24 @@ namespace Game.Tests
             return true;
         }
 
-        protected static GameObject Until(string path, float seconds = 10) {
+        protected static GameObject Until(string path, float seconds = 10)
+        {
             RunUntil(() => Find(path) != null, seconds);
             return Find(path) ?? throw new Xunit.Sdk.XunitException("not shown: " + path);
         }
 
-        protected static void Gone(string path, float seconds = 10) {
+        protected static void Gone(string path, float seconds = 10)
+        {
             Assert.True(RunUntil(() => Find(path) == null, seconds), "still shown: " + path);
         }
 
-        protected static void Step(int frames = 1) {
+        protected static void Step(int frames = 1)
+        {
             for (int i = 0; i < frames; i++) EngineHost.Step(1f / 30);
         }
 
-        protected static void Click(string path) {
+        protected static void Click(string path)
+        {
             EngineHost.Click(Until(path));
             Step(3);
         }
@@ -113,7 +121,8 @@ namespace Game.Tests
         }
 
         /// <summary>The calls the phone received for a method, with their decoded params.</summary>
-        protected string[] NativeCalls(string method) {
+        protected string[] NativeCalls(string method)
+        {
             lock (Host.Phone.Calls) return Host.Phone.Calls.Where(c => c.method == method).Select(c => c.param).ToArray();
         }
 
@@ -135,20 +144,29 @@ namespace Game.Tests
         [System.Runtime.CompilerServices.ModuleInitializer]
         internal static void TakeInitialStatics() => _ = s_aInitialStatics.Length;
 
-        static bool Run(Type t) {
+        static bool Run(Type t)
+        {
             System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(t.TypeHandle);
             return true;
         }
 
         /// <summary>A new process starts with the game's static state at its initial values.</summary>
-        internal static void ResetGameStatics() {
+        internal static void ResetGameStatics()
+        {
             foreach (var (field, value) in s_aInitialStatics) field.SetValue(null, value);
         }
 
-        public virtual void Dispose() {
+        public virtual void Dispose()
+        {
             EngineHost.Reset();
             Host?.Server.Stop();
-            try { Directory.Delete(Dir, true); } catch (IOException) { }
+            try
+            {
+                Directory.Delete(Dir, true);
+            }
+            catch (IOException)
+            {
+            }
         }
     }
 }

@@ -13,7 +13,8 @@ namespace Game.Tests
         const string Game = "Canvas/GamePage";
 
         /// <summary>The progress a picture of a list shows and the width of its icon (null while hidden).</summary>
-        static (string progress, int? icon) OnTheList(string list, string title) {
+        static (string progress, int? icon) OnTheList(string list, string title)
+        {
             Transform item = Find(list)?.GetComponentsInChildren<Text>().FirstOrDefault(t => t.text == title)?.transform.parent;
             Transform progress = item?.Find("Progress");
             return (progress != null && progress.gameObject.activeSelf ? progress.GetComponent<Text>().text : null,
@@ -22,21 +23,24 @@ namespace Game.Tests
 
         Server.ReceivedRequest[] Uploads() => Host.Server.Requests.Where(r => r.Path.StartsWith("/putb64/")).ToArray();
 
-        void AnswerAsked(string method, string result, int times = 1) {
+        void AnswerAsked(string method, string result, int times = 1)
+        {
             Assert.True(RunUntil(() => NativeCalls(method).Length >= times, 5), "not asked: " + method);
             Host.Phone.Answer(method + "Callback", result);
             Step(3);
         }
 
         /// <summary>p01 (小猫): body (body1..3) and head (head1..3, head1 the ad part).</summary>
-        void OpenCatAtBody() {
+        void OpenCatAtBody()
+        {
             LaunchToMain();
             Open("小猫", "p01");
             TapGroup("ModeContainer/p01/body");
         }
 
         [Fact]
-        public void OpeningAPictureLoadsItsModelWithTheGuideAndTheGroupDots() {
+        public void OpeningAPictureLoadsItsModelWithTheGuideAndTheGroupDots()
+        {
             LaunchToMain();
             TapPicture("小猫");
             Assert.NotNull(Find("Canvas/LoadingScene"));
@@ -57,7 +61,8 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AModelThatCannotBeLoadedShowsTheErrorPageToRetryOrLeave() {
+        public void AModelThatCannotBeLoadedShowsTheErrorPageToRetryOrLeave()
+        {
             LaunchToMain();
             TapPicture("熊猫");
             Click("Canvas/LoadingErrorPage/Button");
@@ -69,7 +74,8 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheClickGuideShowsOnlyTheFirstThreeTimes() {
+        public void TheClickGuideShowsOnlyTheFirstThreeTimes()
+        {
             LaunchToMain();
             PrefsTools.SetGuide01Count(2);
             Open("小狗", "p02");
@@ -84,7 +90,8 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ASwipeTurnsTheCameraAndATapFliesToAGroupAndShowsItsSlots() {
+        public void ASwipeTurnsTheCameraAndATapFliesToAGroupAndShowsItsSlots()
+        {
             LaunchToMain();
             Open("小猫", "p01");
             Vector2 head = ScreenPoint("ModeContainer/p01/head");
@@ -96,7 +103,8 @@ namespace Game.Tests
             Assert.True(RunUntil(() => CameraControl.WorkStatus == WorkStatus.CHARTLET, 5));
             Assert.True((Camera.main.transform.position - new Vector3(0, -0.6f, -5)).magnitude < 0.01f);
             Until("Canvas/GuideMove");
-            for (int i = 1; i <= 3; i++) {
+            for (int i = 1; i <= 3; i++)
+            {
                 Assert.Equal(i.ToString(), Text(Slots + "body" + i + "/No"));
                 Assert.NotNull(Find(Slots + "body" + i + "/Item").GetComponent<Image>().sprite);
             }
@@ -107,7 +115,8 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void APictureDroppedOnItsPlaceSticksWithSoundParticlesAndVibration() {
+        public void APictureDroppedOnItsPlaceSticksWithSoundParticlesAndVibration()
+        {
             OpenCatAtBody();
             GameObject part = Find("ModeContainer/p01/body/body1");
             Assert.Equal("Default", part.GetComponent<MeshRenderer>().sharedMaterials[0].name);
@@ -123,7 +132,8 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void APictureDroppedElsewhereOrDraggedSidewaysStaysInItsSlot() {
+        public void APictureDroppedElsewhereOrDraggedSidewaysStaysInItsSlot()
+        {
             OpenCatAtBody();
             GameObject slot = Until(Slots + "body2");
             EngineHost.Drag(slot, new Vector2(360, 1100));
@@ -138,7 +148,8 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheAdPartIsPlacedOnlyAfterARewardVideo() {
+        public void TheAdPartIsPlacedOnlyAfterARewardVideo()
+        {
             OpenCatAtBody();
             foreach (string part in new[] { "body1", "body2", "body3" }) Place("p01", "body", part);
             AnswerAsked("showNativeDialog", "right");
@@ -154,7 +165,8 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AFinishedGroupAsksToContinueAndTheCameraFliesToTheNextGroup() {
+        public void AFinishedGroupAsksToContinueAndTheCameraFliesToTheNextGroup()
+        {
             OpenCatAtBody();
             foreach (string part in new[] { "body1", "body2", "body3" }) Place("p01", "body", part);
             Assert.True(RunUntil(() => NativeCalls("showNativeDialog").Length == 1));
@@ -166,7 +178,8 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheLastPartUploadsAndSavesTheProgressAndShowsTheCompletePage() {
+        public void TheLastPartUploadsAndSavesTheProgressAndShowsTheCompletePage()
+        {
             LaunchToMain();
             Open("小狗", "p02");
             TapGroup("ModeContainer/p02/body");
@@ -186,7 +199,8 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheFindButtonHighlightsTheFirstPartAndAVideoGivesAnotherFind() {
+        public void TheFindButtonHighlightsTheFirstPartAndAVideoGivesAnotherFind()
+        {
             OpenCatAtBody();
             Assert.Equal("1", Text(Game + "/BottomRight/FindButton/CountImage/Text"));
             Click(Game + "/BottomRight/FindButton");
@@ -202,7 +216,8 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ResetAndATapOnTheCentreReturnToTheModelsView() {
+        public void ResetAndATapOnTheCentreReturnToTheModelsView()
+        {
             OpenCatAtBody();
             Click(Game + "/BottomRight/ResetButton");
             Assert.True(RunUntil(() => CameraControl.WorkStatus == WorkStatus.PREVIEW, 5));
@@ -216,7 +231,8 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void BackAfterChangesSavesAScreenshotAndTheProgressShownOnTheList() {
+        public void BackAfterChangesSavesAScreenshotAndTheProgressShownOnTheList()
+        {
             OpenCatAtBody();
             Place("p01", "body", "body1");
             Click(Game + "/BackButton");
@@ -232,7 +248,8 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void BackWithoutChangesLeavesAtOnce() {
+        public void BackWithoutChangesLeavesAtOnce()
+        {
             LaunchToMain();
             Open("小猫", "p01");
             Click(Game + "/BackButton");
@@ -245,7 +262,8 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheSettingsTogglesTakeEffectAndHoldOnTheNextLaunch() {
+        public void TheSettingsTogglesTakeEffectAndHoldOnTheNextLaunch()
+        {
             LaunchToMain();
             Open("小猫", "p01");
             AudioSource music = Camera.main.GetComponent<AudioSource>();
@@ -274,7 +292,8 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void APicturePlayedBeforeResumesWithItsPlacedParts() {
+        public void APicturePlayedBeforeResumesWithItsPlacedParts()
+        {
             OpenCatAtBody();
             Place("p01", "body", "body1");
             Click(Game + "/BackButton");
@@ -291,7 +310,8 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheBackKeyInTheGameAsksLikeTheBackButtonAlsoWhileAGuideShows() {
+        public void TheBackKeyInTheGameAsksLikeTheBackButtonAlsoWhileAGuideShows()
+        {
             LaunchToMain();
             TapPicture("小猫");
             Until("Canvas/GuideClick");
@@ -306,7 +326,8 @@ namespace Game.Tests
         [Theory]
         [InlineData(true)]
         [InlineData(false)]
-        public void WhileTheModelLoadsTheBackKeyOrTheLoadingViewsBackLeaves(bool backKey) {
+        public void WhileTheModelLoadsTheBackKeyOrTheLoadingViewsBackLeaves(bool backKey)
+        {
             LaunchToMain();
             TapPicture("小狗");
             if (backKey) EngineHost.PressBack();

@@ -22,12 +22,14 @@ namespace Game.Tests
 
         static ModeResData[] Items() => Until(Home + "/Scroll/Scroller/Lists").GetComponentsInChildren<ModeResData>();
 
-        static ModeResData[] ItemsOnceLoaded(int count = 10) {
+        static ModeResData[] ItemsOnceLoaded(int count = 10)
+        {
             Assert.True(RunUntil(() => Items().Length == count && Items().All(i => i.m_oIcon.sprite != null)), "items: " + Items().Length);
             return Items();
         }
 
-        static Color32 IconColour(ModeResData item) {
+        static Color32 IconColour(ModeResData item)
+        {
             Texture2D t = item.m_oIcon.sprite.texture;
             return t.GetPixel(t.width / 2, t.height / 2);
         }
@@ -35,15 +37,18 @@ namespace Game.Tests
         static void DragListToTheBottom() => EngineHost.Drag(Until(Home + "/Scroll"), new Vector2(360, 1950));
 
         /// <summary>The user's progress saved on the server, as a game played before would have saved it.</summary>
-        void SaveProgress(string pid, string progress) {
+        void SaveProgress(string pid, string progress)
+        {
             using var http = new HttpClient();
             var form = new FormUrlEncodedContent(new Dictionary<string, string> {
-                ["token"] = GameDataMgr.getInstance().GetUserInfo().token, ["pid"] = pid, ["progress"] = progress });
+                ["token"] = GameDataMgr.getInstance().GetUserInfo().token, ["pid"] = pid, ["progress"] = progress
+            });
             http.PostAsync($"http://127.0.0.1:{Host.Server.Port}/color/color/saveColorProgress", form).Result.EnsureSuccessStatusCode();
         }
 
         [Fact]
-        public void FirstPageShowsTitlesNewMarksAndGreyIcons() {
+        public void FirstPageShowsTitlesNewMarksAndGreyIcons()
+        {
             LaunchToMain();
             var items = ItemsOnceLoaded();
             Assert.Equal(new[] { "小猫", "小狗", "兔子", "熊猫", "狐狸", "小鸟", "金鱼", "乌龟", "小鹿", "企鹅" }, items.Select(i => i.m_oTitleText.text));
@@ -55,7 +60,8 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void StartedAndFinishedPicturesShowTheirProgressAndIcons() {
+        public void StartedAndFinishedPicturesShowTheirProgressAndIcons()
+        {
             LaunchToMain();
             SaveProgress("p01", "1");
             SaveProgress("p02", "0.5");
@@ -76,7 +82,8 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ScrollingToTheBottomLoadsTheNextPageAndEndsWithTheNoMoreFooter() {
+        public void ScrollingToTheBottomLoadsTheNextPageAndEndsWithTheNoMoreFooter()
+        {
             LaunchToMain();
             ItemsOnceLoaded();
             Assert.Null(Find(Home + "/NoMore"));
@@ -87,7 +94,8 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void FailingFirstPageShowsTheErrorPageWhoseButtonReloads() {
+        public void FailingFirstPageShowsTheErrorPageWhoseButtonReloads()
+        {
             Launch();
             Click("Canvas/PrivacyAgreementDialog/PrivacyDlg/Agree");
             Assert.True(RunUntil(() => Requests("/color/login").Length > 0));
@@ -131,14 +139,16 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TappingAPictureOpensTheGamePage() {
+        public void TappingAPictureOpensTheGamePage()
+        {
             LaunchToMain();
             EngineHost.Click(ItemsOnceLoaded()[0].gameObject);
             Until("Canvas/GamePage");
         }
 
         [Fact]
-        public void BannersAdvanceByThemselvesAndADragMovesToTheNextOrPreviousOne() {
+        public void BannersAdvanceByThemselvesAndADragMovesToTheNextOrPreviousOne()
+        {
             LaunchToMain();
             var container = (RectTransform)Until(Banner + "/Container/banner_2").transform.parent;
             Assert.Equal(0, container.anchoredPosition.x);
@@ -150,7 +160,8 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void BannerClicksOpenTheWebPageThePictureOrTheQqGroup() {
+        public void BannerClicksOpenTheWebPageThePictureOrTheQqGroup()
+        {
             LaunchToMain();
             Click(Banner + "/Container/banner_0");
             Assert.Equal("http://h5.example/event", (string)JObject.Parse(NativeCalls("launchWeb").Single())["url"]);
@@ -161,7 +172,8 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ShareButtonSharesTheGamesShareInfo() {
+        public void ShareButtonSharesTheGamesShareInfo()
+        {
             LaunchToMain();
             Click(Home + "/Share");
             var share = JObject.Parse(NativeCalls("share").Single());

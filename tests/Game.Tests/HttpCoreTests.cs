@@ -10,12 +10,14 @@ namespace Game.Tests
         BaseModel<BannerModel> m_oResult;
         (long code, string msg)? m_oFailure;
 
-        public HttpCoreTests() {
+        public HttpCoreTests()
+        {
             Launch();
             HttpCore.getInstance().InitPublicParams(new Dictionary<string, string> { ["app"] = "3dtt", ["channel"] = "public" });
         }
 
-        NetClient<BaseModel<BannerModel>>.ClientBuilder Request(string url, Dictionary<string, string> param) {
+        NetClient<BaseModel<BannerModel>>.ClientBuilder Request(string url, Dictionary<string, string> param)
+        {
             m_oResult = null;
             m_oFailure = null;
             return NetClient<BaseModel<BannerModel>>.Builder().Url(url).Params(param)
@@ -25,7 +27,8 @@ namespace Game.Tests
         void Finish() => Assert.True(RunUntil(() => m_oResult != null || m_oFailure != null));
 
         [Fact]
-        public void GetSendsTheQueryWithThePublicParamsWithoutNullsAndTheRequestsOwnValueWins() {
+        public void GetSendsTheQueryWithThePublicParamsWithoutNullsAndTheRequestsOwnValueWins()
+        {
             Request(ApiConst.GET_BANNER_LIST, new Dictionary<string, string> { ["a"] = "1", ["n"] = null, ["channel"] = "own" }).Build().Get();
             Finish();
             Assert.Equal(3, m_oResult.data.list.Count);
@@ -35,7 +38,8 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void PostSendsAFormAndARequestMayOptOutOfThePublicParams() {
+        public void PostSendsAFormAndARequestMayOptOutOfThePublicParams()
+        {
             Request(ApiConst.GET_BANNER_LIST, new Dictionary<string, string> { ["a"] = "1", ["n"] = null }).Build().Post();
             Finish();
             var sent = Requests("/getBannerList").Single();
@@ -48,7 +52,8 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AnEmptyBodyAndAnHttpErrorAreFailures() {
+        public void AnEmptyBodyAndAnHttpErrorAreFailures()
+        {
             Request("https://YOUR_LOG_PROJECT.cn-shenzhen.log.aliyuncs.com/logstores/nginx-ingress/track", null).Build().Get();
             Finish();
             Assert.Equal((HttpError.RESPONSE_NULL_CODE, HttpError.RESPONSE_NULL_MSG), m_oFailure);

@@ -15,7 +15,8 @@ namespace Game.Tests
         const string Home = "Canvas/MainPage/Content/HomePage";
 
         [Fact]
-        public void FirstLaunchAgreesThenLogsInAsANewVisitor() {
+        public void FirstLaunchAgreesThenLogsInAsANewVisitor()
+        {
             Launch();
             Until(Dialog + "/PrivacyDlg");
             Click(Dialog + "/PrivacyDlg/Service");
@@ -33,7 +34,8 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void DisagreeShowsTheSecondDialogWhoseAgainReturnsAndQuitQuits() {
+        public void DisagreeShowsTheSecondDialogWhoseAgainReturnsAndQuitQuits()
+        {
             Launch();
             Click(Dialog + "/PrivacyDlg/Disagree");
             Until(Dialog + "/AgainDlg");
@@ -48,7 +50,8 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void StartupReportsAndLogsInThenALaterLaunchUsesTheSavedToken() {
+        public void StartupReportsAndLogsInThenALaterLaunchUsesTheSavedToken()
+        {
             Launch();
             Click(Dialog + "/PrivacyDlg/Agree");
             Until("Canvas/LoadingPage");
@@ -74,7 +77,8 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void FailedLoginShowsTheErrorPageWhoseButtonGetsInOnceTheServerIsBack() {
+        public void FailedLoginShowsTheErrorPageWhoseButtonGetsInOnceTheServerIsBack()
+        {
             Launch();
             Until(Dialog);
             Host.Server.Stop();
@@ -88,7 +92,8 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TabsSwitchThePageAndTheTitleImages() {
+        public void TabsSwitchThePageAndTheTitleImages()
+        {
             LaunchToMain();
             Click("Canvas/MainPage/Tabs/Mine");
             Until("Canvas/MainPage/Content/MinePage");
@@ -104,7 +109,8 @@ namespace Game.Tests
             Until("Canvas/MainPage/Tabs/Mine/Title").GetComponent<Image>().sprite.name);
 
         [Fact]
-        public void BackKeyOnTheMainPageAsksToLeaveAndLeftQuits() {
+        public void BackKeyOnTheMainPageAsksToLeaveAndLeftQuits()
+        {
             LaunchToMain();
             Gone("Canvas/LoadingPage");
             EngineHost.PressBack();
@@ -124,7 +130,8 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void LogoutFromThePhoneClearsTheLoginAndShowsTheFirstLaunchDialog() {
+        public void LogoutFromThePhoneClearsTheLoginAndShowsTheFirstLaunchDialog()
+        {
             LaunchToMain();
             string uuid = GameDataMgr.getInstance().GetUserInfo().uuid;
             Host.Phone.Answer("logOutCallback", "");

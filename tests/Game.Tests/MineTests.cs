@@ -15,13 +15,15 @@ namespace Game.Tests
         const string Doing = Mine + "/DoingScroll/Doing";
         const string Finish = Mine + "/FinishScroll/Finish";
 
-        void OpenMine() {
+        void OpenMine()
+        {
             Click("Canvas/MainPage/Tabs/Mine");
             Until(Mine);
         }
 
         /// <summary>The server's answer to a POST of a form, as text.</summary>
-        string Post(string route, Dictionary<string, string> form) {
+        string Post(string route, Dictionary<string, string> form)
+        {
             using var http = new HttpClient();
             var answer = http.PostAsync($"http://127.0.0.1:{Host.Server.Port}/color/color/{route}", new FormUrlEncodedContent(form)).Result;
             answer.EnsureSuccessStatusCode();
@@ -29,23 +31,28 @@ namespace Game.Tests
         }
 
         /// <summary>The user's progress saved as the game saves it: saveColorProgress with the user's token.</summary>
-        void Save(string progress, params string[] pids) {
-            foreach (string pid in pids) {
+        void Save(string progress, params string[] pids)
+        {
+            foreach (string pid in pids)
+            {
                 Post("saveColorProgress", new Dictionary<string, string> {
-                    ["token"] = GameDataMgr.getInstance().GetUserInfo().token, ["pid"] = pid, ["progress"] = progress, ["data_version"] = "1" });
+                    ["token"] = GameDataMgr.getInstance().GetUserInfo().token, ["pid"] = pid, ["progress"] = progress, ["data_version"] = "1"
+                });
             }
         }
 
         static string[] Pids(int from, int to) => Enumerable.Range(from, to - from + 1).Select(i => $"p{i:00}").ToArray();
 
         /// <summary>The login data of another account, as the phone's login hands it over.</summary>
-        (string json, UserModel user) OtherAccount() {
+        (string json, UserModel user) OtherAccount()
+        {
             string json = Post("login", new Dictionary<string, string> { ["login_type"] = "1" });
             return (json, JsonUtility.FromJson<BaseModel<LoginData>>(json).data.user_info);
         }
 
         /// <summary>Waits for the scene to reload and log in with that account's token, then opens its mine page.</summary>
-        void ReloadedAs(UserModel user) {
+        void ReloadedAs(UserModel user)
+        {
             Assert.True(RunUntil(() => Requests("/color/login").Last().Fields.GetValueOrDefault("token") == user.token));
             Assert.Equal("999", Requests("/color/login").Last().Fields["login_type"]);
             Until("Canvas/MainPage/Content/HomePage");
@@ -57,14 +64,16 @@ namespace Game.Tests
 
         static Color TabColor(string tab) => Until(Mine + "/Tabs/" + tab + "/Text").GetComponent<Text>().color;
 
-        static Sprite Avatar() {
+        static Sprite Avatar()
+        {
             var image = Until(Mine + "/Avatar").GetComponent<Image>();
             Assert.True(RunUntil(() => image.sprite != null));
             return image.sprite;
         }
 
         [Fact]
-        public void ShowsTheVisitorsIdDefaultNicknameAvatarAndLoginButton() {
+        public void ShowsTheVisitorsIdDefaultNicknameAvatarAndLoginButton()
+        {
             LaunchToMain();
             OpenMine();
             Assert.Equal("ID：" + GameDataMgr.getInstance().GetUserInfo().uuid, Text(Mine + "/ID"));
@@ -74,7 +83,8 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TabsListTheUsersPicturesAPageAtATimeAndOpenTheirGamePage() {
+        public void TabsListTheUsersPicturesAPageAtATimeAndOpenTheirGamePage()
+        {
             LaunchToMain();
             Save("0.5", Pids(1, 11));
             Save("1", "p12");
@@ -119,7 +129,8 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AnEmptyListShowsTheReloadPageWhoseButtonOpensTheFirstPictureNotStarted() {
+        public void AnEmptyListShowsTheReloadPageWhoseButtonOpensTheFirstPictureNotStarted()
+        {
             LaunchToMain();
             Save("0.5", "p01");
             LaunchToMain();
@@ -135,7 +146,8 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AFailingFirstPageShowsTheReloadPageOnTheMineTabOnlyAndItsButtonLoadsAgain() {
+        public void AFailingFirstPageShowsTheReloadPageOnTheMineTabOnlyAndItsButtonLoadsAgain()
+        {
             LaunchToMain();
             Save("0.5", "p01");
             Host.Server.Stop();
@@ -153,7 +165,8 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void LoginAsksThePhoneSavesItsAnswerAndRefreshesThePageForTheSameUser() {
+        public void LoginAsksThePhoneSavesItsAnswerAndRefreshesThePageForTheSameUser()
+        {
             LaunchToMain();
             OpenMine();
             Click(Mine + "/Login");
@@ -170,7 +183,8 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void SettingsSaveANewNicknameAndHandleAnAccountChange() {
+        public void SettingsSaveANewNicknameAndHandleAnAccountChange()
+        {
             LaunchToMain();
             OpenMine();
             Click(Mine + "/Setting");
@@ -187,7 +201,8 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AfterAGameWithChangesTheListLoadsAgain() {
+        public void AfterAGameWithChangesTheListLoadsAgain()
+        {
             LaunchToMain();
             OpenMine();
             Until("Canvas/ReloadPage");

@@ -12,7 +12,8 @@ namespace Game.Tests
     {
         readonly string m_sDir = Path.Combine(Path.GetTempPath(), "rules-" + Guid.NewGuid().ToString("N"));
 
-        public RulesTests() {
+        public RulesTests()
+        {
             GameTest.ResetGameStatics();
             EngineHost.Reset();
             Directory.CreateDirectory(m_sDir);
@@ -20,13 +21,15 @@ namespace Game.Tests
             EngineHost.SetDataPath(m_sDir);
         }
 
-        public void Dispose() {
+        public void Dispose()
+        {
             EngineHost.Reset();
             Directory.Delete(m_sDir, true);
         }
 
         [Fact]
-        public void AnimationRunsItsPhasesOverSteppedFrames() {
+        public void AnimationRunsItsPhasesOverSteppedFrames()
+        {
             var steps = new List<string>();
             var anim = new AnimalBase { m_fTotalTime = 1f };
             anim.SetBeforeAction(() => steps.Add("before"));
@@ -43,7 +46,8 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void GroupAndPictureProgressCountPlacedParts() {
+        public void GroupAndPictureProgressCountPlacedParts()
+        {
             var slots = new Dictionary<GameObject, ItemSlotView> { [new GameObject("a")] = null };
             Assert.Equal(0.75f, new SlotCount(slots, 4).Progress(), 3);
             Assert.Equal(0f, new SlotCount(slots, 0).Progress());
@@ -55,7 +59,8 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void NativeMethodEncodesItsParamsInJson() {
+        public void NativeMethodEncodesItsParamsInJson()
+        {
             string json = new NativeMethod("share", "{\"a\":\"b c\"}", "shareCallback").toJsonString();
             var parsed = Newtonsoft.Json.Linq.JObject.Parse(json);
             Assert.Equal("share", (string)parsed["callMethod"]);
@@ -64,19 +69,24 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void DialogButtonTextsAreColouredOnAPhoneOnly() {
+        public void DialogButtonTextsAreColouredOnAPhoneOnly()
+        {
             Assert.Equal("<font color='#035996'>取消</font>", NDlgUtils.GetClickBackIconDlg().leftBtnInfo.text);
             bool android = ConstValue.isAndroid;
-            try {
+            try
+            {
                 ConstValue.isAndroid = false;
                 Assert.Equal("取消", NDlgUtils.GetClickBackIconDlg().leftBtnInfo.text);
-            } finally {
+            }
+            finally
+            {
                 ConstValue.isAndroid = android;
             }
         }
 
         [Fact]
-        public void UploadKeyIsTheUrlSafeBase64OfTheUserPath() {
+        public void UploadKeyIsTheUrlSafeBase64OfTheUserPath()
+        {
             GameDataMgr.getInstance().SaveDeviceInfo(new DeviceModel { userAgent = new UserAgent { platform = "gnandroid" } });
             GameDataMgr.getInstance().SaveLoginData(new LoginData { user_info = new UserModel { uuid = "42" } });
             var qiniu = QiniuTool.getInstance();

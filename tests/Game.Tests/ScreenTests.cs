@@ -18,7 +18,8 @@ namespace Game.Tests
 
         static UIManager Views => ApplicationContext.Instance.GetService<UIManager>();
 
-        static T Open<T>(string path) where T : UIView {
+        static T Open<T>(string path) where T : UIView
+        {
             T view = Load<T>(path);
             view.Show();
             Step(3);
@@ -50,7 +51,8 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void SettingsListSectionsAndAccountPagesGoBackInTurn() {
+        public void SettingsListSectionsAndAccountPagesGoBackInTurn()
+        {
             LaunchToMain();
             Open<SettingView1>("Prefabs/SettingView1");
             Assert.Equal(new[] { "个人信息", "账号管理", "-", "隐私协议", "服务条款", "关于我们", "意见反馈", "-", "切换账号", "-" },
@@ -79,7 +81,8 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AccountInfoListsItsCellAndGoesBack() {
+        public void AccountInfoListsItsCellAndGoesBack()
+        {
             LaunchToMain();
             Open<AccountInfoView>("Prefabs/AccountInfoView");
             Assert.Equal(new[] { "注销账号" }, Cells("Canvas/AccountInfoView/Content"));
@@ -90,7 +93,8 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TestPageOpensTheNextCountAndColourAndReturns() {
+        public void TestPageOpensTheNextCountAndColourAndReturns()
+        {
             LaunchToMain();
             TestView first = Open<TestView>("Prefabs/TestPage");
             Assert.Equal("测试页面1", Text("Canvas/TestPage/Content"));
@@ -108,7 +112,8 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void NativeTestCellsAskThePhoneForAVideoAndSaveAScreenshot() {
+        public void NativeTestCellsAskThePhoneForAVideoAndSaveAScreenshot()
+        {
             LaunchToMain();
             Open<TestNativeView>("Prefabs/TestNativeView");
             Assert.Equal(new[] { "显示banner", "关闭banner", "显示Video", "跳转Web", "分享", "保存图片", "弹窗广告", "-" },
@@ -126,7 +131,8 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void NativeTestButtonsReachThePhone() {
+        public void NativeTestButtonsReachThePhone()
+        {
             LaunchToMain();
             Load<NativeTest>("Prefabs/NativeTest");
             Click("Canvas/NativeTest/Banner");
@@ -136,7 +142,8 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void StartUpCountsToFullThenShowsTheMainPage() {
+        public void StartUpCountsToFullThenShowsTheMainPage()
+        {
             LaunchToMain();
             UIView first = Views.CurrentView;
             StartUpView startUp = Open<StartUpView>("Prefabs/StartUpView");
@@ -147,7 +154,8 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void NormalDialogShowsItsTextsAndEachButtonCallsBackAndCloses() {
+        public void NormalDialogShowsItsTextsAndEachButtonCallsBackAndCloses()
+        {
             LaunchToMain();
             NormalDialogPage dialog = Open<NormalDialogPage>("Prefabs/NormalDialogPage");
             var answers = new System.Collections.Generic.List<string>();
@@ -158,7 +166,8 @@ namespace Game.Tests
             Assert.Equal("重置", Text("Canvas/NormalDialogPage/Dialog/Left/Text"));
             Assert.Equal("再想想", Text("Canvas/NormalDialogPage/Dialog/Right/Text"));
 
-            foreach (string button in new[] { "Left", "Right", "Close" }) {
+            foreach (string button in new[] { "Left", "Right", "Close" })
+            {
                 dialog.Show();
                 Click("Canvas/NormalDialogPage/Dialog/" + button);
                 Assert.Null(Find("Canvas/NormalDialogPage"));

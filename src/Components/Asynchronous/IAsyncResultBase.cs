@@ -1,10 +1,12 @@
 using System;
 
-namespace Components.Asynchronous {
+namespace Components.Asynchronous
+{
     /// <summary>
     /// The untyped part of an asynchronous result: whether it is done and how it failed.
     /// </summary>
-    public interface IAsyncResult {
+    public interface IAsyncResult
+    {
         Exception Exception { get; }
 
         bool IsDone { get; }

@@ -1,7 +1,9 @@
-namespace Components.Asynchronous {
+namespace Components.Asynchronous
+{
     /// <summary>
     /// The synchronous view of a result.
     /// </summary>
-    public interface ISynchronizable<TResult> {
+    public interface ISynchronizable<TResult>
+    {
     }
 }

@@ -1,13 +1,15 @@
 using System;
 using UnityEngine;
 
-namespace Components.Asynchronous {
+namespace Components.Asynchronous
+{
     /// <summary>
     /// A result that its producer completes with SetResult or SetException. Each callback runs once on
     /// completion, at once when added after it; the first completion wins.
     /// </summary>
     public class ProgressResult<TProgress, TResult> : IProgressResult<TProgress, TResult>,
-        ICallbackable<IProgressResult<TProgress, TResult>>, ICallbackable<TResult>, ISynchronizable<TResult> {
+        ICallbackable<IProgressResult<TProgress, TResult>>, ICallbackable<TResult>, ISynchronizable<TResult>
+    {
         private TProgress m_oProgress;
         private TResult m_oResult;
         private Exception m_oException;
@@ -28,24 +30,30 @@ namespace Components.Asynchronous {
         /// </summary>
         public Coroutine CoroutineInstance => m_oCoroutine;
 
-        public void SetCoroutine(Coroutine coroutine) {
+        public void SetCoroutine(Coroutine coroutine)
+        {
             m_oCoroutine = coroutine;
         }
 
-        public void UpdateProgress(TProgress progress) {
+        public void UpdateProgress(TProgress progress)
+        {
             m_oProgress = progress;
         }
 
-        public void SetResult(TResult result) {
+        public void SetResult(TResult result)
+        {
             Complete(result, null);
         }
 
-        public void SetException(Exception exception) {
+        public void SetException(Exception exception)
+        {
             Complete(default(TResult), exception);
         }
 
-        private void Complete(TResult result, Exception exception) {
-            if (m_bIsDone) {
+        private void Complete(TResult result, Exception exception)
+        {
+            if (m_bIsDone)
+            {
                 return;
             }
             m_oResult = result;
@@ -56,27 +64,35 @@ namespace Components.Asynchronous {
             callback?.Invoke(this);
         }
 
-        public ICallbackable<IProgressResult<TProgress, TResult>> Callbackable() {
+        public ICallbackable<IProgressResult<TProgress, TResult>> Callbackable()
+        {
             return this;
         }
 
-        ICallbackable<TResult> IAsyncResult<TResult>.Callbackable() {
+        ICallbackable<TResult> IAsyncResult<TResult>.Callbackable()
+        {
             return this;
         }
 
-        public ISynchronizable<TResult> Synchronized() {
+        public ISynchronizable<TResult> Synchronized()
+        {
             return this;
         }
 
-        public void OnCallback(Action<IProgressResult<TProgress, TResult>> callback) {
-            if (m_bIsDone) {
+        public void OnCallback(Action<IProgressResult<TProgress, TResult>> callback)
+        {
+            if (m_bIsDone)
+            {
                 callback?.Invoke(this);
-            } else {
+            }
+            else
+            {
                 m_aCallback += callback;
             }
         }
 
-        void ICallbackable<TResult>.OnCallback(Action<TResult> callback) {
+        void ICallbackable<TResult>.OnCallback(Action<TResult> callback)
+        {
             OnCallback(r => callback(r.Result));
         }
     }

@@ -3,26 +3,32 @@ using Components.ECS;
 using Components.Services;
 using UnityEngine;
 
-namespace Components.Contexts {
+namespace Components.Contexts
+{
     /// <summary>
     /// The application's context: its services, the canvas the views go on, the game scene's manager,
     /// and the switches the whole game reads.
     /// </summary>
-    public class ApplicationContext : IDisposable {
+    public class ApplicationContext : IDisposable
+    {
         private static ApplicationContext mInstance;
 
         /// <summary>
         /// Created when read while null: App clears it before it reloads the scene, and the reloaded
         /// App reads it again.
         /// </summary>
-        public static ApplicationContext Instance {
-            get {
-                if (mInstance == null) {
+        public static ApplicationContext Instance
+        {
+            get
+            {
+                if (mInstance == null)
+                {
                     mInstance = new ApplicationContext();
                 }
                 return mInstance;
             }
-            set {
+            set
+            {
                 mInstance = value;
             }
         }
@@ -72,28 +78,34 @@ namespace Components.Contexts {
         /// The sound, particle and vibration switches start from what the game settings saved, on
         /// while unset.
         /// </summary>
-        public ApplicationContext() {
+        public ApplicationContext()
+        {
             m_bBgMusicIsOn = PrefsTools.GetIntData(PrefsConst.PREFS_BGM_TOGGLE_KEY, 1) != 0;
             m_bActionMusicParticleIsOn = PrefsTools.GetIntData(PrefsConst.PREFS_PARTICLE_TOGGLE_KEY, 1) != 0;
             m_bVibrateIsOn = PrefsTools.GetIntData(PrefsConst.PREFS_VIBRATE_TOGGLE_KEY, 1) != 0;
         }
 
-        public IServiceContainer GetContainer() {
+        public IServiceContainer GetContainer()
+        {
             return m_oContainer;
         }
 
-        public T GetService<T>() where T : class {
+        public T GetService<T>() where T : class
+        {
             return m_oContainer.Resolve<T>();
         }
 
-        public void Dispose() {
+        public void Dispose()
+        {
             m_oContainer.Clear();
             CurrentECS = null;
             Canvas = null;
         }
 
-        private static Transform Find(ref Transform cache, string name) {
-            if (cache == null) {
+        private static Transform Find(ref Transform cache, string name)
+        {
+            if (cache == null)
+            {
                 cache = GameObject.Find(name)?.transform;
             }
             return cache;

@@ -1,7 +1,9 @@
-namespace Components.ECS {
+namespace Components.ECS
+{
     /// <summary>
     /// The game scene's manager, as the application context holds it.
     /// </summary>
-    public interface IECSManager {
+    public interface IECSManager
+    {
     }
 }

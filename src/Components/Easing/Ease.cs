@@ -1,8 +1,10 @@
-namespace Components.Easing {
+namespace Components.Easing
+{
     /// <summary>
     /// Easing curves; Linear, the first, is the default.
     /// </summary>
-    public enum Ease {
+    public enum Ease
+    {
         Linear,
         OutElastic
     }

@@ -4,13 +4,15 @@ using System.Threading;
 using System.Threading.Tasks;
 using UnityEngine;
 
-namespace Components.Execution {
+namespace Components.Execution
+{
     /// <summary>
     /// Runs work on a worker thread, on the main loop, or as a coroutine on a hidden runner object.
     /// The main loop is reached through its SynchronizationContext, taken from the calls made here on
     /// the main thread (RunAsync is called from constructors, where no object may be created).
     /// </summary>
-    public static class Executors {
+    public static class Executors
+    {
         private static SynchronizationContext m_oMainContext;
         private static ExecutorsRunner m_oRunner;
 
@@ -18,7 +20,8 @@ namespace Components.Execution {
         /// Runs the action on a worker thread of its own, so that a wait for the main loop in it holds
         /// up no pooled thread.
         /// </summary>
-        public static void RunAsync(Action action) {
+        public static void RunAsync(Action action)
+        {
             TakeMainContext();
             Task.Factory.StartNew(action, TaskCreationOptions.LongRunning);
         }
@@ -27,25 +30,34 @@ namespace Components.Execution {
         /// On the main thread the action runs at once. Elsewhere it is posted to the main loop; with
         /// wait the caller blocks until it has run.
         /// </summary>
-        public static void RunOnMainThread(Action action, bool wait = false) {
+        public static void RunOnMainThread(Action action, bool wait = false)
+        {
             TakeMainContext();
             SynchronizationContext context = m_oMainContext;
-            if (context == null) {
+            if (context == null)
+            {
                 throw new InvalidOperationException("No main loop is known yet.");
             }
-            if (SynchronizationContext.Current == context) {
+            if (SynchronizationContext.Current == context)
+            {
                 action();
                 return;
             }
-            if (!wait) {
+            if (!wait)
+            {
                 context.Post(_ => action(), null);
                 return;
             }
-            using (var done = new ManualResetEventSlim(false)) {
-                context.Post(_ => {
-                    try {
+            using (var done = new ManualResetEventSlim(false))
+            {
+                context.Post(_ =>
+                {
+                    try
+                    {
                         action();
-                    } finally {
+                    }
+                    finally
+                    {
                         done.Set();
                     }
                 }, null);
@@ -56,9 +68,11 @@ namespace Components.Execution {
         /// <summary>
         /// Starts the routine on the hidden runner, which lives across scene loads.
         /// </summary>
-        public static void RunOnCoroutineNoReturn(IEnumerator routine) {
+        public static void RunOnCoroutineNoReturn(IEnumerator routine)
+        {
             TakeMainContext();
-            if (m_oRunner == null) {
+            if (m_oRunner == null)
+            {
                 GameObject obj = new GameObject("~Executors");
                 obj.hideFlags = HideFlags.HideInHierarchy | HideFlags.NotEditable | HideFlags.DontSave;
                 UnityEngine.Object.DontDestroyOnLoad(obj);
@@ -67,8 +81,10 @@ namespace Components.Execution {
             m_oRunner.StartCoroutine(routine);
         }
 
-        private static void TakeMainContext() {
-            if (SynchronizationContext.Current != null) {
+        private static void TakeMainContext()
+        {
+            if (SynchronizationContext.Current != null)
+            {
                 m_oMainContext = SynchronizationContext.Current;
             }
         }
@@ -77,6 +93,7 @@ namespace Components.Execution {
     /// <summary>
     /// The hidden object the executors' coroutines run on.
     /// </summary>
-    internal class ExecutorsRunner : MonoBehaviour {
+    internal class ExecutorsRunner : MonoBehaviour
+    {
     }
 }

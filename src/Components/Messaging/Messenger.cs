@@ -1,7 +1,9 @@
-namespace Components.Messaging {
+namespace Components.Messaging
+{
     /// <summary>
     /// The application's message service, registered in the service container.
     /// </summary>
-    public class Messenger {
+    public class Messenger
+    {
     }
 }

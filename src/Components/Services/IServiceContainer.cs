@@ -1,8 +1,10 @@
-namespace Components.Services {
+namespace Components.Services
+{
     /// <summary>
     /// Holds one service per type: the type of the registered object is its key.
     /// </summary>
-    public interface IServiceContainer {
+    public interface IServiceContainer
+    {
         /// <summary>
         /// Registers the service under its own type, replacing one registered before.
         /// </summary>

@@ -1,8 +1,10 @@
-namespace Components.UI {
+namespace Components.UI
+{
     /// <summary>
     /// The kind of view a native back is given to: every view is a plain one.
     /// </summary>
-    public enum ViewType {
+    public enum ViewType
+    {
         Normal
     }
 }

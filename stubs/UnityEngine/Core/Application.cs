@@ -44,7 +44,10 @@ namespace UnityEngine
             frameCount++;
         }
 
-        internal static void Reset() { time = deltaTime = realtimeSinceStartup = 0; frameCount = 0; }
+        internal static void Reset()
+        {
+            time = deltaTime = realtimeSinceStartup = 0; frameCount = 0;
+        }
     }
 
     /// <summary>Logs to standard output; warnings and errors are marked.</summary>
@@ -77,7 +80,11 @@ namespace UnityEngine.SceneManagement
         /// <summary>At the end of the frame: every object but the DontDestroyOnLoad ones is destroyed and the start scene is built again.</summary>
         public static void LoadScene(int sceneBuildIndex)
         {
-            if (sceneBuildIndex != 0) { Debug.LogError("Scene with build index " + sceneBuildIndex + " couldn't be loaded."); return; }
+            if (sceneBuildIndex != 0)
+            {
+                Debug.LogError("Scene with build index " + sceneBuildIndex + " couldn't be loaded.");
+                return;
+            }
             EngineHost.RequestSceneLoad();
         }
     }

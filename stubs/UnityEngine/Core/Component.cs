@@ -28,7 +28,8 @@ namespace UnityEngine
             {
                 if (m_Enabled == value) return;
                 m_Enabled = value;
-                if (this is MonoBehaviour mb && m_GameObject != null && m_GameObject.m_InScene && m_GameObject.activeInHierarchy) {
+                if (this is MonoBehaviour mb && m_GameObject != null && m_GameObject.m_InScene && m_GameObject.activeInHierarchy)
+                {
                     if (value) Lifecycle.Wake(mb);
                     else Lifecycle.Disable(mb);
                 }

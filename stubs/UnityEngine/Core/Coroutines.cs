@@ -14,18 +14,25 @@ namespace UnityEngine
         internal int m_WaitFrame;
         internal float m_WaitUntil;
         internal Coroutine m_Waiter;
-        internal Coroutine() { }
+        internal Coroutine()
+        {
+        }
     }
 
     /// <summary>Waits the given seconds of game time.</summary>
     public sealed class WaitForSeconds
     {
         internal float m_Seconds;
-        public WaitForSeconds(float seconds) { m_Seconds = seconds; }
+        public WaitForSeconds(float seconds)
+        {
+            m_Seconds = seconds;
+        }
     }
 
     /// <summary>Resumes at the end of the frame, after LateUpdate.</summary>
-    public sealed class WaitForEndOfFrame { }
+    public sealed class WaitForEndOfFrame
+    {
+    }
 
     /// <summary>Keeps the coroutine waiting while keepWaiting is true.</summary>
     public abstract class CustomYieldInstruction : IEnumerator
@@ -33,7 +40,9 @@ namespace UnityEngine
         public abstract bool keepWaiting { get; }
         public object Current => null;
         public bool MoveNext() => keepWaiting;
-        public virtual void Reset() { }
+        public virtual void Reset()
+        {
+        }
     }
 
     /// <summary>Waits the given seconds of real time (Time.realtimeSinceStartup); usable again once done.</summary>
@@ -41,7 +50,10 @@ namespace UnityEngine
     {
         float m_Until = -1;
         public float waitTime { get; set; }
-        public WaitForSecondsRealtime(float time) { waitTime = time; }
+        public WaitForSecondsRealtime(float time)
+        {
+            waitTime = time;
+        }
 
         public override bool keepWaiting
         {
@@ -83,7 +95,8 @@ namespace UnityEngine
         {
             if (routine == null) throw new NullReferenceException("routine is null");
             GameObject go = owner.m_GameObject;
-            if (!Object.IsAlive(owner) || !go.m_InScene || !go.activeInHierarchy) {
+            if (!Object.IsAlive(owner) || !go.m_InScene || !go.activeInHierarchy)
+            {
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
                 return null;
             }
@@ -101,30 +114,53 @@ namespace UnityEngine
         /// <summary>Runs the routine to its next wait; nested routines and finished waits continue at once.</summary>
         static void Advance(Coroutine co)
         {
-            while (!co.m_Done) {
+            while (!co.m_Done)
+            {
                 bool more;
-                try {
+                try
+                {
                     more = co.m_Routine.MoveNext();
-                } catch (Exception ex) {
+                }
+                catch (Exception ex)
+                {
                     Debug.LogException(ex);
                     Finish(co, true);
                     return;
                 }
                 if (co.m_Done) return;
-                if (!more) { Finish(co, false); return; }
+                if (!more)
+                {
+                    Finish(co, false);
+                    return;
+                }
                 object y = co.m_Routine.Current;
                 co.m_Wait = y;
                 co.m_WaitFrame = Time.frameCount;
-                if (y is IEnumerator e) {
+                if (y is IEnumerator e)
+                {
                     Coroutine child = Run(co.m_Owner, e, true);
                     co.m_Wait = child;
-                    if (!child.m_Done) { child.m_Waiter = co; return; }
-                } else if (y is Coroutine c) {
-                    if (!c.m_Done) { c.m_Waiter = co; return; }
-                } else if (y is WaitForSeconds w) {
+                    if (!child.m_Done)
+                    {
+                        child.m_Waiter = co;
+                        return;
+                    }
+                }
+                else if (y is Coroutine c)
+                {
+                    if (!c.m_Done)
+                    {
+                        c.m_Waiter = co;
+                        return;
+                    }
+                }
+                else if (y is WaitForSeconds w)
+                {
                     co.m_WaitUntil = Time.time + w.m_Seconds;
                     return;
-                } else {
+                }
+                else
+                {
                     return;
                 }
             }
@@ -144,10 +180,15 @@ namespace UnityEngine
         /// <summary>Resumes the coroutines whose wait is over (endOfFrame: those waiting for the end of the frame).</summary>
         internal static void Tick(bool endOfFrame)
         {
-            foreach (Coroutine co in EngineHost.s_Coroutines.ToArray()) {
+            foreach (Coroutine co in EngineHost.s_Coroutines.ToArray())
+            {
                 if (co.m_Done) continue;
                 GameObject go = co.m_Owner.m_GameObject;
-                if (!Object.IsAlive(co.m_Owner) || !go.activeInHierarchy) { Stop(co); continue; }
+                if (!Object.IsAlive(co.m_Owner) || !go.activeInHierarchy)
+                {
+                    Stop(co);
+                    continue;
+                }
                 object w = co.m_Wait;
                 if (w is Coroutine || (w is WaitForEndOfFrame) != endOfFrame) continue;
                 if (endOfFrame ? co.m_WaitFrame > Time.frameCount : co.m_WaitFrame >= Time.frameCount) continue;

@@ -9,7 +9,10 @@ namespace UnityEngine
 {
     public static partial class EngineHost
     {
-        internal sealed class Invocation { public MonoBehaviour Target; public string Method; public float Due; }
+        internal sealed class Invocation
+        {
+            public MonoBehaviour Target; public string Method; public float Due;
+        }
 
         internal static readonly List<GameObject> s_Roots = new List<GameObject>();
         internal static readonly List<MonoBehaviour> s_Behaviours = new List<MonoBehaviour>();
@@ -35,8 +38,14 @@ namespace UnityEngine
         public static bool QuitRequested { get; internal set; }
 
         public static void SetPlatform(RuntimePlatform platform) => s_Platform = platform;
-        public static void SetScreen(int width, int height) { s_ScreenWidth = width; s_ScreenHeight = height; }
-        public static void SetDataPath(string persistentDataPath) { s_DataPath = persistentDataPath; PlayerPrefs.ClearCache(); }
+        public static void SetScreen(int width, int height)
+        {
+            s_ScreenWidth = width; s_ScreenHeight = height;
+        }
+        public static void SetDataPath(string persistentDataPath)
+        {
+            s_DataPath = persistentDataPath; PlayerPrefs.ClearCache();
+        }
         public static void SetResourcesPath(string folder) => s_ResourcesPath = folder;
 
         /// <summary>The folder of the prefab .json, .png and .mat files (default: Resources beside the program).</summary>
@@ -71,11 +80,16 @@ namespace UnityEngine
         static void BuildScene()
         {
             s_LoadingScene = true;
-            try {
+            try
+            {
                 s_SceneBuilder?.Invoke();
-            } catch (Exception e) {
+            }
+            catch (Exception e)
+            {
                 Debug.LogException(e);
-            } finally {
+            }
+            finally
+            {
                 s_LoadingScene = false;
             }
             GameObject[] made = s_LoadingObjects.ToArray();
@@ -90,16 +104,27 @@ namespace UnityEngine
         /// One frame: time advances by dt; posted actions; input; Start; FixedUpdate; Update; coroutines; Invoke;
         /// LateUpdate; end-of-frame coroutines; Destroy; a pending scene load; end of input.
         /// </summary>
-        public static void Step(float dt) => OnMainLoop(() => {
+        public static void Step(float dt) => OnMainLoop(() =>
+        {
             Time.Advance(dt);
-            for (int n = s_Posted.Count; n > 0 && s_Posted.TryDequeue(out Action a); n--) {
-                try { a(); } catch (Exception e) { Debug.LogException(e); }
+            for (int n = s_Posted.Count; n > 0 && s_Posted.TryDequeue(out Action a); n--)
+            {
+                try
+                {
+                    a();
+                }
+                catch (Exception e)
+                {
+                    Debug.LogException(e);
+                }
             }
             Input.BeginFrame();
-            while (s_PendingStart.Count > 0) {
+            while (s_PendingStart.Count > 0)
+            {
                 MonoBehaviour[] due = s_PendingStart.ToArray();
                 s_PendingStart.Clear();
-                foreach (MonoBehaviour mb in due) {
+                foreach (MonoBehaviour mb in due)
+                {
                     if (!Object.IsAlive(mb) || mb.m_Started || !mb.isActiveAndEnabled || !mb.m_EnableCalled) continue;
                     mb.m_Started = true;
                     Lifecycle.Call(mb, "Start");
@@ -108,8 +133,13 @@ namespace UnityEngine
             Send("FixedUpdate");
             Send("Update");
             Coroutines.Tick(false);
-            foreach (Invocation inv in s_Invokes.ToArray()) {
-                if (!Object.IsAlive(inv.Target)) { s_Invokes.Remove(inv); continue; }
+            foreach (Invocation inv in s_Invokes.ToArray())
+            {
+                if (!Object.IsAlive(inv.Target))
+                {
+                    s_Invokes.Remove(inv);
+                    continue;
+                }
                 if (Time.time < inv.Due) continue;
                 s_Invokes.Remove(inv);
                 if (!Lifecycle.Call(inv.Target, inv.Method))
@@ -117,12 +147,14 @@ namespace UnityEngine
             }
             Send("LateUpdate");
             Coroutines.Tick(true);
-            while (s_PendingDestroy.Count > 0) {
+            while (s_PendingDestroy.Count > 0)
+            {
                 Object[] due = s_PendingDestroy.ToArray();
                 s_PendingDestroy.Clear();
                 foreach (Object o in due) Lifecycle.DestroyNow(o, true);
             }
-            if (s_SceneLoadPending) {
+            if (s_SceneLoadPending)
+            {
                 s_SceneLoadPending = false;
                 foreach (GameObject root in AllRoots())
                     if (!root.m_DontDestroy) Lifecycle.DestroyNow(root, true);
@@ -140,7 +172,8 @@ namespace UnityEngine
 
         public static void RunFor(float seconds, float dt = 1f / 30)
         {
-            for (float t = 0; t < seconds - dt * 0.5f; t += dt) {
+            for (float t = 0; t < seconds - dt * 0.5f; t += dt)
+            {
                 Step(dt);
                 Thread.Sleep(1);
             }
@@ -174,7 +207,14 @@ namespace UnityEngine
             s_MainThread = Thread.CurrentThread;
             SynchronizationContext previous = SynchronizationContext.Current;
             SynchronizationContext.SetSynchronizationContext(s_Context);
-            try { a(); } finally { SynchronizationContext.SetSynchronizationContext(previous); }
+            try
+            {
+                a();
+            }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(previous);
+            }
         }
 
         sealed class MainLoopContext : SynchronizationContext
@@ -182,7 +222,11 @@ namespace UnityEngine
             public override void Post(SendOrPostCallback d, object state) => EngineHost.Post(() => d(state));
             public override void Send(SendOrPostCallback d, object state)
             {
-                if (Thread.CurrentThread == s_MainThread) { d(state); return; }
+                if (Thread.CurrentThread == s_MainThread)
+                {
+                    d(state);
+                    return;
+                }
                 using var done = new ManualResetEventSlim();
                 EngineHost.Post(() => { try { d(state); } finally { done.Set(); } });
                 done.Wait();

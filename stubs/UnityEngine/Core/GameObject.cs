@@ -4,7 +4,10 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
+    public enum SendMessageOptions
+    {
+        RequireReceiver = 0, DontRequireReceiver = 1
+    }
 
     public sealed partial class GameObject
     {
@@ -15,7 +18,9 @@ namespace UnityEngine
         [NonSerialized] internal readonly List<Component> m_Components = new List<Component>();
         [NonSerialized] string m_Tag = "Untagged";
 
-        public GameObject() : this("New Game Object") { }
+        public GameObject() : this("New Game Object")
+        {
+        }
 
         /// <summary>A new root object in the scene (while a prefab is read: an asset; while the scene loads: part of it).</summary>
         public GameObject(string name)
@@ -25,7 +30,11 @@ namespace UnityEngine
             m_Components.Add(m_Transform);
             if (EngineHost.s_AssetDepth > 0) return;
             if (EngineHost.s_LoadingScene) EngineHost.s_LoadingObjects.Add(this);
-            else { m_InScene = true; EngineHost.s_Roots.Add(this); }
+            else
+            {
+                m_InScene = true;
+                EngineHost.s_Roots.Add(this);
+            }
         }
 
         public Transform transform => m_Transform;
@@ -91,7 +100,8 @@ namespace UnityEngine
 
         public T GetComponentInParent<T>()
         {
-            for (Transform t = m_Transform; t != null; t = t.m_Parent) {
+            for (Transform t = m_Transform; t != null; t = t.m_Parent)
+            {
                 T c = t.m_GameObject.GetComponent<T>();
                 if (c != null) return c;
             }
@@ -109,9 +119,11 @@ namespace UnityEngine
             string path = name.TrimStart('/');
             int slash = path.IndexOf('/');
             string first = slash < 0 ? path : path.Substring(0, slash);
-            foreach (GameObject root in EngineHost.AllRoots()) {
+            foreach (GameObject root in EngineHost.AllRoots())
+            {
                 if (!root.m_ActiveSelf) continue;
-                foreach (Transform t in rooted ? new[] { root.m_Transform } : root.GetComponentsInChildren<Transform>()) {
+                foreach (Transform t in rooted ? new[] { root.m_Transform } : root.GetComponentsInChildren<Transform>())
+                {
                     if (t.name != first) continue;
                     Transform found = slash < 0 ? t : t.Find(path.Substring(slash + 1));
                     if (found != null && found.m_GameObject.activeInHierarchy) return found.m_GameObject;

@@ -49,12 +49,15 @@ namespace UnityEngine
     {
         internal static JToken Parse(string text)
         {
-            try {
+            try
+            {
                 using var reader = new JsonTextReader(new StringReader(text)) { DateParseHandling = DateParseHandling.None, FloatParseHandling = FloatParseHandling.Double };
                 JToken tok = JToken.ReadFrom(reader);
                 while (reader.Read()) if (reader.TokenType != JsonToken.Comment) throw new JsonReaderException("Additional text after the value.");
                 return tok;
-            } catch (JsonException e) {
+            }
+            catch (JsonException e)
+            {
                 throw new ArgumentException("JSON parse error: " + e.Message);
             }
         }
@@ -75,7 +78,8 @@ namespace UnityEngine
             if (t.IsPrimitive) return new JValue(v);
             if (typeof(Object).IsAssignableFrom(t)) return new JObject { ["instanceID"] = v is Object o && Object.IsAlive(o) ? o.GetInstanceID() : 0 };
             Type e = Serial.ElementType(t);
-            if (e != null) {
+            if (e != null)
+            {
                 var a = new JArray();
                 if (v != null) foreach (object x in (IList)v) a.Add(Write(x, e, depth + 1));
                 return a;
@@ -87,7 +91,8 @@ namespace UnityEngine
         /// <summary>Sets the serialized fields present in the JSON (or under a former name); null custom classes get instances.</summary>
         internal static void ReadFields(JObject jo, object target, IReferenceResolver refs, int depth)
         {
-            foreach (FieldInfo f in Serial.Fields(target.GetType())) {
+            foreach (FieldInfo f in Serial.Fields(target.GetType()))
+            {
                 JToken tok = jo[f.Name];
                 if (tok == null)
                     foreach (FormerlySerializedAsAttribute a in f.GetCustomAttributes(typeof(FormerlySerializedAsAttribute), false))
@@ -106,35 +111,52 @@ namespace UnityEngine
         {
             if (tok.Type == JTokenType.Null || tok.Type == JTokenType.Undefined) return existing;
             if (t == typeof(string)) return tok.Type == JTokenType.String ? (string)tok : tok is JValue ? tok.ToString(Formatting.None) : existing;
-            if (t.IsEnum) {
+            if (t.IsEnum)
+            {
                 if (tok.Type == JTokenType.Integer) return Enum.ToObject(t, (long)tok);
                 if (tok.Type == JTokenType.String && Enum.TryParse(t, (string)tok, true, out object ev)) return ev;
                 return existing;
             }
             if (t == typeof(bool)) return tok.Type == JTokenType.Boolean ? (bool)tok : tok.Type == JTokenType.Integer ? (long)tok != 0 : existing;
-            if (t.IsPrimitive) {
+            if (t.IsPrimitive)
+            {
                 if (tok.Type != JTokenType.Integer && tok.Type != JTokenType.Float) return existing;
-                try { return Convert.ChangeType(((JValue)tok).Value, t, CultureInfo.InvariantCulture); } catch (Exception) { return existing; }
+                try
+                {
+                    return Convert.ChangeType(((JValue)tok).Value, t, CultureInfo.InvariantCulture);
+                }
+                catch (Exception)
+                {
+                    return existing;
+                }
             }
             if (typeof(Object).IsAssignableFrom(t)) return refs != null && tok.Type == JTokenType.String ? refs.Resolve((string)tok, t) : existing;
             Type e = Serial.ElementType(t);
-            if (e != null) {
+            if (e != null)
+            {
                 if (!(tok is JArray arr)) return existing;
                 IList list = t.IsArray ? Array.CreateInstance(e, arr.Count) : (IList)Activator.CreateInstance(t);
-                for (int i = 0; i < arr.Count; i++) {
+                for (int i = 0; i < arr.Count; i++)
+                {
                     object x = Read(arr[i], e, e.IsValueType ? Activator.CreateInstance(e) : null, refs, depth + 1);
-                    if (x == null && Serial.IsCustom(e, true)) { x = Serial.Create(e); Serial.InitNulls(x, depth + 1); }
+                    if (x == null && Serial.IsCustom(e, true))
+                    {
+                        x = Serial.Create(e);
+                        Serial.InitNulls(x, depth + 1);
+                    }
                     if (t.IsArray) list[i] = x; else list.Add(x);
                 }
                 return list;
             }
             if (!Serial.IsCustom(t, true) || depth > Serial.MaxDepth) return existing;
             object target = existing ?? Serial.Create(t);
-            if (tok is JObject o) {
+            if (tok is JObject o)
+            {
                 ReadFields(o, target, refs, depth);
                 return target;
             }
-            if (tok is JArray values && t.IsValueType) {
+            if (tok is JArray values && t.IsValueType)
+            {
                 FieldInfo[] fields = Serial.Fields(t);
                 for (int i = 0; i < values.Count && i < fields.Length; i++)
                     fields[i].SetValue(target, Read(values[i], fields[i].FieldType, fields[i].GetValue(target), refs, depth + 1));
@@ -151,7 +173,10 @@ namespace UnityEngine.Serialization
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
     public class FormerlySerializedAsAttribute : Attribute
     {
-        public FormerlySerializedAsAttribute(string oldName) { this.oldName = oldName; }
+        public FormerlySerializedAsAttribute(string oldName)
+        {
+            this.oldName = oldName;
+        }
         public string oldName { get; }
     }
 }

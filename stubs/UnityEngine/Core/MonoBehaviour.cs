@@ -12,7 +12,10 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(IEnumerator routine) => Coroutines.Start(this, routine);
         public void StopCoroutine(IEnumerator routine) => Coroutines.Stop(this, routine);
-        public void StopCoroutine(Coroutine routine) { if (routine != null) Coroutines.Stop(routine); }
+        public void StopCoroutine(Coroutine routine)
+        {
+            if (routine != null) Coroutines.Stop(routine);
+        }
         public void StopAllCoroutines() => Coroutines.StopAll(this);
 
         /// <summary>Calls the method by name after time seconds of game time.</summary>
@@ -28,11 +31,16 @@ namespace UnityEngine
         /// <summary>The most derived method of that name with that many parameters.</summary>
         static MethodInfo Find(Type type, string name, int parameters)
         {
-            lock (s_Methods) {
+            lock (s_Methods)
+            {
                 if (s_Methods.TryGetValue((type, name, parameters), out MethodInfo found)) return found;
                 for (Type t = type; t != null && t != typeof(MonoBehaviour) && found == null; t = t.BaseType)
                     foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                        if (m.Name == name && !m.IsGenericMethodDefinition && m.GetParameters().Length == parameters) { found = m; break; }
+                        if (m.Name == name && !m.IsGenericMethodDefinition && m.GetParameters().Length == parameters)
+                        {
+                            found = m;
+                            break;
+                        }
                 s_Methods[(type, name, parameters)] = found;
                 return found;
             }
@@ -42,17 +50,21 @@ namespace UnityEngine
         internal static bool Call(MonoBehaviour mb, string name, object arg = null, bool withArg = false)
         {
             MethodInfo m = null;
-            if (withArg && arg != null) {
+            if (withArg && arg != null)
+            {
                 m = Find(mb.GetType(), name, 1);
                 if (m != null && !m.GetParameters()[0].ParameterType.IsInstanceOfType(arg)) m = null;
             }
             m ??= Find(mb.GetType(), name, 0) ?? (withArg ? Find(mb.GetType(), name, 1) : null);
             if (m == null) return false;
             bool one = m.GetParameters().Length == 1;
-            try {
+            try
+            {
                 object r = m.Invoke(mb, BindingFlags.DoNotWrapExceptions, null, one ? new[] { arg } : null, null);
                 if (r is IEnumerator e) mb.StartCoroutine(e);
-            } catch (Exception e) {
+            }
+            catch (Exception e)
+            {
                 Debug.LogException(e);
             }
             return true;
@@ -62,12 +74,14 @@ namespace UnityEngine
         internal static void Wake(MonoBehaviour mb)
         {
             if (mb.m_Destroyed) return;
-            if (!mb.m_Awoken) {
+            if (!mb.m_Awoken)
+            {
                 mb.m_Awoken = true;
                 EngineHost.s_Behaviours.Add(mb);
                 Call(mb, "Awake");
             }
-            if (mb.m_Enabled && !mb.m_EnableCalled && !mb.m_Destroyed && mb.m_GameObject.activeInHierarchy) {
+            if (mb.m_Enabled && !mb.m_EnableCalled && !mb.m_Destroyed && mb.m_GameObject.activeInHierarchy)
+            {
                 mb.m_EnableCalled = true;
                 Call(mb, "OnEnable");
                 if (!mb.m_Started) EngineHost.s_PendingStart.Add(mb);
@@ -94,7 +108,11 @@ namespace UnityEngine
         internal static void Deactivate(GameObject go)
         {
             foreach (Component c in go.m_Components.ToArray())
-                if (c is MonoBehaviour mb) { Disable(mb); Coroutines.StopAll(mb); }
+                if (c is MonoBehaviour mb)
+                {
+                    Disable(mb);
+                    Coroutines.StopAll(mb);
+                }
             foreach (Transform child in go.m_Transform.m_Children.ToArray())
                 if (child.m_GameObject.m_ActiveSelf) Deactivate(child.m_GameObject);
         }
@@ -115,7 +133,8 @@ namespace UnityEngine
 
         internal static Component AddComponent(GameObject go, Type type)
         {
-            if (type == null || !typeof(Component).IsAssignableFrom(type) || type.IsAbstract) {
+            if (type == null || !typeof(Component).IsAssignableFrom(type) || type.IsAbstract)
+            {
                 Debug.LogError("AddComponent: " + type + " is not a component type.");
                 return null;
             }
@@ -135,7 +154,8 @@ namespace UnityEngine
         internal static void DestroyNow(Object obj, bool callbacks)
         {
             if (!Object.IsAlive(obj)) return;
-            switch (obj) {
+            switch (obj)
+            {
                 case GameObject go:
                     if (callbacks && go.m_InScene && go.activeInHierarchy) Deactivate(go);
                     if (callbacks) CallOnDestroy(go);
@@ -149,7 +169,8 @@ namespace UnityEngine
                     Debug.LogError("Destroying the transform component is not permitted. Destroy the GameObject instead.");
                     break;
                 case Component c:
-                    if (c is MonoBehaviour mb && callbacks) {
+                    if (c is MonoBehaviour mb && callbacks)
+                    {
                         Disable(mb);
                         if (mb.m_Awoken) Call(mb, "OnDestroy");
                     }

@@ -7,7 +7,10 @@ using System.Threading;
 namespace UnityEngine
 {
     [Flags]
-    public enum HideFlags { HideInHierarchy = 1, NotEditable = 8, DontSave = 52 }
+    public enum HideFlags
+    {
+        HideInHierarchy = 1, NotEditable = 8, DontSave = 52
+    }
 
     public partial class Object
     {
@@ -21,7 +24,10 @@ namespace UnityEngine
         public string name
         {
             get => this is Component c && !ReferenceEquals(c.m_GameObject, null) ? c.m_GameObject.m_Name : m_Name;
-            set { if (this is Component c && !ReferenceEquals(c.m_GameObject, null)) c.m_GameObject.m_Name = value; else m_Name = value; }
+            set
+            {
+                if (this is Component c && !ReferenceEquals(c.m_GameObject, null)) c.m_GameObject.m_Name = value; else m_Name = value;
+            }
         }
 
         public HideFlags hideFlags { get => m_HideFlags; set => m_HideFlags = value; }
@@ -64,7 +70,11 @@ namespace UnityEngine
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;
             if (!IsAlive(go)) return;
-            if (go.transform.parent != null) { Debug.LogWarning("DontDestroyOnLoad only works for root GameObjects or components on root GameObjects."); return; }
+            if (go.transform.parent != null)
+            {
+                Debug.LogWarning("DontDestroyOnLoad only works for root GameObjects or components on root GameObjects.");
+                return;
+            }
             go.m_DontDestroy = true;
         }
 

@@ -28,7 +28,10 @@ namespace UnityEngine
             }
         }
 
-        static void Set(string key, object value) { lock (s_Lock) Data[key] = value; }
+        static void Set(string key, object value)
+        {
+            lock (s_Lock) Data[key] = value;
+        }
 
         static T Get<T>(string key, T defaultValue)
         {
@@ -41,13 +44,23 @@ namespace UnityEngine
         public static int GetInt(string key, int defaultValue = 0) => Get(key, defaultValue);
         public static float GetFloat(string key, float defaultValue = 0f) => Get(key, defaultValue);
         public static string GetString(string key, string defaultValue = "") => Get(key, defaultValue);
-        public static bool HasKey(string key) { lock (s_Lock) return Data.ContainsKey(key); }
-        public static void DeleteKey(string key) { lock (s_Lock) Data.Remove(key); }
-        public static void DeleteAll() { lock (s_Lock) Data.Clear(); }
+        public static bool HasKey(string key)
+        {
+            lock (s_Lock) return Data.ContainsKey(key);
+        }
+        public static void DeleteKey(string key)
+        {
+            lock (s_Lock) Data.Remove(key);
+        }
+        public static void DeleteAll()
+        {
+            lock (s_Lock) Data.Clear();
+        }
 
         public static void Save()
         {
-            lock (s_Lock) {
+            lock (s_Lock)
+            {
                 var o = new JObject();
                 foreach (var kv in Data) o[kv.Key] = new JValue(kv.Value);
                 File.WriteAllText(FilePath, o.ToString(Formatting.Indented));
@@ -55,6 +68,9 @@ namespace UnityEngine
         }
 
         /// <summary>Forgets the values in memory (a fresh launch reads the file again).</summary>
-        internal static void ClearCache() { lock (s_Lock) s_Data = null; }
+        internal static void ClearCache()
+        {
+            lock (s_Lock) s_Data = null;
+        }
     }
 }

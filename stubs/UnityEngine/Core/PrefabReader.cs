@@ -20,18 +20,22 @@ namespace UnityEngine
         internal static GameObject Build(JObject tree, Action<GameObject> made = null)
         {
             EngineHost.s_AssetDepth++;
-            try {
+            try
+            {
                 var entries = new List<(Component, JObject)>();
                 GameObject root = Node(tree, null, entries);
                 made?.Invoke(root);
                 var refs = new Refs { Root = root };
                 foreach (var (c, data) in entries) Apply(c, data, refs);
-                foreach (Component c in entries.Select(e => e.Item1).Distinct()) {
+                foreach (Component c in entries.Select(e => e.Item1).Distinct())
+                {
                     Serial.InitNulls(c, 0);
                     (c as ISerializationCallbackReceiver)?.OnAfterDeserialize();
                 }
                 return root;
-            } finally {
+            }
+            finally
+            {
                 EngineHost.s_AssetDepth--;
             }
         }
@@ -43,16 +47,22 @@ namespace UnityEngine
             if (n["tag"] != null) go.tag = (string)n["tag"];
             JToken layer = n["layer"];
             if (layer != null) go.layer = layer.Type == JTokenType.String ? LayerMask.NameToLayer((string)layer) : (int)layer;
-            if (parent != null) {
+            if (parent != null)
+            {
                 go.m_Transform.m_Parent = parent;
                 parent.m_Children.Add(go.m_Transform);
                 if (parent is RectTransform) go.MakeRect();
             }
             var listed = new HashSet<Component>();
-            foreach (JObject cj in (n["components"] as JArray ?? new JArray()).OfType<JObject>()) {
+            foreach (JObject cj in (n["components"] as JArray ?? new JArray()).OfType<JObject>())
+            {
                 string name = (string)cj["type"];
                 Type t = ResolveType(name);
-                if (t == null) { Debug.LogError("Prefab " + go.name + ": no component type " + name); continue; }
+                if (t == null)
+                {
+                    Debug.LogError("Prefab " + go.name + ": no component type " + name);
+                    continue;
+                }
                 Component c;
                 if (typeof(Transform).IsAssignableFrom(t)) c = t == typeof(RectTransform) ? go.MakeRect() : go.m_Transform;
                 else c = go.m_Components.FirstOrDefault(x => x.GetType() == t && !listed.Contains(x)) ?? go.AddComponent(t);
@@ -66,11 +76,13 @@ namespace UnityEngine
 
         static void Apply(Component c, JObject data, Refs refs)
         {
-            foreach (JProperty p in data.Properties()) {
+            foreach (JProperty p in data.Properties())
+            {
                 if (p.Name == "type") continue;
                 FieldInfo f = null;
                 PropertyInfo pi = null;
-                for (Type t = c.GetType(); t != null && f == null && pi == null; t = t.BaseType) {
+                for (Type t = c.GetType(); t != null && f == null && pi == null; t = t.BaseType)
+                {
                     const BindingFlags all = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
                     f = t.GetField(p.Name, all);
                     if (f == null) pi = t.GetProperty(p.Name, all);
@@ -86,13 +98,21 @@ namespace UnityEngine
         static Type ResolveType(string name)
         {
             if (name == null) return null;
-            lock (s_Types) {
+            lock (s_Types)
+            {
                 if (s_Types.TryGetValue(name, out Type found)) return found;
                 var asms = new List<Assembly>();
                 foreach (string an in new[] { "Game", "Plugins" })
-                    try { asms.Add(Assembly.Load(an)); } catch (Exception) { }
+                    try
+                    {
+                        asms.Add(Assembly.Load(an));
+                    }
+                    catch (Exception)
+                    {
+                    }
                 asms.Add(typeof(Object).Assembly);
-                foreach (Assembly a in asms) {
+                foreach (Assembly a in asms)
+                {
                     Type[] types;
                     try { types = a.GetTypes(); } catch (ReflectionTypeLoadException e) { types = e.Types.Where(x => x != null).ToArray(); }
                     found = a.GetType(name) ?? types.FirstOrDefault(x => x.Name == name && typeof(Component).IsAssignableFrom(x));
@@ -110,7 +130,11 @@ namespace UnityEngine
             {
                 if (!text.StartsWith("@")) return Resources.Load(text, type);
                 Transform t = text.Length == 1 ? Root.m_Transform : Root.m_Transform.Find(text.Substring(1));
-                if (t == null) { Debug.LogWarning("Prefab " + Root.name + ": nothing at " + text); return null; }
+                if (t == null)
+                {
+                    Debug.LogWarning("Prefab " + Root.name + ": nothing at " + text);
+                    return null;
+                }
                 return type.IsAssignableFrom(typeof(GameObject)) ? t.m_GameObject : (object)t.m_GameObject.GetComponent(type);
             }
         }

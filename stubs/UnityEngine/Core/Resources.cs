@@ -19,16 +19,20 @@ namespace UnityEngine
             string b = Path.Combine(EngineHost.ResourcesPath, path);
             string name = Path.GetFileName(path);
             bool any = t == typeof(Object);
-            if (any || t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t)) {
+            if (any || t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t))
+            {
                 string file = b + ".prefab.json";
-                var go = (GameObject)Cached(file, name, () => PrefabReader.Build((JObject)Json.Parse(File.ReadAllText(file)), root => {
+                var go = (GameObject)Cached(file, name, () => PrefabReader.Build((JObject)Json.Parse(File.ReadAllText(file)), root =>
+                {
                     root.name = name;
                     s_Cache[file] = root;
                 }));
                 if (go != null) return typeof(Component).IsAssignableFrom(t) ? go.GetComponent(t) : go;
             }
-            if (any || t == typeof(Texture2D) || t == typeof(Texture) || t == typeof(Sprite)) {
-                var tex = (Texture2D)Cached(b + ".png", name, () => {
+            if (any || t == typeof(Texture2D) || t == typeof(Texture) || t == typeof(Sprite))
+            {
+                var tex = (Texture2D)Cached(b + ".png", name, () =>
+                {
                     var x = new Texture2D(2, 2);
                     x.LoadImage(File.ReadAllBytes(b + ".png"));
                     return x;
@@ -43,7 +47,8 @@ namespace UnityEngine
 
         static Object Cached(string file, string name, Func<Object> make, string kind = "")
         {
-            lock (s_Cache) {
+            lock (s_Cache)
+            {
                 if (s_Cache.TryGetValue(file + kind, out Object o) && o != null) return o;
                 if (!File.Exists(file)) return null;
                 o = make();

@@ -8,21 +8,46 @@ using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
-    [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
-    [AttributeUsage(AttributeTargets.Field, Inherited = true)] public abstract class PropertyAttribute : Attribute { }
+    [AttributeUsage(AttributeTargets.Field)]
+    public sealed class SerializeField : Attribute
+    {
+    }
+    [AttributeUsage(AttributeTargets.Field)]
+    public sealed class HideInInspector : Attribute
+    {
+    }
+    [AttributeUsage(AttributeTargets.Field, Inherited = true)]
+    public abstract class PropertyAttribute : Attribute
+    {
+    }
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
-    public class HeaderAttribute : PropertyAttribute { public HeaderAttribute(string header) { } }
+    public class HeaderAttribute : PropertyAttribute
+    {
+        public HeaderAttribute(string header)
+        {
+        }
+    }
     [AttributeUsage(AttributeTargets.Class)]
-    public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponent : Attribute { }
+    public sealed class AddComponentMenu : Attribute
+    {
+        public AddComponentMenu(string menuName)
+        {
+        }
+    }
+    [AttributeUsage(AttributeTargets.Class)]
+    public sealed class DisallowMultipleComponent : Attribute
+    {
+    }
 
     /// <summary>Adding the component first adds the components it names when the object lacks them.</summary>
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)]
     public sealed class RequireComponent : Attribute
     {
         public Type m_Type0;
-        public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
+        public RequireComponent(Type requiredComponent)
+        {
+            m_Type0 = requiredComponent;
+        }
     }
 
     public interface ISerializationCallbackReceiver
@@ -78,14 +103,17 @@ namespace UnityEngine
         /// </summary>
         internal static FieldInfo[] Fields(Type type)
         {
-            lock (s_Fields) {
+            lock (s_Fields)
+            {
                 if (s_Fields.TryGetValue(type, out FieldInfo[] cached)) return cached;
                 var chain = new List<Type>();
                 for (Type t = type; t != null && !IsCoreBase(t); t = t.BaseType) chain.Insert(0, t);
                 var list = new List<FieldInfo>();
-                foreach (Type t in chain) {
+                foreach (Type t in chain)
+                {
                     bool engine = IsEngine(t);
-                    foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).OrderBy(f => f.MetadataToken)) {
+                    foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).OrderBy(f => f.MetadataToken))
+                    {
                         if (f.IsNotSerialized || f.IsLiteral) continue;
                         if (!engine && (f.IsInitOnly || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false)))) continue;
                         if (IsSerializableType(f.FieldType, engine)) list.Add(f);
@@ -107,7 +135,8 @@ namespace UnityEngine
         internal static void InitNulls(object o, int depth)
         {
             if (o == null || depth >= MaxDepth) return;
-            foreach (FieldInfo f in Fields(o.GetType())) {
+            foreach (FieldInfo f in Fields(o.GetType()))
+            {
                 Type ft = f.FieldType;
                 if (ft.IsValueType || !IsCustom(ft, false) || IsEngine(ft)) continue;
                 object v = f.GetValue(o);
@@ -123,10 +152,12 @@ namespace UnityEngine
             if (v is Object o) return map.TryGetValue(o, out Object m) ? m : o;
             if (t.IsPrimitive || t.IsEnum || t == typeof(string)) return v;
             Type e = ElementType(t);
-            if (e != null) {
+            if (e != null)
+            {
                 var src = (IList)v;
                 IList dst = t.IsArray ? Array.CreateInstance(e, src.Count) : (IList)Activator.CreateInstance(t);
-                for (int i = 0; i < src.Count; i++) {
+                for (int i = 0; i < src.Count; i++)
+                {
                     object c = Copy(src[i], e, map, depth + 1);
                     if (t.IsArray) dst[i] = c; else dst.Add(c);
                 }
@@ -154,7 +185,8 @@ namespace UnityEngine
         {
             if (!Object.IsAlive(original)) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject src = original as GameObject ?? (original as Component)?.gameObject;
-            if (src == null) {
+            if (src == null)
+            {
                 var copy = (Object)typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(original, null);
                 copy.m_InstanceId = Object.NextId();
                 copy.name = original.name + "(Clone)";
@@ -163,9 +195,11 @@ namespace UnityEngine
             var map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
             GameObject dst;
             EngineHost.s_AssetDepth++;
-            try {
+            try
+            {
                 dst = CloneTree(src, map);
-                foreach (var kv in map) {
+                foreach (var kv in map)
+                {
                     if (!(kv.Key is Component from)) continue;
                     var to = (Component)kv.Value;
                     (from as ISerializationCallbackReceiver)?.OnBeforeSerialize();
@@ -174,18 +208,27 @@ namespace UnityEngine
                     (to as ISerializationCallbackReceiver)?.OnAfterDeserialize();
                     Serial.InitNulls(to, 0);
                 }
-            } finally {
+            }
+            finally
+            {
                 EngineHost.s_AssetDepth--;
             }
             dst.name = src.name + "(Clone)";
             Transform t = dst.m_Transform;
             Vector3 wp = position ?? src.m_Transform.position;
             Quaternion wr = rotation ?? src.m_Transform.rotation;
-            if (parent != null) {
+            if (parent != null)
+            {
                 t.m_Parent = parent;
                 parent.m_Children.Add(t);
-                if (worldSpace) { t.position = wp; t.rotation = wr; }
-            } else {
+                if (worldSpace)
+                {
+                    t.position = wp;
+                    t.rotation = wr;
+                }
+            }
+            else
+            {
                 t.m_LocalPosition = wp;
                 t.m_LocalRotation = wr;
             }
@@ -204,14 +247,16 @@ namespace UnityEngine
             map[src] = dst;
             if (src.m_Transform is RectTransform) dst.MakeRect();
             map[src.m_Transform] = dst.m_Transform;
-            foreach (Component c in src.m_Components) {
+            foreach (Component c in src.m_Components)
+            {
                 if (c is Transform) continue;
                 var n = (Component)Serial.Create(c.GetType());
                 n.m_GameObject = dst;
                 dst.m_Components.Add(n);
                 map[c] = n;
             }
-            foreach (Transform child in src.m_Transform.m_Children) {
+            foreach (Transform child in src.m_Transform.m_Children)
+            {
                 GameObject cc = CloneTree(child.m_GameObject, map);
                 cc.m_Transform.m_Parent = dst.m_Transform;
                 dst.m_Transform.m_Children.Add(cc.m_Transform);

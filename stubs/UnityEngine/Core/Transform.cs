@@ -13,7 +13,9 @@ namespace UnityEngine
         internal Quaternion m_LocalRotation = Quaternion.identity;
         internal Vector3 m_LocalScale = Vector3.one;
 
-        internal Transform() { }
+        internal Transform()
+        {
+        }
 
         public Vector3 localPosition { get => m_LocalPosition; set => m_LocalPosition = value; }
         public Quaternion localRotation { get => m_LocalRotation; set => m_LocalRotation = value; }
@@ -59,7 +61,11 @@ namespace UnityEngine
         {
             if (ReferenceEquals(parent, m_Parent)) return;
             for (Transform t = parent; t != null; t = t.m_Parent)
-                if (t == this) { Debug.LogError("Cannot make a transform a child of itself or of its children."); return; }
+                if (t == this)
+                {
+                    Debug.LogError("Cannot make a transform a child of itself or of its children.");
+                    return;
+                }
             GameObject go = m_GameObject;
             bool was = go.m_InScene && go.activeInHierarchy;
             Vector3 wp = position, ws = lossyScale;
@@ -67,15 +73,24 @@ namespace UnityEngine
             if (m_Parent != null) m_Parent.m_Children.Remove(this);
             else EngineHost.s_Roots.Remove(go);
             m_Parent = parent;
-            if (parent != null) { parent.m_Children.Add(this); go.m_DontDestroy = false; }
+            if (parent != null)
+            {
+                parent.m_Children.Add(this);
+                go.m_DontDestroy = false;
+            }
             else if (go.m_InScene) EngineHost.s_Roots.Add(go);
-            if (worldPositionStays) {
+            if (worldPositionStays)
+            {
                 position = wp;
                 rotation = wr;
                 Vector3 ps = parent == null ? Vector3.one : parent.lossyScale;
                 m_LocalScale = new Vector3(Div(ws.x, ps.x), Div(ws.y, ps.y), Div(ws.z, ps.z));
             }
-            if (parent != null && parent.m_GameObject.m_InScene && !go.m_InScene) { Lifecycle.EnterScene(go); return; }
+            if (parent != null && parent.m_GameObject.m_InScene && !go.m_InScene)
+            {
+                Lifecycle.EnterScene(go);
+                return;
+            }
             bool now = go.m_InScene && go.activeInHierarchy;
             if (was && !now) Lifecycle.Deactivate(go);
             else if (!was && now) Lifecycle.Activate(go);
@@ -95,7 +110,8 @@ namespace UnityEngine
         static Transform FindPath(Transform t, string[] parts, int i)
         {
             if (i == parts.Length) return t;
-            foreach (Transform c in t.m_Children) {
+            foreach (Transform c in t.m_Children)
+            {
                 if (c.name != parts[i]) continue;
                 Transform r = FindPath(c, parts, i + 1);
                 if (r != null) return r;
@@ -132,7 +148,10 @@ namespace UnityEngine
     /// <summary>A UI transform in screen pixels: its world position is its screen point; its rect is sizeDelta around the pivot.</summary>
     public sealed partial class RectTransform
     {
-        public enum Axis { Horizontal = 0, Vertical = 1 }
+        public enum Axis
+        {
+            Horizontal = 0, Vertical = 1
+        }
 
         internal Vector2 m_SizeDelta = new Vector2(100, 100);
         internal Vector2 m_Pivot = new Vector2(0.5f, 0.5f);
@@ -157,6 +176,8 @@ namespace UnityEngine
 
     public class UnityException : Exception
     {
-        public UnityException(string message) : base(message) { }
+        public UnityException(string message) : base(message)
+        {
+        }
     }
 }

@@ -11,7 +11,10 @@ namespace UnityEngine
         public float width;
         public float height;
 
-        public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
+        public Rect(float x, float y, float width, float height)
+        {
+            this.x = x; this.y = y; this.width = width; this.height = height;
+        }
 
         public static Rect MinMaxRect(float xmin, float ymin, float xmax, float ymax) => new Rect(xmin, ymin, xmax - xmin, ymax - ymin);
 
@@ -34,23 +37,38 @@ namespace UnityEngine
         Vector3 m_Center;
         Vector3 m_Extents;
 
-        public Bounds(Vector3 center, Vector3 size) { m_Center = center; m_Extents = size * 0.5f; }
+        public Bounds(Vector3 center, Vector3 size)
+        {
+            m_Center = center; m_Extents = size * 0.5f;
+        }
 
         public Vector3 center { get => m_Center; set => m_Center = value; }
         public Vector3 min => m_Center - m_Extents;
         public Vector3 max => m_Center + m_Extents;
 
-        public void SetMinMax(Vector3 min, Vector3 max) { m_Extents = (max - min) * 0.5f; m_Center = min + m_Extents; }
+        public void SetMinMax(Vector3 min, Vector3 max)
+        {
+            m_Extents = (max - min) * 0.5f; m_Center = min + m_Extents;
+        }
         public void Encapsulate(Vector3 p) => SetMinMax(Vector3.Min(min, p), Vector3.Max(max, p));
-        public void Encapsulate(Bounds b) { Encapsulate(b.min); Encapsulate(b.max); }
+        public void Encapsulate(Bounds b)
+        {
+            Encapsulate(b.min); Encapsulate(b.max);
+        }
         /// <summary>Slab test; distance is where the ray enters the box (negative when it starts inside).</summary>
         public bool IntersectRay(Ray ray, out float distance)
         {
             double tmin = double.NegativeInfinity, tmax = double.PositiveInfinity;
             Vector3 lo = min, hi = max, o = ray.origin, d = ray.direction;
-            for (int i = 0; i < 3; i++) {
-                if (Math.Abs(d[i]) < 1e-12) {
-                    if (o[i] < lo[i] || o[i] > hi[i]) { distance = 0; return false; }
+            for (int i = 0; i < 3; i++)
+            {
+                if (Math.Abs(d[i]) < 1e-12)
+                {
+                    if (o[i] < lo[i] || o[i] > hi[i])
+                    {
+                        distance = 0;
+                        return false;
+                    }
                     continue;
                 }
                 double t1 = (lo[i] - o[i]) / d[i], t2 = (hi[i] - o[i]) / d[i];
@@ -74,7 +92,10 @@ namespace UnityEngine
         Vector3 m_Origin;
         Vector3 m_Direction;
 
-        public Ray(Vector3 origin, Vector3 direction) { m_Origin = origin; m_Direction = direction.normalized; }
+        public Ray(Vector3 origin, Vector3 direction)
+        {
+            m_Origin = origin; m_Direction = direction.normalized;
+        }
 
         public Vector3 origin => m_Origin;
         public Vector3 direction => m_Direction;

@@ -31,11 +31,14 @@ namespace UnityEngine
                 float m10 = 2 * (q.x * q.y + q.w * q.z), m11 = 1 - 2 * (q.x * q.x + q.z * q.z);
                 float m12 = 2 * (q.y * q.z - q.w * q.x);
                 float ex, ey, ez;
-                if (Math.Abs(m12) < 0.9999f) {
+                if (Math.Abs(m12) < 0.9999f)
+                {
                     ex = (float)Math.Asin(-m12);
                     ey = (float)Math.Atan2(m02, m22);
                     ez = (float)Math.Atan2(m10, m11);
-                } else {
+                }
+                else
+                {
                     // Looking straight up or down: z is folded into y.
                     float m00 = 1 - 2 * (q.y * q.y + q.z * q.z), m20 = 2 * (q.x * q.z - q.w * q.y);
                     ex = m12 < 0 ? (float)Math.PI / 2 : -(float)Math.PI / 2;
@@ -80,7 +83,11 @@ namespace UnityEngine
         {
             a = Normalize(a); b = Normalize(b);
             float d = Dot(a, b);
-            if (d < 0) { b = new Quaternion(-b.x, -b.y, -b.z, -b.w); d = -d; }
+            if (d < 0)
+            {
+                b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
+                d = -d;
+            }
             if (d > 0.9995f) return LerpUnclamped(a, b, t);
             double th = Math.Acos(d), s = Math.Sin(th);
             float wa = (float)(Math.Sin((1 - t) * th) / s), wb = (float)(Math.Sin(t * th) / s);

@@ -11,7 +11,10 @@ namespace UnityEngine
         public float this[int i]
         {
             get => i == 0 ? x : i == 1 ? y : throw new IndexOutOfRangeException();
-            set { if (i == 0) x = value; else if (i == 1) y = value; else throw new IndexOutOfRangeException(); }
+            set
+            {
+                if (i == 0) x = value; else if (i == 1) y = value; else throw new IndexOutOfRangeException();
+            }
         }
         public float sqrMagnitude => x * x + y * y;
         public float magnitude => (float)Math.Sqrt(sqrMagnitude);
@@ -46,11 +49,20 @@ namespace UnityEngine
         public float this[int i]
         {
             get => i == 0 ? x : i == 1 ? y : i == 2 ? z : throw new IndexOutOfRangeException();
-            set { if (i == 0) x = value; else if (i == 1) y = value; else if (i == 2) z = value; else throw new IndexOutOfRangeException(); }
+            set
+            {
+                if (i == 0) x = value; else if (i == 1) y = value; else if (i == 2) z = value; else throw new IndexOutOfRangeException();
+            }
         }
         public float sqrMagnitude => x * x + y * y + z * z;
         public float magnitude => (float)Math.Sqrt(sqrMagnitude);
-        public Vector3 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
+        public Vector3 normalized
+        {
+            get
+            {
+                float m = magnitude; return m > 1e-5f ? this / m : zero;
+            }
+        }
 
         public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
         public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
@@ -71,7 +83,8 @@ namespace UnityEngine
             float len = ma + (mb - ma) * t;
             if (theta < 1e-5f) return LerpUnclamped(na, nb, t).normalized * len;
             Vector3 axis = Cross(na, nb);
-            if (axis.sqrMagnitude < 1e-12f) {
+            if (axis.sqrMagnitude < 1e-12f)
+            {
                 // Opposite directions: turn about any axis perpendicular to a.
                 axis = Cross(na, Math.Abs(na.x) < 0.9f ? right : up);
             }
@@ -98,7 +111,10 @@ namespace UnityEngine
         public float z;
         public float w;
 
-        public Vector4(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
+        public Vector4(float x, float y, float z, float w)
+        {
+            this.x = x; this.y = y; this.z = z; this.w = w;
+        }
 
         public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w);
     }

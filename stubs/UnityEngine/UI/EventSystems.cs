@@ -4,19 +4,44 @@ using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems
 {
-    public interface IEventSystemHandler { }
-    public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
-    public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
-    public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
-    public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
-    public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
-    public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
-    public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
+    public interface IEventSystemHandler
+    {
+    }
+    public interface IPointerEnterHandler : IEventSystemHandler
+    {
+        void OnPointerEnter(PointerEventData eventData);
+    }
+    public interface IPointerExitHandler : IEventSystemHandler
+    {
+        void OnPointerExit(PointerEventData eventData);
+    }
+    public interface IPointerDownHandler : IEventSystemHandler
+    {
+        void OnPointerDown(PointerEventData eventData);
+    }
+    public interface IPointerClickHandler : IEventSystemHandler
+    {
+        void OnPointerClick(PointerEventData eventData);
+    }
+    public interface IBeginDragHandler : IEventSystemHandler
+    {
+        void OnBeginDrag(PointerEventData eventData);
+    }
+    public interface IDragHandler : IEventSystemHandler
+    {
+        void OnDrag(PointerEventData eventData);
+    }
+    public interface IEndDragHandler : IEventSystemHandler
+    {
+        void OnEndDrag(PointerEventData eventData);
+    }
 
     /// <summary>One pointer's state, kept from press to release (positions in screen pixels).</summary>
     public class PointerEventData
     {
-        internal PointerEventData() { }
+        internal PointerEventData()
+        {
+        }
         public Vector2 position { get; set; }
         /// <summary>Pointer motion since the last frame.</summary>
         public Vector2 delta { get; set; }
@@ -30,8 +55,12 @@ namespace UnityEngine.EventSystems
 
     public abstract class UIBehaviour : MonoBehaviour
     {
-        protected virtual void OnEnable() { }
-        protected virtual void Start() { }
+        protected virtual void OnEnable()
+        {
+        }
+        protected virtual void Start()
+        {
+        }
         public virtual bool IsActive() => isActiveAndEnabled;
     }
 
@@ -51,8 +80,16 @@ namespace UnityEngine.EventSystems
         internal static bool Execute<T>(GameObject go, Action<T> f) where T : class, IEventSystemHandler
         {
             List<T> handlers = Handlers<T>(go);
-            foreach (T h in handlers) {
-                try { f(h); } catch (Exception e) { Debug.LogException(e); }
+            foreach (T h in handlers)
+            {
+                try
+                {
+                    f(h);
+                }
+                catch (Exception e)
+                {
+                    Debug.LogException(e);
+                }
             }
             return handlers.Count > 0;
         }

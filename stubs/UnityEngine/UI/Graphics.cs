@@ -3,7 +3,9 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine
 {
-    public sealed class Canvas : Behaviour { }
+    public sealed class Canvas : Behaviour
+    {
+    }
 
     public sealed class CanvasGroup : Behaviour
     {
@@ -16,7 +18,12 @@ namespace UnityEngine
         internal static Vector2 Scale(Transform t)
         {
             var s = new Vector2(1f, 1f);
-            for (; t != null; t = t.parent) { Vector3 l = t.localScale; s.x *= l.x; s.y *= l.y; }
+            for (; t != null; t = t.parent)
+            {
+                Vector3 l = t.localScale;
+                s.x *= l.x;
+                s.y *= l.y;
+            }
             return s;
         }
 

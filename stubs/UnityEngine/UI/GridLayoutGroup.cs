@@ -9,7 +9,10 @@ namespace UnityEngine.UI
     /// </summary>
     public class GridLayoutGroup : UIBehaviour
     {
-        public enum Constraint { Flexible = 0, FixedColumnCount = 1 }
+        public enum Constraint
+        {
+            Flexible = 0, FixedColumnCount = 1
+        }
 
         public RectOffset padding = new RectOffset();
         public Vector2 cellSize = new Vector2(100, 100);
@@ -28,7 +31,8 @@ namespace UnityEngine.UI
             int columns = constraint == Constraint.FixedColumnCount ? constraintCount
                 : Mathf.Max(1, Mathf.FloorToInt((rt.sizeDelta.x - padding.left - padding.right + spacing.x) / (cellSize.x + spacing.x)));
             int i = 0;
-            foreach (Transform child in transform) {
+            foreach (Transform child in transform)
+            {
                 if (!child.gameObject.activeSelf || !(child is RectTransform c)) continue;
                 c.sizeDelta = cellSize;
                 float left = min.x + (padding.left + (i % columns) * (cellSize.x + spacing.x)) * s.x;

@@ -6,8 +6,14 @@ using UnityEngine.UI;
 
 namespace UnityEngine
 {
-    public enum KeyCode { Escape = 27 }
-    public enum TouchPhase { Began, Moved, Stationary, Ended }
+    public enum KeyCode
+    {
+        Escape = 27
+    }
+    public enum TouchPhase
+    {
+        Began, Moved, Stationary, Ended
+    }
 
     public struct Touch
     {
@@ -23,8 +29,14 @@ namespace UnityEngine
     /// </summary>
     public static class Input
     {
-        internal enum Kind { Down, Move, Up, Click, Back }
-        struct Event { public Kind kind; public Vector2 pos; public GameObject target; }
+        internal enum Kind
+        {
+            Down, Move, Up, Click, Back
+        }
+        struct Event
+        {
+            public Kind kind; public Vector2 pos; public GameObject target;
+        }
 
         const float DragThreshold = 10f;
         static readonly Queue<Event> s_Queue = new Queue<Event>();
@@ -70,15 +82,22 @@ namespace UnityEngine
         internal static void BeginFrame()
         {
             Event e;
-            lock (s_Queue) {
-                if (s_Queue.Count == 0) {
-                    if (s_Held) { SetTouch(TouchPhase.Stationary, Vector2.zero); Mouse("OnMouseDrag"); }
+            lock (s_Queue)
+            {
+                if (s_Queue.Count == 0)
+                {
+                    if (s_Held)
+                    {
+                        SetTouch(TouchPhase.Stationary, Vector2.zero);
+                        Mouse("OnMouseDrag");
+                    }
                     return;
                 }
                 e = s_Queue.Dequeue();
             }
             Vector2 d = e.pos - s_Pos;
-            switch (e.kind) {
+            switch (e.kind)
+            {
                 case Kind.Back:
                     s_Back = true;
                     break;
@@ -157,12 +176,14 @@ namespace UnityEngine
             d.position = pos;
             EnterExit(HitTest(pos));
             if (d.pointerDrag == null || d.delta == Vector2.zero) return;
-            if (!d.dragging && (pos - d.pressPosition).sqrMagnitude >= DragThreshold * DragThreshold) {
+            if (!d.dragging && (pos - d.pressPosition).sqrMagnitude >= DragThreshold * DragThreshold)
+            {
                 ExecuteEvents.Execute<IBeginDragHandler>(d.pointerDrag, h => h.OnBeginDrag(d));
                 d.dragging = true;
             }
             if (!d.dragging) return;
-            if (d.pointerPress != d.pointerDrag) {
+            if (d.pointerPress != d.pointerDrag)
+            {
                 d.eligibleForClick = false;
                 d.pointerPress = null;
             }
@@ -215,7 +236,8 @@ namespace UnityEngine
             if (!go.activeSelf) return;
             var rt = t as RectTransform;
             RectMask2D mask = go.GetComponent<RectMask2D>();
-            if (rt != null && mask != null && mask.enabled) {
+            if (rt != null && mask != null && mask.enabled)
+            {
                 UIRect.Screen(rt, out Vector2 min, out Vector2 max);
                 Vector2 s = UIRect.Scale(rt);
                 Vector4 p = mask.padding;
@@ -223,7 +245,11 @@ namespace UnityEngine
             }
             if (rt != null && UIRect.Contains(rt, pos))
                 foreach (Graphic g in go.GetComponents<Graphic>())
-                    if (g.enabled && g.raycastTarget) { hit = go; break; }
+                    if (g.enabled && g.raycastTarget)
+                    {
+                        hit = go;
+                        break;
+                    }
             foreach (Transform child in t) Visit(child, pos, ref hit);
         }
     }

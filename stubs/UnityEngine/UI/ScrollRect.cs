@@ -21,7 +21,10 @@ namespace UnityEngine.UI
     /// </summary>
     public class ScrollRect : UIBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler
     {
-        [Serializable] public class ScrollRectEvent : UnityEvent<Vector2> { }
+        [Serializable]
+        public class ScrollRectEvent : UnityEvent<Vector2>
+        {
+        }
 
         public RectTransform content;
         public bool horizontal = true;
@@ -73,9 +76,14 @@ namespace UnityEngine.UI
         {
             UIRect.Screen((RectTransform)transform, out vMin, out vMax);
             UIRect.Screen(content, out cMin, out cMax);
-            for (int i = 0; i < 2; i++) {
+            for (int i = 0; i < 2; i++)
+            {
                 float excess = (vMax[i] - vMin[i]) - (cMax[i] - cMin[i]);
-                if (excess > 0) { cMin[i] -= excess * content.pivot[i]; cMax[i] += excess * (1 - content.pivot[i]); }
+                if (excess > 0)
+                {
+                    cMin[i] -= excess * content.pivot[i];
+                    cMax[i] += excess * (1 - content.pivot[i]);
+                }
             }
         }
 
@@ -102,11 +110,13 @@ namespace UnityEngine.UI
         {
             Bounds(out Vector2 cMin, out Vector2 cMax, out Vector2 vMin, out Vector2 vMax);
             Vector3 p = content.position, q = p;
-            if (horizontal) {
+            if (horizontal)
+            {
                 if (vMin.x - cMin.x < -0.001f) q.x += vMin.x - cMin.x;
                 else if (vMax.x - cMax.x > 0.001f) q.x += vMax.x - cMax.x;
             }
-            if (vertical) {
+            if (vertical)
+            {
                 if (vMax.y - cMax.y > 0.001f) q.y += vMax.y - cMax.y;
                 else if (vMin.y - cMin.y < -0.001f) q.y += vMin.y - cMin.y;
             }
@@ -129,7 +139,8 @@ namespace UnityEngine.UI
             UIRect.Screen(rt, out Vector2 min, out Vector2 max);
             Vector2 s = UIRect.Scale(rt);
             float x = min.x + padding.left * s.x, y = (min.y + padding.bottom * s.y + max.y - padding.top * s.y) / 2;
-            foreach (Transform child in transform) {
+            foreach (Transform child in transform)
+            {
                 if (!child.gameObject.activeSelf || !(child is RectTransform c)) continue;
                 float w = c.sizeDelta.x * s.x, h = c.sizeDelta.y * s.y;
                 c.position = new Vector3(x + w * c.pivot.x, y + h * (c.pivot.y - 0.5f), c.position.z);

@@ -8,7 +8,10 @@ namespace UnityEngine.UI
 {
     public class Button : UIBehaviour, IPointerClickHandler
     {
-        [Serializable] public class ButtonClickedEvent : UnityEvent { }
+        [Serializable]
+        public class ButtonClickedEvent : UnityEvent
+        {
+        }
 
         [SerializeField] ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
         public ButtonClickedEvent onClick { get => m_OnClick ??= new ButtonClickedEvent(); set => m_OnClick = value; }
@@ -21,7 +24,10 @@ namespace UnityEngine.UI
 
     public class Toggle : UIBehaviour, IPointerClickHandler
     {
-        [Serializable] public class ToggleEvent : UnityEvent<bool> { }
+        [Serializable]
+        public class ToggleEvent : UnityEvent<bool>
+        {
+        }
 
         public ToggleGroup group;
         [SerializeField] bool m_IsOn;
@@ -32,10 +38,12 @@ namespace UnityEngine.UI
         public bool isOn
         {
             get => m_IsOn;
-            set {
+            set
+            {
                 if (m_IsOn == value) return;
                 m_IsOn = value;
-                if (group != null && group.isActiveAndEnabled && IsActive() && (m_IsOn || !group.AnyTogglesOn())) {
+                if (group != null && group.isActiveAndEnabled && IsActive() && (m_IsOn || !group.AnyTogglesOn()))
+                {
                     m_IsOn = true;
                     group.NotifyToggleOn(this);
                 }

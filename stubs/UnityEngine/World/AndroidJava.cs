@@ -7,13 +7,18 @@ namespace UnityEngine
     {
         protected readonly string m_ClassName;
 
-        public AndroidJavaObject(string className, params object[] args) { m_ClassName = className; }
+        public AndroidJavaObject(string className, params object[] args)
+        {
+            m_ClassName = className;
+        }
 
         public void CallStatic(string methodName, params object[] args) => EngineHost.CallJava(m_ClassName, methodName, args);
     }
 
     public class AndroidJavaClass : AndroidJavaObject
     {
-        public AndroidJavaClass(string className) : base(className) { }
+        public AndroidJavaClass(string className) : base(className)
+        {
+        }
     }
 }

@@ -16,9 +16,12 @@ namespace UnityEngine
         /// <summary>Reads a bundle from its bytes (UTF-8 JSON); null when they are not a bundle.</summary>
         public static AssetBundle LoadFromMemory(byte[] binary, uint crc = 0)
         {
-            try {
+            try
+            {
                 return new AssetBundle { m_Assets = JObject.Parse(Encoding.UTF8.GetString(binary)) };
-            } catch (Exception e) {
+            }
+            catch (Exception e)
+            {
                 Debug.LogError("Failed to read data for the AssetBundle: " + e.Message);
                 return null;
             }

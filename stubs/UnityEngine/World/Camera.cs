@@ -3,9 +3,19 @@ using System;
 
 namespace UnityEngine
 {
-    public enum CameraClearFlags { Skybox = 1, SolidColor = 2 }
-    public enum CameraType { Game = 1, Preview = 4 }
-    [Flags] public enum DepthTextureMode { None = 0, Depth = 1 }
+    public enum CameraClearFlags
+    {
+        Skybox = 1, SolidColor = 2
+    }
+    public enum CameraType
+    {
+        Game = 1, Preview = 4
+    }
+    [Flags]
+    public enum DepthTextureMode
+    {
+        None = 0, Depth = 1
+    }
 
     public class Camera : Behaviour
     {
@@ -28,8 +38,13 @@ namespace UnityEngine
             {
                 if (s_Main != null && s_Main.isActiveAndEnabled && s_Main.CompareTag("MainCamera")) return s_Main;
                 s_Main = null;
-                foreach (Camera c in FindObjectsOfType<Camera>()) {
-                    if (c.isActiveAndEnabled && c.CompareTag("MainCamera")) { s_Main = c; break; }
+                foreach (Camera c in FindObjectsOfType<Camera>())
+                {
+                    if (c.isActiveAndEnabled && c.CompareTag("MainCamera"))
+                    {
+                        s_Main = c;
+                        break;
+                    }
                 }
                 return s_Main;
             }

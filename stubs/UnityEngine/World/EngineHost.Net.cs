@@ -25,7 +25,8 @@ namespace UnityEngine
         /// <summary>Thread-safe: on the next frame, SendMessage(method, text) to the active object of that name.</summary>
         public static void UnitySendMessage(string objectName, string method, string text)
         {
-            Post(() => {
+            Post(() =>
+            {
                 GameObject go = GameObject.Find(objectName);
                 if (go == null) Debug.LogWarning("UnitySendMessage: object " + objectName + " not found");
                 else go.SendMessage(method, text, SendMessageOptions.RequireReceiver);

@@ -19,7 +19,8 @@ namespace UnityEngine
                 var names = new string[32];
                 names[0] = "Default"; names[1] = "TransparentFX"; names[2] = "Ignore Raycast"; names[4] = "Water"; names[5] = "UI";
                 string file = root == null ? null : Path.Combine(root, "..", "ProjectSettings", "TagManager.json");
-                if (file != null && File.Exists(file)) {
+                if (file != null && File.Exists(file))
+                {
                     JArray layers = (JArray)JObject.Parse(File.ReadAllText(file))["layers"];
                     for (int i = 0; i < 32; i++) names[i] = i < layers.Count ? (string)layers[i] : null;
                 }

@@ -1,7 +1,10 @@
 // Part of the engine stand-in: Animation, AudioSource and ParticleSystem (they play, showing and sounding nothing).
 namespace UnityEngine
 {
-    public enum WrapMode { Loop = 2 }
+    public enum WrapMode
+    {
+        Loop = 2
+    }
 
     public class Animation : Behaviour
     {
@@ -17,9 +20,18 @@ namespace UnityEngine
         [System.NonSerialized] bool m_Playing;
         [System.NonSerialized] bool m_Paused;
 
-        public void Play() { m_Playing = true; m_Paused = false; }
-        public void Stop() { m_Playing = false; m_Paused = false; }
-        public void Pause() { if (m_Playing) m_Paused = true; }
+        public void Play()
+        {
+            m_Playing = true; m_Paused = false;
+        }
+        public void Stop()
+        {
+            m_Playing = false; m_Paused = false;
+        }
+        public void Pause()
+        {
+            if (m_Playing) m_Paused = true;
+        }
         public void UnPause() => m_Paused = false;
         /// <summary>Playing and not paused (no clip ends: a source plays until stopped).</summary>
         public bool isPlaying => m_Playing && !m_Paused;
@@ -34,17 +46,23 @@ namespace UnityEngine
     }
 
     /// <summary>Named by a using alias in the scripts; nothing of it is used.</summary>
-    public class Display { }
+    public class Display
+    {
+    }
 }
 
 namespace UnityEngine.U2D
 {
     /// <summary>Only its namespace is imported by the scripts.</summary>
-    public class SpriteAtlas : Object { }
+    public class SpriteAtlas : Object
+    {
+    }
 }
 
 namespace UnityEngine.Assertions.Must
 {
     /// <summary>Only its namespace is imported by the scripts.</summary>
-    public static class MustExtensions { }
+    public static class MustExtensions
+    {
+    }
 }

@@ -14,7 +14,10 @@ namespace UnityEngine.Networking
     /// <summary>Runs on a worker thread and completes by itself; isDone can be polled from any thread.</summary>
     public class UnityWebRequest : IDisposable
     {
-        public enum Result { InProgress, Success, ConnectionError, ProtocolError }
+        public enum Result
+        {
+            InProgress, Success, ConnectionError, ProtocolError
+        }
 
         public const string kHttpVerbGET = "GET";
         public const string kHttpVerbPOST = "POST";
@@ -77,17 +80,31 @@ namespace UnityEngine.Networking
             if (m_Operation != null) throw new InvalidOperationException("UnityWebRequest has already been sent; its data cannot be altered");
             m_Operation = new UnityWebRequestAsyncOperation(this);
             m_Cancel = new CancellationTokenSource();
-            if (!Uri.TryCreate(url, UriKind.Absolute, out Uri uri)) {
+            if (!Uri.TryCreate(url, UriKind.Absolute, out Uri uri))
+            {
                 Finish(0, Result.ConnectionError, "Malformed URL", null);
-            } else if (uri.IsFile) {
+            }
+            else if (uri.IsFile)
+            {
                 s_InFlight[this] = 0;
-                Task.Run(() => {
-                    try { Finish(0, Result.Success, null, File.ReadAllBytes(uri.LocalPath)); }
-                    catch (Exception) { Finish(0, Result.ConnectionError, "Cannot connect to destination host", null); }
+                Task.Run(() =>
+                {
+                    try
+                    {
+                        Finish(0, Result.Success, null, File.ReadAllBytes(uri.LocalPath));
+                    }
+                    catch (Exception)
+                    {
+                        Finish(0, Result.ConnectionError, "Cannot connect to destination host", null);
+                    }
                 });
-            } else if (!EngineHost.TryMapUrl(uri, out Uri target)) {
+            }
+            else if (!EngineHost.TryMapUrl(uri, out Uri target))
+            {
                 Finish(0, Result.ConnectionError, "Cannot resolve destination host", null);
-            } else {
+            }
+            else
+            {
                 s_InFlight[this] = 0;
                 if (timeout > 0) m_Cancel.CancelAfter(TimeSpan.FromSeconds(timeout));
                 Task.Run(() => SendAsync(target));
@@ -97,21 +114,27 @@ namespace UnityEngine.Networking
 
         async Task SendAsync(Uri target)
         {
-            try {
+            try
+            {
                 using var msg = new HttpRequestMessage(new HttpMethod(method ?? kHttpVerbGET), target);
                 msg.Headers.ConnectionClose = true; // no pooled connection outlives a server stand-in restart
                 byte[] body = uploadHandler?.data;
-                if (body != null) {
+                if (body != null)
+                {
                     msg.Content = new ByteArrayContent(body);
                     string ct = uploadHandler.contentType ?? "application/octet-stream";
                     msg.Content.Headers.TryAddWithoutValidation("Content-Type", ct);
                 }
-                foreach (var h in m_Headers) {
-                    if (h.Key.StartsWith("Content-", StringComparison.OrdinalIgnoreCase)) {
+                foreach (var h in m_Headers)
+                {
+                    if (h.Key.StartsWith("Content-", StringComparison.OrdinalIgnoreCase))
+                    {
                         msg.Content ??= new ByteArrayContent(new byte[0]);
                         msg.Content.Headers.Remove(h.Key);
                         msg.Content.Headers.TryAddWithoutValidation(h.Key, h.Value);
-                    } else {
+                    }
+                    else
+                    {
                         msg.Headers.Remove(h.Key);
                         msg.Headers.TryAddWithoutValidation(h.Key, h.Value);
                     }
@@ -121,9 +144,13 @@ namespace UnityEngine.Networking
                 int code = (int)resp.StatusCode;
                 if (code >= 400) Finish(code, Result.ProtocolError, "HTTP/1.1 " + code + " " + resp.ReasonPhrase, data);
                 else Finish(code, Result.Success, null, data);
-            } catch (OperationCanceledException) {
+            }
+            catch (OperationCanceledException)
+            {
                 Finish(0, Result.ConnectionError, "Request timeout", null);
-            } catch (Exception) {
+            }
+            catch (Exception)
+            {
                 Finish(0, Result.ConnectionError, "Cannot connect to destination host", null);
             }
         }
@@ -144,7 +171,13 @@ namespace UnityEngine.Networking
         public void Abort()
         {
             if (m_Done || m_Cancel == null) return;
-            try { m_Cancel.Cancel(); } catch (ObjectDisposedException) { }
+            try
+            {
+                m_Cancel.Cancel();
+            }
+            catch (ObjectDisposedException)
+            {
+            }
             Finish(0, Result.ConnectionError, "Request aborted", null);
         }
 
@@ -156,7 +189,9 @@ namespace UnityEngine.Networking
 
     public class UnityWebRequestAsyncOperation : AsyncOperation
     {
-        internal UnityWebRequestAsyncOperation(UnityWebRequest request) { }
+        internal UnityWebRequestAsyncOperation(UnityWebRequest request)
+        {
+        }
     }
 
     public abstract class DownloadHandler
@@ -168,13 +203,17 @@ namespace UnityEngine.Networking
         public string text => m_Data == null || m_Data.Length == 0 ? "" : Encoding.UTF8.GetString(m_Data);
     }
 
-    public class DownloadHandlerBuffer : DownloadHandler { }
+    public class DownloadHandlerBuffer : DownloadHandler
+    {
+    }
 
     public class DownloadHandlerAssetBundle : DownloadHandler
     {
         AssetBundle m_Bundle;
 
-        public DownloadHandlerAssetBundle(string url, uint crc) { }
+        public DownloadHandlerAssetBundle(string url, uint crc)
+        {
+        }
 
         /// <summary>The downloaded bundle (read on first use), or null.</summary>
         public AssetBundle assetBundle
@@ -197,7 +236,10 @@ namespace UnityEngine.Networking
 
     public class UploadHandlerRaw : UploadHandler
     {
-        public UploadHandlerRaw(byte[] data) { m_Data = data; }
+        public UploadHandlerRaw(byte[] data)
+        {
+            m_Data = data;
+        }
     }
 
     public static class UnityWebRequestAssetBundle
@@ -225,7 +267,8 @@ namespace UnityEngine
         internal static string UrlEncode(string s)
         {
             var sb = new StringBuilder();
-            foreach (byte b in Encoding.UTF8.GetBytes(s)) {
+            foreach (byte b in Encoding.UTF8.GetBytes(s))
+            {
                 if (b == (byte)' ') sb.Append('+');
                 else if (b < 32 || b > 126 || Forbidden.IndexOf((char)b) >= 0) sb.Append('%').Append(b.ToString("X2"));
                 else sb.Append((char)b);

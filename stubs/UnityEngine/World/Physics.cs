@@ -37,7 +37,9 @@ namespace UnityEngine
     }
 
     /// <summary>No physics runs: it only marks the object that receives its colliders' mouse messages.</summary>
-    public class Rigidbody : Component { }
+    public class Rigidbody : Component
+    {
+    }
 
     public static class Physics
     {
@@ -58,7 +60,8 @@ namespace UnityEngine
         public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
         {
             var hits = new List<RaycastHit>();
-            foreach (Collider c in Object.FindObjectsOfType<Collider>()) {
+            foreach (Collider c in Object.FindObjectsOfType<Collider>())
+            {
                 if (!c.gameObject.activeInHierarchy || ((1 << c.gameObject.layer) & layerMask) == 0) continue;
                 if (c.Raycast(ray, out RaycastHit hit, maxDistance)) hits.Add(hit);
             }

@@ -6,7 +6,9 @@ namespace UnityEngine
 {
     public class Material : Object
     {
-        internal Material() { }
+        internal Material()
+        {
+        }
         /// <summary>A copy of the source's properties.</summary>
         public Material(Material source)
         {
@@ -29,7 +31,10 @@ namespace UnityEngine
         /// <summary>This renderer's own copies of all its materials.</summary>
         public Material[] materials
         {
-            get { for (int i = 0; i < m_Materials.Length; i++) Own(i); return (Material[])m_Materials.Clone(); }
+            get
+            {
+                for (int i = 0; i < m_Materials.Length; i++) Own(i); return (Material[])m_Materials.Clone();
+            }
             set => sharedMaterials = value;
         }
 
@@ -48,5 +53,7 @@ namespace UnityEngine
         public Bounds bounds => Physics.WorldBox(transform, Vector3.zero, Vector3.one);
     }
 
-    public class MeshRenderer : Renderer { }
+    public class MeshRenderer : Renderer
+    {
+    }
 }

@@ -6,8 +6,14 @@ using StbImageWriteSharp;
 
 namespace UnityEngine
 {
-    public enum TextureFormat { RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
-    public enum RenderTextureFormat { ARGB32 = 0, Default = 7 }
+    public enum TextureFormat
+    {
+        RGB24 = 3, RGBA32 = 4, ARGB32 = 5
+    }
+    public enum RenderTextureFormat
+    {
+        ARGB32 = 0, Default = 7
+    }
 
     public class Texture : Object
     {
@@ -23,7 +29,9 @@ namespace UnityEngine
     {
         internal Color32[] m_Pixels;
 
-        public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
+        public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true)
+        {
+        }
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
         {
             m_Width = Math.Max(width, 1);
@@ -58,7 +66,9 @@ namespace UnityEngine
             for (int i = 0; i < m_Pixels.Length && i < colors.Length; i++) m_Pixels[i] = colors[i];
         }
 
-        public void Apply() { }
+        public void Apply()
+        {
+        }
 
         /// <summary>Copies the given region of the active render texture (or the screen) into this texture at (destX, destY).</summary>
         public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps = true)
@@ -68,7 +78,8 @@ namespace UnityEngine
             Color32 fill = rt != null ? rt.m_Fill : new Color32(0, 0, 0, 255);
             int x0 = (int)source.x, y0 = (int)source.y;
             for (int j = 0; j < (int)source.height; j++)
-                for (int i = 0; i < (int)source.width; i++) {
+                for (int i = 0; i < (int)source.width; i++)
+                {
                     int sx = x0 + i, sy = y0 + j;
                     if (sx >= 0 && sy >= 0 && sx < sw && sy < sh) SetPixel(destX + i, destY + j, fill);
                 }
@@ -83,12 +94,19 @@ namespace UnityEngine
         {
             if (tex == null || data == null || data.Length == 0) return false;
             ImageResult img;
-            try { img = ImageResult.FromMemory(data, StbImageSharp.ColorComponents.RedGreenBlueAlpha); }
-            catch (Exception) { return false; }
+            try
+            {
+                img = ImageResult.FromMemory(data, StbImageSharp.ColorComponents.RedGreenBlueAlpha);
+            }
+            catch (Exception)
+            {
+                return false;
+            }
             if (img == null || img.Data == null) return false;
             int w = img.Width, h = img.Height;
             var px = new Color32[w * h];
-            for (int y = 0; y < h; y++) {
+            for (int y = 0; y < h; y++)
+            {
                 int src = (h - 1 - y) * w * 4;
                 for (int x = 0; x < w; x++, src += 4) px[y * w + x] = new Color32(img.Data[src], img.Data[src + 1], img.Data[src + 2], img.Data[src + 3]);
             }
@@ -100,9 +118,11 @@ namespace UnityEngine
         {
             int w = tex.width, h = tex.height;
             var bytes = new byte[w * h * 4];
-            for (int y = 0; y < h; y++) {
+            for (int y = 0; y < h; y++)
+            {
                 int dst = (h - 1 - y) * w * 4;
-                for (int x = 0; x < w; x++, dst += 4) {
+                for (int x = 0; x < w; x++, dst += 4)
+                {
                     Color32 c = tex.m_Pixels[y * w + x];
                     bytes[dst] = c.r; bytes[dst + 1] = c.g; bytes[dst + 2] = c.b; bytes[dst + 3] = c.a;
                 }
@@ -126,7 +146,9 @@ namespace UnityEngine
 
         public static RenderTexture active { get; set; }
 
-        public RenderTexture(int width, int height, int depth) : this(width, height, depth, RenderTextureFormat.Default) { }
+        public RenderTexture(int width, int height, int depth) : this(width, height, depth, RenderTextureFormat.Default)
+        {
+        }
         public RenderTexture(int width, int height, int depth, RenderTextureFormat format)
         {
             m_Width = width; m_Height = height;
@@ -134,7 +156,9 @@ namespace UnityEngine
 
         public static RenderTexture GetTemporary(int width, int height, int depthBuffer = 0, RenderTextureFormat format = RenderTextureFormat.Default) =>
             new RenderTexture(width, height, depthBuffer, format);
-        public static void ReleaseTemporary(RenderTexture temp) { }
+        public static void ReleaseTemporary(RenderTexture temp)
+        {
+        }
     }
 
     public class Sprite : Object
