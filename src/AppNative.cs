@@ -251,8 +251,8 @@ public class AppNative
 
     public void loginCallback(string result)
     {
-        if (NativeBridge.getInstance().commonBack != null)
-            NativeBridge.getInstance().commonBack(result);
+        if (NativeBridge.getInstance().userInfoBack != null)
+            NativeBridge.getInstance().userInfoBack(result);
     }
 
     public void showNativeDialog(NativeDialog dialogInfo, Action<string> callback, Transform trans = null)

@@ -13,7 +13,7 @@ public class GameModel
     public UserModel userModel;
     public BaseInfo baseModel;
     public QiniuToken qiniuModel;
-    public List<PicData> picDataList;
+    public List<PicData> picDataList = new List<PicData>();
 
     private static GameModel mInstance = null;
 

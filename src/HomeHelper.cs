@@ -8,7 +8,7 @@ public class HomeHelper
     {
         DisplayOption option = DisplayOption.GetDefaultDisplayOption();
         option.loadErrorImagePath = "Sprites/homepage/item_placeholder";
-        string path = (float.Parse(data.m_oProgress) < 1f ? data.m_sIconGreyPath : data.m_sIconPath);
+        string path = (float.Parse(data.m_oProgress, System.Globalization.CultureInfo.InvariantCulture) < 1f ? data.m_sIconGreyPath : data.m_sIconPath);
         ImageLoader.GetInstance().Display(data.m_oIcon, path, option);
 
         data.gameObject.SetActive(true);

@@ -28,7 +28,7 @@ using System;
         private float bannerHeight = 310;
 
         //唯一ID推荐
-        private List<PicData> m_iDataList;
+        private List<PicData> m_iDataList = new List<PicData>();
         private int m_iPage;
         private bool m_bIsLoading;
         private bool m_bIsNoData;
@@ -157,7 +157,7 @@ using System;
                 string savePath = NativePersistent.PathForFile(mode.pid+ ".jpg", "screenshot");
                 bool isFile = false;
                 float progress = 0;
-                float.TryParse(mode.progress, out progress);
+                float.TryParse(mode.progress, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out progress);
                 if (File.Exists(savePath) && progress < 1 && progress >= 0.001)
                 {
                     greyicon = savePath;

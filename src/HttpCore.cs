@@ -137,6 +137,7 @@ public class HttpCore : MonoBehaviour
             {
                 onFail?.Invoke( HttpError.RESPONSE_NULL_CODE, HttpError.RESPONSE_NULL_MSG );
                 builder.OnAfterResponse()?.Invoke();
+                request.Dispose();
                 yield break;
             }
 
@@ -148,6 +149,7 @@ public class HttpCore : MonoBehaviour
             Log.IFormat( "Request Result : {0}", Regex.Unescape( result ) );
 
         }
+        request.Dispose();
 
 
     }
@@ -239,7 +241,7 @@ public class HttpCore : MonoBehaviour
                 if( form[key] != null )
                 {
                     auth += key + "=";
-                    auth += form[key] + "&";
+                    auth += Uri.EscapeDataString( form[key] ) + "&";
                 }
 
             }

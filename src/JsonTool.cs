@@ -6,7 +6,7 @@ public class JsonTool
 {
     /// <summary>
     /// Off iOS the input comes back unchanged, even null. On iOS null becomes empty and each double
-    /// quote gets a backslash, e.g. a"b becomes a\"b.
+    /// quote or backslash gets a backslash, e.g. a"b becomes a\"b and a\b becomes a\\b.
     /// </summary>
     public static string StringToDiagonal(string param)
     {
@@ -25,8 +25,8 @@ public class JsonTool
         foreach (char paramChar in paramsList)
         {
 
-            if (paramChar == '\"')
-            {//如果是引号的话，前面加上斜杠
+            if (paramChar == '\"' || paramChar == '\\')
+            {//如果是引号或斜杠的话，前面加上斜杠
                 stringBuilder.Append("\\");
             }
             stringBuilder.Append(paramChar);

@@ -14,6 +14,7 @@ public class LoadingScene : UIView
     {
         this.callback = callback;
         this.Back.gameObject.SetActive(show);
+        this.Back.onClick.RemoveAllListeners();
         this.Back.onClick.AddListener(() =>
         {
             if (callback != null)

@@ -8,7 +8,8 @@ public class MD5
         //参数
         byte[] data = System.Text.Encoding.UTF8.GetBytes(strToEncrypt);
         //MD5
-        byte[] hashData = System.Security.Cryptography.MD5.Create().ComputeHash(data);
+        using var md5 = System.Security.Cryptography.MD5.Create();
+        byte[] hashData = md5.ComputeHash(data);
         string hashStr = "";
         for (int i = 0; i < hashData.Length; ++i)
         {

@@ -230,6 +230,7 @@ public class MineView : UIView
 
         var param = new Dictionary<string, string>();
         int currentPageId = -1;
+        int index = m_index;
         if (m_index == 0)
         {
             param.Add("pageId", m_doingPage.ToString());
@@ -255,6 +256,10 @@ public class MineView : UIView
           .Params(param)
           .OnSuccess((res =>
           {
+              if (index != m_index)
+              {
+                  return;
+              }
               m_bIsLoading = false;
 
               var list = res.data.list;
@@ -308,6 +313,10 @@ public class MineView : UIView
           }))
           .OnFailure((code, msg) =>
           {
+              if (index != m_index)
+              {
+                  return;
+              }
               m_bIsLoading = false;
 
               if (m_index == 0)
@@ -369,7 +378,7 @@ public class MineView : UIView
             var localFilePath = NativePersistent.PathForFile(item.pid + ".jpg", "screenshot");
             var isFile = false;
             var progressF = 0.0f;
-            float.TryParse(item.progress, out progressF);
+            float.TryParse(item.progress, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out progressF);
             if (File.Exists(localFilePath) && progressF < 1 && progressF >= 0.001)
             {
                 iconGreyPath = localFilePath;
@@ -495,7 +504,7 @@ public class MineView : UIView
 
             //模拟下载中 读取本地缓存
             float progressF = 0;
-            float.TryParse(item.progress, out progressF);
+            float.TryParse(item.progress, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out progressF);
 
             if (progressF < 0.001)
             {

@@ -85,7 +85,7 @@ public class ModeResData : MonoBehaviour
 
     public void SetProgress()
     {
-        var value = float.Parse(m_oProgress);
+        var value = float.Parse(m_oProgress, System.Globalization.CultureInfo.InvariantCulture);
         m_oImageMask.gameObject.SetActive(value >= 0.001);
         m_oProgressText.gameObject.SetActive(value >= 0.001);
         var rectMask = m_oImageMask.GetComponent<RectMask2D>();

@@ -183,6 +183,7 @@ public class QiniuTool : MonoBehaviour
             if (callback != null)
             	callback(request.downloadHandler.text);
         }
+        request.Dispose();
     }
     //拼接GET方法的url
     private static string CreateGetData(string url, Dictionary<string, string> form)

@@ -34,8 +34,8 @@ public class Rotatetotate : MonoBehaviour
 
     private void Rotation02()
     {
-        float rotateAmout = mInstance.rotateSpeed * Time.deltaTime;
+        float rotateAmout = rotateSpeed * Time.deltaTime;
         // A negative z angle turns clockwise; 200 per second at a 0.02 s step gives 4 degrees.
-        mInstance.rectComponent.Rotate(0f, 0f, -rotateAmout);
+        rectComponent.Rotate(0f, 0f, -rotateAmout);
     }
 }

@@ -120,6 +120,16 @@ namespace Game.Tests
             Step(10);
         }
 
+        /// <summary>Taps the part's group, places the part and leaves the game with the back button, saving.</summary>
+        protected void PlaceAPartAndLeave(string pid, string group, string part)
+        {
+            TapGroup($"ModeContainer/{pid}/{group}");
+            Place(pid, group, part);
+            Click("Canvas/GamePage/BackButton");
+            Host.Phone.Answer("showNativeDialogCallback", "right");
+            Gone("Canvas/GamePage");
+        }
+
         /// <summary>The calls the phone received for a method, with their decoded params.</summary>
         protected string[] NativeCalls(string method)
         {

@@ -109,6 +109,15 @@ namespace Game.Tests
             Assert.Empty(Items());
 
             EngineHost.MapHost(api, "127.0.0.1", Host.Server.Port);
+            // Meanwhile a picture played from the mine page saves, leaves and has the lists refreshed.
+            SaveProgress("p01", "0.5");
+            Click("Canvas/MainPage/Tabs/Mine");
+            Click("Canvas/MainPage/Content/MinePage/DoingScroll/Doing/ModeResItem");
+            Assert.True(RunUntil(() => Find("ModeContainer/p01")?.transform.localScale.x > 0.99f));
+            Click("Canvas/GuideClick");
+            PlaceAPartAndLeave("p01", "body", "body1");
+            Assert.True(RunUntil(() => Requests("/getUserDataList").Length == 2));
+            Click("Canvas/MainPage/Tabs/Home");
             Click("Canvas/LoadingErrorPage/Button");
             ItemsOnceLoaded();
             Assert.Null(Find("Canvas/LoadingErrorPage"));

@@ -29,12 +29,12 @@ namespace Game.Tests
         [Fact]
         public void GetSendsTheQueryWithThePublicParamsWithoutNullsAndTheRequestsOwnValueWins()
         {
-            Request(ApiConst.GET_BANNER_LIST, new Dictionary<string, string> { ["a"] = "1", ["n"] = null, ["channel"] = "own" }).Build().Get();
+            Request(ApiConst.GET_BANNER_LIST, new Dictionary<string, string> { ["a"] = "1 & b=2", ["n"] = null, ["channel"] = "own" }).Build().Get();
             Finish();
             Assert.Equal(3, m_oResult.data.list.Count);
             var sent = Requests("/getBannerList").Single();
             Assert.Equal("GET", sent.Method);
-            Assert.Equal(new Dictionary<string, string> { ["a"] = "1", ["channel"] = "own", ["app"] = "3dtt" }, sent.Fields);
+            Assert.Equal(new Dictionary<string, string> { ["a"] = "1 & b=2", ["channel"] = "own", ["app"] = "3dtt" }, sent.Fields);
         }
 
         [Fact]

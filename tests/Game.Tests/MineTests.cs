@@ -129,6 +129,24 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ATabChosenWhileTheOtherTabsListLoadsShowsOnlyItsOwnPictures()
+        {
+            LaunchToMain();
+            Save("0.5", "p01");
+            Save("1", "p12");
+            LaunchToMain();
+            OpenMine();
+            Assert.True(RunUntil(() => Items(Doing) == 1));
+            int asked = Requests("/getUserDataList").Length;
+            EngineHost.Click(Find(Mine + "/Tabs/Finish"));
+            EngineHost.Click(Find(Mine + "/Tabs/Doing"));
+            Assert.True(RunUntil(() => Requests("/getUserDataList").Length == asked + 2));
+            RunUntil(() => false, 1);
+            Assert.Equal(1, Items(Doing));
+            Assert.Null(Find("Canvas/ReloadPage"));
+        }
+
+        [Fact]
         public void AnEmptyListShowsTheReloadPageWhoseButtonOpensTheFirstPictureNotStarted()
         {
             LaunchToMain();
@@ -208,11 +226,7 @@ namespace Game.Tests
             Until("Canvas/ReloadPage");
             Click("Canvas/MainPage/Tabs/Home");
             Open("小猫", "p01");
-            TapGroup("ModeContainer/p01/body");
-            Place("p01", "body", "body1");
-            Click("Canvas/GamePage/BackButton");
-            Host.Phone.Answer("showNativeDialogCallback", "right");
-            Gone("Canvas/GamePage");
+            PlaceAPartAndLeave("p01", "body", "body1");
             Assert.True(RunUntil(() => Requests("/getUserDataList").Length == 2));
             OpenMine();
             Assert.True(RunUntil(() => Items(Doing) == 1));
