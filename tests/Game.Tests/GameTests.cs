@@ -48,6 +48,10 @@ namespace Game.Tests
             Assert.Single(Requests("/history/p01.json"));
             Assert.Single(Requests("/pic/p01/Android/model.asset"));
             Assert.True(model.localScale.x < 0.5f);
+            int updates = 0;
+            model.GetComponent<ScaleAnimal>().SetCurrentAction(_ => updates++);
+            Step(10);
+            Assert.InRange(updates, 1, 10);
             Assert.True(RunUntil(() => model.localScale.x > 0.99f, 5));
             Assert.Null(Find("Canvas/LoadingScene"));
             Assert.Null(Find("Canvas/MainPage"));

@@ -126,6 +126,9 @@ namespace Components.Animal
                 // start, and DELAY and CURRENT reset it when they end.
                 m_fStartTime = Time.time;
                 m_oActionSta = ActionStatus.BEFORE;
+                // Unregistering first keeps OnUpdate registered once when Play is called while
+                // running, such as a manual Play followed by the auto-play of Start.
+                UnRegister();
                 Register();
             }
         }
