@@ -38,13 +38,13 @@ public class GroupProgress : MonoBehaviour
                 tr.gameObject.SetActive(false);
                 m_oList.Add(tr.gameObject);
             }
+        }
 
-            for (int i = childCount; i < m_iGroupNum; i++)
-            {
-                GameObject obj = GameObject.Instantiate(m_oItemPrefab, this.transform.Find("GroupBgImage"));
-                obj.SetActive(false);
-                m_oList.Add(obj);
-            }
+        for (int i = m_oList.Count; i < m_iGroupNum; i++)
+        {
+            GameObject obj = GameObject.Instantiate(m_oItemPrefab, this.transform.Find("GroupBgImage"));
+            obj.SetActive(false);
+            m_oList.Add(obj);
         }
 
         for (int i = 0; i < m_iGroupNum; i++)

@@ -59,6 +59,8 @@ namespace Game.Tests
             Assert.Equal(1, PlayerPrefs.GetInt(PrefsTools.PlayerPrefs_Guide01Count));
             Assert.Equal(2, Find(Game + "/GroupProgress/GroupBgImage").GetComponentsInChildren<Transform>().Count(t => t.name.StartsWith("Item")));
             Assert.Null(Find(Game + "/GroupProgress/GroupBgImage/Item/SelectedImage"));
+            Find(Game + "/GroupProgress").GetComponent<GroupProgress>().RefreshWithGroupNum(3, 1);
+            Assert.Equal(3, Find(Game + "/GroupProgress/GroupBgImage").GetComponentsInChildren<Transform>().Count(t => t.name.StartsWith("Item")));
             Quaternion turned = Camera.main.transform.rotation;
             Step(30);
             Assert.InRange(Quaternion.Angle(turned, Camera.main.transform.rotation), 1f, 30f);
