@@ -315,7 +315,7 @@ public class ECSManager : Components.ECS.IECSManager, IDisposable
     /// 添加广告小组件
     /// </summary>
     private void AddAD() {
-        if (null == m_dProgressData?.adName) {
+        if (null == m_dProgressData?.adName && m_dProgressData.Keys.Count >= 3) {
             string[] parts = m_dProgressData.Keys.ElementAt(m_dProgressData.Keys.Count - 3).Split('/');
             if (parts.Length > 1) {
                 m_dProgressData.adName = parts[1];
@@ -871,6 +871,10 @@ public class GameUtils
         }
         foreach (Transform item in obj.transform) {
             MeshRenderer childMr = item.gameObject.GetComponent<MeshRenderer> ();
+            if (null == childMr)
+            {
+                continue;
+            }
             Material[] materials = new Material[childMr.materials.Length];
             for (int i = 0; i < childMr.materials.Length; i++) {
                 materials[i] = m_oDefMat;
@@ -896,6 +900,10 @@ public class GameUtils
         }
         foreach (Transform item in obj.transform) {
             MeshRenderer childMr = item.gameObject.GetComponent<MeshRenderer> ();
+            if (null == childMr)
+            {
+                continue;
+            }
             Material[] materials = new Material[childMr.sharedMaterials.Length];
             for (int i = 0; i < childMr.sharedMaterials.Length; i++) {
                 materials[i] = mat;
@@ -920,6 +928,10 @@ public class GameUtils
         }
         foreach (Transform item in obj.transform) {
             MeshRenderer childMr = item.gameObject.GetComponent<MeshRenderer> ();
+            if (null == childMr)
+            {
+                continue;
+            }
             Material[] materials = new Material[childMr.sharedMaterials.Length];
             for (int i = 0; i < childMr.sharedMaterials.Length; i++) {
                 materials[i] = (i < mats.Length) ? mats[i] : mats[0];

@@ -91,12 +91,15 @@ public class ItemElement : MonoBehaviour,IBeginDragHandler,IDragHandler,IEndDrag
             // another child overwrites that entry.
             m_mMat[key] = mr.materials;
         }
-        // Only direct children are recorded, and each one is expected to have a MeshRenderer.
+        // Only direct children with a MeshRenderer are recorded.
         foreach (Transform child in m_oSlot.ModeItem.transform) 
         {
             var r=child.gameObject.GetComponent<MeshRenderer>();
             var key2 = child.gameObject.name;
-            m_mMat[key2] = r.materials;
+            if (null != r)
+            {
+                m_mMat[key2] = r.materials;
+            }
         }
     
         // 生成图片

@@ -138,6 +138,26 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AModelOfTwoPartsOneWithAnEmptyHelperChildShowsTheirPicturesNumbersAndHint()
+        {
+            LaunchToMain();
+            string file = Path.Combine(Dir, "server", "files", "pic", "p02", "Android", "model.asset");
+            var bundle = System.Text.Json.Nodes.JsonNode.Parse(File.ReadAllText(file));
+            var parts = bundle["p02"]["children"][0]["children"].AsArray();
+            parts.RemoveAt(2);
+            parts[0]["children"] = new System.Text.Json.Nodes.JsonArray(new System.Text.Json.Nodes.JsonObject { ["name"] = "pivot" });
+            File.WriteAllText(file, bundle.ToJsonString());
+            Open("小狗", "p02");
+            TapGroup("ModeContainer/p02/body");
+            Assert.NotNull(Find(Slots + "body1/Item").GetComponent<Image>().sprite);
+            var labels = Find(Game + "/BottomLeft/InventoryPanel").GetComponentsInChildren<Text>().Where(t => t.name == "Text");
+            Assert.Equal(new[] { "1", "2" }, labels.Select(t => t.text));
+            Click(Game + "/BottomRight/FindButton");
+            Assert.Equal("ItemFocs", Find("ModeContainer/p02/body/body1").GetComponent<MeshRenderer>().sharedMaterials[0].name);
+            Assert.NotNull(Find(Slots + "body1/Item").GetComponent<ScaleAnimal>());
+        }
+
+        [Fact]
         public void APictureDroppedElsewhereOrDraggedSidewaysStaysInItsSlot()
         {
             OpenCatAtBody();
