@@ -67,9 +67,10 @@ public class ModeControl : MonoBehaviour
 
     void OnMouseUp()
     {
-        // The press is cleared before the raycast check, so a blocked release still ends it.
+        // The press is cleared before the raycast check, so a blocked release still ends it, and
+        // a blocked release of a drag still returns the camera to PREVIEW.
         m_bIsPress = false;
-        if (!ApplicationContext.m_bIsBlocksRaycasts)
+        if (!ApplicationContext.m_bIsBlocksRaycasts && !m_bIsDrag)
         {
             return;
         }
