@@ -6,6 +6,7 @@ using Components.Services;
 using Components.Services.Locators;
 using Components.Utilities;
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -167,8 +168,8 @@ public class ECSManager : Components.ECS.IECSManager, IDisposable
     /// 加载进度
     /// </summary>
     /// <param name="url">网络地址</param>
-    /// <returns>加载状态</returns>
-    public bool LoadProgressData(string url, int timeout = 12)
+    /// <returns>A coroutine that waits for the request a frame at a time.</returns>
+    public IEnumerator LoadProgressData(string url, int timeout = 12)
     {
         using (UnityWebRequest www = UnityWebRequest.Get (url)) {
             www.timeout = timeout;
@@ -177,16 +178,16 @@ public class ECSManager : Components.ECS.IECSManager, IDisposable
             {
                 if(www.isNetworkError || www.isHttpError)
                 {
-                    return false;
+                    yield break;
                 }
+                yield return null;
             }
             if (www.isHttpError || www.isNetworkError) {
                 Debug.Log (www.error);
-                return false;
+                yield break;
             }
             var jsonData = www.downloadHandler.text;
             m_dProgressData = JsonUtility.FromJson<ProgressData>(jsonData);
-            return true;
         }
     }
 

@@ -126,7 +126,6 @@ public class GameView : UIView
         var pictureDataPath = QiniuTool.getInstance()?.GetPath("history", m_oGameData.m_oPicData.origin_uuid, m_oGameData.m_oPicData.pid);
         string url = domain + pictureDataPath + "?v=" + m_oGameData.m_oPicData.data_version;
         Log.I("json path 1 = " + url);
-        m_oECSManager.LoadProgressData(url);
         if (m_oGameData.m_sModePath.Length > 0 && m_oGameData.m_sPrefab.Length > 0)
         {
             LoadingHelper.Show(LoadingHelper.LoadingType.Scene, () =>
@@ -136,8 +135,15 @@ public class GameView : UIView
             });
             m_oModeLoadResult = new ProgressResult<float, ModeControl>();
             m_oModeLoadResult.Callbackable().OnCallback(AssetLoadCallback);
-            Coroutine coroutine = StartCoroutine(m_oViewLocator.LoadAssetFromBundleAsync(m_oModeLoadResult, m_oGameData.m_sModePath, m_oGameData.m_sPrefab, m_oECSManager.Container.transform));
+            Coroutine coroutine = StartCoroutine(LoadProgressAndMode());
             m_oModeLoadResult.SetCoroutine(coroutine);
+        }
+
+        // The progress loads before the model, whose items read it.
+        IEnumerator LoadProgressAndMode()
+        {
+            yield return m_oECSManager.LoadProgressData(url);
+            yield return m_oViewLocator.LoadAssetFromBundleAsync(m_oModeLoadResult, m_oGameData.m_sModePath, m_oGameData.m_sPrefab, m_oECSManager.Container.transform);
         }
     }
 

@@ -80,6 +80,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AFileStoreThatDoesNotAnswerLeavesTheGameRunningWhileItLoads()
+        {
+            LaunchToMain();
+            using var silent = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            silent.Start();
+            EngineHost.MapHost(new System.Uri(Host.Server.CdnUrl).Host, "127.0.0.1", ((System.Net.IPEndPoint)silent.LocalEndpoint).Port);
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            TapPicture("小狗");
+            Assert.InRange(clock.Elapsed.TotalSeconds, 0, 5);
+            Click("Canvas/LoadingScene/Back");
+            Gone(Game);
+        }
+
+        [Fact]
         public void TheClickGuideShowsOnlyTheFirstThreeTimes()
         {
             LaunchToMain();
