@@ -42,13 +42,12 @@ public class GameSetting : UIView
         AudioSource audioSource = Camera.main.GetComponent<AudioSource>();
         if (value)
         {
+            // A paused source does not report playing, so UnPause comes first and Play only
+            // starts a stopped one.
+            audioSource.UnPause();
             if (!audioSource.isPlaying)
             {
                 audioSource.Play();
-            }
-            else
-            {
-                audioSource.UnPause();
             }
         }
         else

@@ -642,8 +642,7 @@ public class GameView : UIView
         m_oLoadingErrorPage.m_oBtnBackCallback = () =>
         {
             // 退出游戏
-            ExitGameScene(false);
-            RemoveNoDataView();
+            BackClick();
         };
         m_oLoadingErrorPage?.Show(false);
     }

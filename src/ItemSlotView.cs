@@ -129,7 +129,10 @@ public class ItemSlotView : UIView, IBeginDragHandler, IDragHandler, IEndDragHan
         if (m_bIsHint)
         {
             GameUtils.SetMat(ModeItem, GameUtils.m_oDefMat);
-            Destroy(m_oItem.gameObject.GetComponent<ScaleAnimal>());
+            foreach (ScaleAnimal scaleAnimal in m_oItem.gameObject.GetComponents<ScaleAnimal>())
+            {
+                Destroy(scaleAnimal);
+            }
         }
     }
 
