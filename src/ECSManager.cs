@@ -647,9 +647,9 @@ public class ECSManager : Components.ECS.IECSManager, IDisposable
     /// <returns></returns>
     public bool IsEditChange () {
         float progress1 = 0f;
-        float.TryParse(m_dProgressData.progress(), out progress1);
+        float.TryParse(m_dProgressData.progress(), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out progress1);
         float progress2 = 0f;
-        float.TryParse(m_oGameData?.m_oProgress, out progress2);
+        float.TryParse(m_oGameData?.m_oProgress, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out progress2);
         return !(Math.Abs(progress1 - progress2) < 0.001f) && (m_dProgressData.Count != 0) && progress1 != 0;
     }
 
@@ -732,7 +732,7 @@ public class ECSManager : Components.ECS.IECSManager, IDisposable
             .Url(ApiConst.GET_SAVE_PROGRESS_URL)
             .OnSuccess((BaseModel<PicProgressResultModel> res) =>
         {
-            if(float.Parse(progress) < 0.001f)
+            if(float.Parse(progress, System.Globalization.CultureInfo.InvariantCulture) < 0.001f)
             {
                 UnityImageLoader.ImageLoader.GetInstance().GetMemoryCache().GetCache().Remove(m_oGameData.m_oPid);
                 // 进度清零后要将预览图删除
