@@ -232,7 +232,7 @@ public class HttpCore : MonoBehaviour
     /// <returns></returns>
     private static string CreateGetData( string url, Dictionary<string, string> form )
     {
-        string auth = "";
+        string query = "";
         if( form != null && form.Count > 0 )
         {
             foreach( string key in form.Keys )
@@ -240,8 +240,8 @@ public class HttpCore : MonoBehaviour
                 // Entries with a null value are dropped from the query string.
                 if( form[key] != null )
                 {
-                    auth += key + "=";
-                    auth += Uri.EscapeDataString( form[key] ) + "&";
+                    query += key + "=";
+                    query += Uri.EscapeDataString( form[key] ) + "&";
                 }
 
             }
@@ -256,7 +256,7 @@ public class HttpCore : MonoBehaviour
         {
             url += "&";
         }
-        url += auth.TrimEnd( '&' );
+        url += query.TrimEnd( '&' );
         return url;
     }
 
@@ -451,11 +451,11 @@ public class NetClient<T>
         /// <summary>
         /// 返回方回调
         /// </summary>
-        /// <param name="beforeResponse"></param>
+        /// <param name="afterResponse"></param>
         /// <returns></returns>
-        public ClientBuilder OnAfterResp( Action beforeResponse )
+        public ClientBuilder OnAfterResp( Action afterResponse )
         {
-            mAfterResponse = beforeResponse;
+            mAfterResponse = afterResponse;
             return this;
         }
 
