@@ -144,7 +144,7 @@ public class App : MonoBehaviour {
                             .AppendPublicParams("openudid", String.IsNullOrEmpty(pInfo.openudid) ? "null" : pInfo.openudid);
                         }
 
-                        Action<BaseModel<CidModel>> cbRespondo = (cidModel) => {
+                        Action<BaseModel<CidModel>> onCidResponse = (cidModel) => {
                             HttpCore.getInstance().AppendPublicParams("cid", cidModel?.data == null ? "0" : cidModel.data.cid);
                             GameDataMgr.getInstance().SaveCid(cidModel.data.cid);
                             AppNative.getInstance().refreshUserInfo(GameDataMgr.getInstance().GetUserInfo(), null);
@@ -153,7 +153,7 @@ public class App : MonoBehaviour {
                         };
                         NetClient<BaseModel<CidModel>> ncRespondo = NetClient<BaseModel<CidModel>>.Builder()
                             .Url(ApiConst.GET_APP_CID)
-                            .OnSuccess(cbRespondo)
+                            .OnSuccess(onCidResponse)
                             .Build();
                         ncRespondo.Post();
                     });
