@@ -151,11 +151,10 @@ public class App : MonoBehaviour {
                             Log.I("归因 cid ：" + cidModel.data.cid);
                             NetHelper.submitTask("auth");
                         };
-                        NetClient<BaseModel<CidModel>> ncRespondo = NetClient<BaseModel<CidModel>>.Builder()
+                        NetClient<BaseModel<CidModel>>.Builder()
                             .Url(ApiConst.GET_APP_CID)
                             .OnSuccess(onCidResponse)
-                            .Build();
-                        ncRespondo.Post();
+                            .Build().Post();
                     });
                 })
                 .OnFailure((code, msg) => {
