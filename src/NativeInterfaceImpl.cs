@@ -15,8 +15,7 @@ public class NativeInterfaceImpl : NativeInterface, ADInterface
     /// </summary>
     public NativeInterfaceImpl()
     {
-        AndroidJavaClass clazz = new AndroidJavaClass( "com.calmelia.game.AppNative" );
-        mNative = clazz;
+        mNative = new AndroidJavaClass( "com.calmelia.game.AppNative" );
     }
 
     public void unityCallAndroid( string jsonParams )
