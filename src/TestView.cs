@@ -34,7 +34,7 @@ public class TestView : UIView
     private Components.UI.UIManager m_oUiManager ;
     protected override void Awake()
     {
-        (GetComponent<RectTransform>() as RectTransform).sizeDelta
+        GetComponent<RectTransform>().sizeDelta
             = new Vector2(720f, 
                 CommonUtil.GetSCreenScale() * Screen.height);
         m_oContext = ApplicationContext.Instance;
