@@ -23,7 +23,7 @@ public abstract class PageView<T> : MonoBehaviour, IEndDragHandler, IEventSystem
     public float AutoTime = 2f;
     private float mContainerWidth;
     private List <T> mData;
-    private List<float> mItemWidths;
+    private List<float> mItemPositions;
     private List<GameObject> pageItems;
     private int curIndex;//index of items
 
@@ -57,7 +57,7 @@ public abstract class PageView<T> : MonoBehaviour, IEndDragHandler, IEventSystem
             curIndex = Convert.ToInt32(Math.Abs(Math.Round((double)(Container.GetComponent<RectTransform>().anchoredPosition.x / itemWidth))));
             // Snaps to that page so re-enabling starts aligned; any exception, such as before
             // InitBanner has built the lists, is discarded.
-            Container.GetComponent<RectTransform>().anchoredPosition = new Vector2(mItemWidths[curIndex], 0);
+            Container.GetComponent<RectTransform>().anchoredPosition = new Vector2(mItemPositions[curIndex], 0);
             StopCoroutine(autoChanger);
             StopCoroutine(translateAnim);
         }
@@ -74,7 +74,7 @@ public abstract class PageView<T> : MonoBehaviour, IEndDragHandler, IEventSystem
         {
             return;
         }
-        mItemWidths = new List<float>();
+        mItemPositions = new List<float>();
         pageItems = new List<GameObject>();
         float maxHeight = 0;
         //calc banner content's width and height
@@ -90,7 +90,7 @@ public abstract class PageView<T> : MonoBehaviour, IEndDragHandler, IEventSystem
             this.itemWidth = itemWidth;
             // Stores the container x that shows page i, the negative sum of earlier widths: three
             // 300-wide pages give 0, -300, -600.
-            mItemWidths.Add(-mContainerWidth);
+            mItemPositions.Add(-mContainerWidth);
             mContainerWidth += itemWidth;
             maxHeight = Math.Max(maxHeight, itemHeight);
             itemObj.name = "banner_" + i;
@@ -139,10 +139,10 @@ public abstract class PageView<T> : MonoBehaviour, IEndDragHandler, IEventSystem
         {
              // Moves 8% of the remaining distance each step, e.g. 24 units when 300 away; within 5
              // units it snaps exactly.
-             Container.GetComponent<RectTransform>().anchoredPosition = Vector2.Lerp(new Vector2(Container.GetComponent<RectTransform>().anchoredPosition.x, 0), new Vector2(mItemWidths[curIndex], 0), 0.08f);
-            if (Math.Abs(Math.Abs(Container.GetComponent<RectTransform>().anchoredPosition.x) - Math.Abs(mItemWidths[curIndex])) < 5)
+             Container.GetComponent<RectTransform>().anchoredPosition = Vector2.Lerp(new Vector2(Container.GetComponent<RectTransform>().anchoredPosition.x, 0), new Vector2(mItemPositions[curIndex], 0), 0.08f);
+            if (Math.Abs(Math.Abs(Container.GetComponent<RectTransform>().anchoredPosition.x) - Math.Abs(mItemPositions[curIndex])) < 5)
             {
-                Container.GetComponent<RectTransform>().anchoredPosition = new Vector2(mItemWidths[curIndex], 0);
+                Container.GetComponent<RectTransform>().anchoredPosition = new Vector2(mItemPositions[curIndex], 0);
                 isAnimating = false;
             }
             yield return new WaitForSecondsRealtime(0.01f);
