@@ -139,8 +139,8 @@ public class ECSManager : Components.ECS.IECSManager, IDisposable
         m_oInventoryPanel = GameObject.Find("InventoryPanel");
         m_oSlotPanel = m_oInventoryPanel.transform.Find("SlotPanel").gameObject;
         m_oViewLocator = ApplicationContext.Instance.GetService<ResourcesViewLocator> ();
-        float screenRadius    = (float) Screen.width / (float) Screen.height;
-        m_fRatioCoefficient   = Mathf.Abs (screenRadius - 0.5625f); // 9:16
+        float screenRatio     = (float) Screen.width / (float) Screen.height;
+        m_fRatioCoefficient   = Mathf.Abs (screenRatio - 0.5625f); // 9:16
         m_oCameraControl      = Camera.main.GetComponent<CameraControl>();
         m_oParticleCamera     = GameObject.Find("ParticleCamera").GetComponent<Camera>();
         m_oGameData           = modeResData;
@@ -486,17 +486,17 @@ public class ECSManager : Components.ECS.IECSManager, IDisposable
                     GameView.GetGameUI()?.Complete(true);
                     
                 } else {
-                    GameObject buffer = null;
+                    GameObject nextGroup = null;
                     foreach (var item in m_dElementGroups)
                     {
                         if (item.Value.Slots.Count > 0)
                         {
-                            buffer = item.Key;
+                            nextGroup = item.Key;
                             break;
                         }
                     }
                     Log.I($"一个group 的结束");
-                    m_oRemoveItemsResultCallback(buffer);
+                    m_oRemoveItemsResultCallback(nextGroup);
                 }
                
             }
@@ -736,10 +736,10 @@ public class ECSManager : Components.ECS.IECSManager, IDisposable
             {
                 UnityImageLoader.ImageLoader.GetInstance().GetMemoryCache().GetCache().Remove(m_oGameData.m_oPid);
                 // 进度清零后要将预览图删除
-                string url = NativePersistent.PathForFile($"{m_oGameData.m_sPrefab}.jpg", "screenshot");
-                if(System.IO.File.Exists(url))
+                string filePath = NativePersistent.PathForFile($"{m_oGameData.m_sPrefab}.jpg", "screenshot");
+                if(System.IO.File.Exists(filePath))
                 {
-                    System.IO.File.Delete(url);
+                    System.IO.File.Delete(filePath);
                     Log.I("重新贴图，删除本地和换成文件");
                 }
             }
@@ -765,9 +765,9 @@ public class ECSManager : Components.ECS.IECSManager, IDisposable
     /// <returns></returns>
     private string ScreenShot()
     {
-        string url = NativePersistent.PathForFile($"{m_oGameData.m_sPrefab}.jpg", "screenshot");
-        Debug.Log(url);
-        return url;
+        string filePath = NativePersistent.PathForFile($"{m_oGameData.m_sPrefab}.jpg", "screenshot");
+        Debug.Log(filePath);
+        return filePath;
     }
 }
 

@@ -603,8 +603,8 @@ public class GameView : UIView
 
     public static GameView GetGameUI()
     {
-        UIManager updateManager = ApplicationContext.Instance.GetService<UIManager>();
-        GameView gameView = updateManager?.CurrentView as GameView;
+        UIManager uiManager = ApplicationContext.Instance.GetService<UIManager>();
+        GameView gameView = uiManager?.CurrentView as GameView;
         return gameView;
     }
 
@@ -659,8 +659,8 @@ public class GameView : UIView
         if (!isGuideO1Showed && count < 3 && !m_bIsComplete)
         {
             isGuideO1Showed = true;
-            GuidePage loadingErrorPage = m_oViewLocator.LoadView<GuidePage>("Prefabs/Guide/GuideClick", m_oContext.Canvas);
-            loadingErrorPage?.Show(false);
+            GuidePage guidePage = m_oViewLocator.LoadView<GuidePage>("Prefabs/Guide/GuideClick", m_oContext.Canvas);
+            guidePage?.Show(false);
             PrefsTools.SetGuide01Count(++count);
         }
 
@@ -672,8 +672,8 @@ public class GameView : UIView
         if (!isGuideO2Showed && count < 3 && !m_bIsGroupFinsh)
         {
             isGuideO2Showed = true;
-            GuidePage loadingErrorPage = m_oViewLocator.LoadView<GuidePage>("Prefabs/Guide/GuideMove", m_oContext.Canvas);
-            loadingErrorPage?.Show(false);
+            GuidePage guidePage = m_oViewLocator.LoadView<GuidePage>("Prefabs/Guide/GuideMove", m_oContext.Canvas);
+            guidePage?.Show(false);
             PrefsTools.SetGuide02Count(++count);
         }
 

@@ -377,9 +377,9 @@ public class ItemElement : MonoBehaviour,IBeginDragHandler,IDragHandler,IEndDrag
                 var obj =m_oSlot.ModeItem.transform.parent.gameObject;
                 // Only the exact result "success" places the part. Any other result sends the
                 // picture back to its slot.
-                ECSManager.GetManager().RemoveItems(obj,m_oSlot,(success =>
+                ECSManager.GetManager().RemoveItems(obj,m_oSlot,(result =>
                 {
-                    if ("success".Equals(success))
+                    if ("success".Equals(result))
                     {
                         //贴纸成功
                         MoveToTarget();
@@ -465,12 +465,12 @@ public class ItemElement : MonoBehaviour,IBeginDragHandler,IDragHandler,IEndDrag
         // Grows from 1% of the current scale to full size over 1 second with an elastic ease. The
         // component removes itself when done.
         ScaleAnimal scaleAnimal = obj.AddComponent<ScaleAnimal>();
-        var transform = obj.gameObject.GetComponent<Transform>();
-        transform.gameObject.isStatic = false;
+        var objTransform = obj.gameObject.GetComponent<Transform>();
+        objTransform.gameObject.isStatic = false;
         scaleAnimal.m_oAnimal.m_fTotalTime = 1f;
         scaleAnimal.m_oAnimal.m_oAnimalEase = Components.Easing.Ease.OutElastic;
-        scaleAnimal.m_v3StartSize = transform.localScale * 0.01f;
-        scaleAnimal.m_v3EndSize = transform.localScale;
+        scaleAnimal.m_v3StartSize = objTransform.localScale * 0.01f;
+        scaleAnimal.m_v3EndSize = objTransform.localScale;
         scaleAnimal.m_oAnimal.m_eCompleteAction = PlayEndAction.DestoryAnimation;
         scaleAnimal.SetAllFlag(false, false, false).Play();
     }

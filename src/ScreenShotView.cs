@@ -58,9 +58,9 @@ public class ScreenShotView : UIView
 
     public void SetImagePath(string path)
     {
-        Sprite texture2d = CommonUtil.GetSpriteByTexture(NativePersistent.GetNativeFile(path));
-        m_oImage.sprite = texture2d;
-        m_oDefaultImage.sprite = texture2d;
+        Sprite sprite = CommonUtil.GetSpriteByTexture(NativePersistent.GetNativeFile(path));
+        m_oImage.sprite = sprite;
+        m_oDefaultImage.sprite = sprite;
 
         m_bIsShare = false;
         m_oSaveImagePath = ScreenShot("save");
