@@ -646,11 +646,11 @@ public class ECSManager : Components.ECS.IECSManager, IDisposable
     /// </summary>
     /// <returns></returns>
     public bool IsEditChange () {
-        float progress1 = 0f;
-        float.TryParse(m_dProgressData.progress(), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out progress1);
-        float progress2 = 0f;
-        float.TryParse(m_oGameData?.m_oProgress, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out progress2);
-        return !(Math.Abs(progress1 - progress2) < 0.001f) && (m_dProgressData.Count != 0) && progress1 != 0;
+        float currentProgress = 0f;
+        float.TryParse(m_dProgressData.progress(), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out currentProgress);
+        float savedProgress = 0f;
+        float.TryParse(m_oGameData?.m_oProgress, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out savedProgress);
+        return !(Math.Abs(currentProgress - savedProgress) < 0.001f) && (m_dProgressData.Count != 0) && currentProgress != 0;
     }
 
     /// <summary>

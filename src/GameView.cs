@@ -165,9 +165,9 @@ public class GameView : UIView
         ShowBanner(false);
     }
 
-    private void AssetLoadCallback(IProgressResult<float, ModeControl> obj)
+    private void AssetLoadCallback(IProgressResult<float, ModeControl> result)
     {
-        if (obj.Exception != null)
+        if (result.Exception != null)
         {
             LoadingHelper.HideForce(LoadingHelper.LoadingType.Scene);
             AddNoDataView();
@@ -175,7 +175,7 @@ public class GameView : UIView
         }
         else
         {
-            if (obj.Progress < 1)
+            if (result.Progress < 1)
             {
                 return;
             }

@@ -95,10 +95,10 @@ public class ItemElement : MonoBehaviour,IBeginDragHandler,IDragHandler,IEndDrag
         foreach (Transform child in m_oSlot.ModeItem.transform) 
         {
             var r=child.gameObject.GetComponent<MeshRenderer>();
-            var key2 = child.gameObject.name;
+            var childKey = child.gameObject.name;
             if (null != r)
             {
-                m_mMat[key2] = r.materials;
+                m_mMat[childKey] = r.materials;
             }
         }
     

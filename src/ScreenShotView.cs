@@ -120,9 +120,9 @@ public class ScreenShotView : UIView
         AppNative.getInstance().showNativeDialog(NDlgUtils.GetClickResetIconDlg(), OnDialogCallback);
     }
 
-    private string ScreenShot(string param, Action<string> screenShotCallback = null)
+    private string ScreenShot(string fileName, Action<string> screenShotCallback = null)
     {
-        string filePath = NativePersistent.PathForFile(param + ".jpg", "screenshot");
+        string filePath = NativePersistent.PathForFile(fileName + ".jpg", "screenshot");
 
         Log.I("filePath = " + filePath);
 
@@ -133,9 +133,9 @@ public class ScreenShotView : UIView
         float scaleX = Screen.width / 720F;
 
         //按溶宽度进行等比缩放
-        Rect rect2 = new Rect(90 * scaleX, (Screen.height - img.rect.height * scaleX) / 2,
+        Rect captureRect = new Rect(90 * scaleX, (Screen.height - img.rect.height * scaleX) / 2,
             img.rect.width * scaleX, img.rect.height * scaleX);
-        Log.I("----w---->" + rect2.width + ", --y-- " + rect2.height);
+        Log.I("----w---->" + captureRect.width + ", --y-- " + captureRect.height);
 
 
         int x = 26;
@@ -146,7 +146,7 @@ public class ScreenShotView : UIView
         {
             x = 0;
             y = 0;
-            StartCoroutine(CommonUtil.CaptureByRect(rect2, filePath, textures =>
+            StartCoroutine(CommonUtil.CaptureByRect(captureRect, filePath, textures =>
             {
                 Texture2D tex_new = CommonUtil.Combine(textures, m_oShareTexture, x, y, scaleX);
                 //保存截图到指定目录
@@ -155,7 +155,7 @@ public class ScreenShotView : UIView
         }
         else
         {
-            StartCoroutine(CommonUtil.CaptureByRect(rect2, filePath, textures =>
+            StartCoroutine(CommonUtil.CaptureByRect(captureRect, filePath, textures =>
             {
                 Texture2D tex_new = CommonUtil.Combine(textures, m_oSaveTexture, x, y);
                 //保存截图到指定目录
