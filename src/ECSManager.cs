@@ -139,7 +139,7 @@ public class ECSManager : Components.ECS.IECSManager, IDisposable
         m_oInventoryPanel = GameObject.Find("InventoryPanel");
         m_oSlotPanel = m_oInventoryPanel.transform.Find("SlotPanel").gameObject;
         m_oViewLocator = ApplicationContext.Instance.GetService<ResourcesViewLocator> ();
-        float screenRatio     = (float) Screen.width / (float) Screen.height;
+        float screenRatio     = (float) Screen.width / Screen.height;
         m_fRatioCoefficient   = Mathf.Abs (screenRatio - 0.5625f); // 9:16
         m_oCameraControl      = Camera.main.GetComponent<CameraControl>();
         m_oParticleCamera     = GameObject.Find("ParticleCamera").GetComponent<Camera>();

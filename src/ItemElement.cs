@@ -187,8 +187,8 @@ public class ItemElement : MonoBehaviour,IBeginDragHandler,IDragHandler,IEndDrag
         var width = x2 - x1;
         var height = y2 - y1;
         // Sizes round down to even and never go below 1: 231 becomes 230, and 0 becomes 1.
-        width = (int) Mathf.Max(width / 2 * 2, 1);
-        height = (int) Mathf.Max(height / 2 * 2, 1);
+        width = Mathf.Max(width / 2 * 2, 1);
+        height = Mathf.Max(height / 2 * 2, 1);
         
         // 绘制RenderTexture
         var renderTexture = RenderTexture.GetTemporary(Screen.width, Screen.height, 32, RenderTextureFormat.ARGB32);
