@@ -47,11 +47,11 @@ public class ModeControl : MonoBehaviour
             return;
         }
         //方向
-        var v2 = CommonUtil.GetInputPosition();
-        var sub = v2.x - m_v2StartPosition.x;
+        var position = CommonUtil.GetInputPosition();
+        var sub = position.x - m_v2StartPosition.x;
         // The offset is the signed sum of horizontal moves, so back-and-forth motion cancels out.
         m_fMoveOffset += sub;
-        m_v2StartPosition = v2;
+        m_v2StartPosition = position;
 
         // The press counts as a drag once the net move exceeds 5 pixels or it has lasted over 0.3
         // s.
