@@ -9,7 +9,7 @@ namespace Components.Animal
     /// +270.
     /// </summary>
     [AddComponentMenu("Tools/Animal/RotationAnimal")]
-    public class RotationAnimmal : AnimalMonoBehaviour
+    public class RotationAnimal : AnimalMonoBehaviour
     {
         //是否local
         public bool m_bIsLocal;
