@@ -2,13 +2,13 @@ using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 
-public class Rotatetotate : MonoBehaviour
+public class Rotate : MonoBehaviour
 {
     public float rotateSpeed = 200f;
     private RectTransform rectComponent;
     private Image imageComp;
     private bool up = false;
-    private static Rotatetotate mInstance;
+    private static Rotate mInstance;
 
     void Start()
     {
@@ -22,7 +22,7 @@ public class Rotatetotate : MonoBehaviour
     /// </summary>
     void FixedUpdate()
     {
-        Rotation02();
+        RotateClockwise();
     }
 
     private static IEnumerator Rotation()
@@ -32,7 +32,7 @@ public class Rotatetotate : MonoBehaviour
         yield return false;
     }
 
-    private void Rotation02()
+    private void RotateClockwise()
     {
         float rotateAmout = rotateSpeed * Time.deltaTime;
         // A negative z angle turns clockwise; 200 per second at a 0.02 s step gives 4 degrees.
