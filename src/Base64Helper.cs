@@ -7,18 +7,10 @@ using System.Text;
 public class Base64Helper
 {
     /// <summary>
-    /// For the upload key (the storage path).
+    /// For the upload key (the storage path) and the upload body.
     /// </summary>
     public static string Base64Encode(string text)
     {
         return Convert.ToBase64String(Encoding.UTF8.GetBytes(text));
-    }
-
-    /// <summary>
-    /// For the upload body: the same encoding as the key.
-    /// </summary>
-    public static string Base64Encode2(string text)
-    {
-        return Base64Encode(text);
     }
 }

@@ -155,7 +155,7 @@ public class QiniuTool : MonoBehaviour
         else
         { //POST方法
             // The raw body is base64-encoded here and made URL-safe in the same way as the key.
-            body = Base64Helper.Base64Encode2(body);
+            body = Base64Helper.Base64Encode(body);
             body = body.Replace('+', '-').Replace('/', '_');
 
             var token = GameDataMgr.getInstance().GetQiniuToken().token;
