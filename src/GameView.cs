@@ -612,7 +612,7 @@ public class GameView : UIView
     private string ScreenShot(Action<string> callback = null)
     {
         string filePath = NativePersistent.PathForFile(m_oGameData.m_sPrefab + ".jpg", "screenshot");
-        StartCoroutine(CommonUtil.DownloadScreenShot02(m_oCameraControl, new Rect(0, 0, 320f, 320f), filePath, callback));
+        StartCoroutine(CommonUtil.DownloadScreenShot(m_oCameraControl, new Rect(0, 0, 320f, 320f), filePath, callback));
         return filePath;
     }
 

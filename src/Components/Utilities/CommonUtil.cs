@@ -114,7 +114,7 @@ namespace Components.Utilities
         /// Renders the view of the camera on cameraObj into a picture of rect's size, writes it as a
         /// JPG to path and calls back with the path.
         /// </summary>
-        public static IEnumerator DownloadScreenShot02(Component cameraObj, Rect rect, string path, Action<string> callback = null)
+        public static IEnumerator DownloadScreenShot(Component cameraObj, Rect rect, string path, Action<string> callback = null)
         {
             yield return new WaitForEndOfFrame();
             Camera camera = cameraObj.GetComponent<Camera>();
