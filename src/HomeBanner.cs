@@ -32,7 +32,7 @@ public class HomeBanner : PageView<BannerData>
 
     protected override void OnBindItemHolder(PageItem pageItem, int position)
     {
-        GameObject itemGameObject = pageItem.itemPrefab;
+        GameObject itemGameObject = pageItem.itemObject;
         itemGameObject.transform.localScale = new Vector3(1, 1, 1);
         itemGameObject.GetComponentInChildren<Image>().transform.localScale = new Vector3(1, 1, 1);
         string imagePath = GameDataMgr.getInstance().GetBaseInfo()?.qiniu_domain + mHomeItems[position].img;

@@ -7,7 +7,7 @@ using UnityEngine.UI;
 
 public class PageItem 
 {
-    public GameObject itemPrefab;
+    public GameObject itemObject;
     public int position;
 }
 
@@ -82,7 +82,7 @@ public abstract class PageView<T> : MonoBehaviour, IEndDragHandler, IEventSystem
         {
             GameObject itemObj = GameObject.Instantiate(ItemPrefab, Container.transform,true);
             PageItem pageItem = new PageItem();
-            pageItem.itemPrefab = itemObj;
+            pageItem.itemObject = itemObj;
             pageItem.position = i;
             float itemWidth = itemObj.GetComponent<RectTransform>().rect.width;
             float itemHeight = itemObj.GetComponent<RectTransform>().rect.height;
