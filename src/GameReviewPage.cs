@@ -45,8 +45,6 @@ public class GameReviewPage : UIView
 
     public void InitData(string title = null, string buttongTitle = null, Sprite sprite = null)
     {
-        bool hasSprite = sprite != null;
-
         if (title != null)
         {
             m_oTitleText.text = title;

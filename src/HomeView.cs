@@ -40,7 +40,6 @@ using System;
         protected override void Awake()
         {
             CommonUtil.GetSCreenScale();
-            int height = Screen.height;
             m_oShareButton.onClick.AddListener(() => { ShareButtonClick(); });
             m_oLoadMoreButton.onClick.AddListener(() => { LoadMoreButtonClick(); });
             context = ApplicationContext.Instance;
