@@ -10,11 +10,9 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.Assertions.Must;
 using UnityEngine.Networking;
 using UnityEngine.UI;
 using Components.Vibration;
-using Display = UnityEngine.Display;
 
 /// <summary>
 /// ECSManager 类实现了IECSManager 接口和IDisposable 接口。

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using UnityEngine.U2D;
 using UnityEngine.UI;
 
 namespace Components.Animal

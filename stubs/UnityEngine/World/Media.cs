@@ -44,25 +44,4 @@ namespace UnityEngine
         public void Play(bool withChildren = true) => m_Playing = true;
         public bool isPlaying => m_Playing;
     }
-
-    /// <summary>Named by a using alias in the scripts; nothing of it is used.</summary>
-    public class Display
-    {
-    }
-}
-
-namespace UnityEngine.U2D
-{
-    /// <summary>Only its namespace is imported by the scripts.</summary>
-    public class SpriteAtlas : Object
-    {
-    }
-}
-
-namespace UnityEngine.Assertions.Must
-{
-    /// <summary>Only its namespace is imported by the scripts.</summary>
-    public static class MustExtensions
-    {
-    }
 }
